@@ -1,0 +1,64 @@
+using System;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+using Random = UnityEngine.Random;
+using DragonBones;
+using Clevis.Core;
+
+public class JamGameController : MonoBehaviour {
+	
+	private CompositeDisposable disposables;
+	
+	void OnEnable(){
+		
+		disposables = new CompositeDisposable();
+		
+		// These subscriptions live only while enabled; OnDisable disposes them, so disabled
+		// controllers handle no messages.
+		MessageBroker.Default.Receive<MessageBase>()
+		.Where(msg => msg.id == 401).Subscribe(msg =>{
+			OnMessage(msg);	
+		}).AddTo(disposables);
+		
+		MessageBroker.Default.Receive<MessageBase>()
+		.Where(msg => msg.id == 405).Subscribe(msg =>{
+			OnMessage(msg);	
+		}).AddTo(disposables);
+		
+		MessageBroker.Default.Receive<MessageBase>()
+		.Where(msg => msg.id == 402).Subscribe(msg =>{
+			OnMessage(msg);	
+		}).AddTo(disposables);
+
+	}
+	
+	void OnDisable(){
+		disposables.Dispose();
+	}
+	
+	private void OnMessage(MessageBase msg){
+		if (msg.id == 401) {
+			// Message 401 carries the stage to show in data and the stage to hide in data2; either
+			// may be None, and then that half is skipped.
+			if ((JamStage)msg.data2 != JamStage.None) {
+				JamGameView.Instance.SetPrevStage ((JamStage)msg.data2);
+				// Hiding runs before showing, so the outgoing stage is told to leave before the
+				// incoming one is set up.
+				JamGameView.Instance.CallHideStage ();
+			}
+			if ((JamStage)msg.data != JamStage.None) {	
+				JamGameView.Instance.SetCurrentStage ((JamStage)msg.data);
+				JamGameView.Instance.CallShowStage ();
+			}
+		} else if (msg.id == 405) {
+			// Message 405 names the stage that just finished; the manager works out which stage
+			// follows.
+			JamGameManager.Instance.NextStage ((JamStage)msg.data);
+		} else if (msg.id == 402) {
+			JamGameView.Instance.CheckStage ();
+		}
+	}
+
+}

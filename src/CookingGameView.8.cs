@@ -6,7 +6,6 @@ using UniRx;
 using Spine.Unity;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
-using QuavoDex.NikolaiGogol.LukyanenkoFight;
 
 public partial class CookingGameView : MonoBehaviour
 {

@@ -4,8 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Random = UnityEngine.Random;
-using DragonBones;
-using Clevis.Core;
 
 public class JamGameController : MonoBehaviour {
 	

@@ -5,7 +5,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using EasyMobile;
-using UI.GameMenu;
 
 /// <summary>
 /// Routes broker messages to the scene: id 401 shows/hides stages on the view, id 405 asks the

@@ -1,11 +1,9 @@
 using DG.Tweening;
 using GameAnalyticsSDK;
-using UI.GameMenu.Walkthrough;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using EasyMobile;
-using UI.GameMenu;
 
 /// <summary>
 /// Linear stage sequence; each call moves one step and publishes a 401 with (next, finished)

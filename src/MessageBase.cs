@@ -6,7 +6,7 @@ public class MessageBase
 	/// <summary>
 	/// data2 is optional and stays null when not given.
 	/// </summary>
-	public MessageBase(MonoBehaviour sender, int id, object data, object data2 = null){
+	public MessageBase(MonoBehaviour sender, int id, object data = null, object data2 = null){
 		this.sender = sender;
 		this.id = id;
 		this.data = data;
@@ -15,7 +15,7 @@ public class MessageBase
 
 	//Factory method returning new object of MessageBase type
 	//Params: sender - sender object; id - message id; data - transferred data; data2 - for transferring additional data (optional)
-	public static MessageBase Create(MonoBehaviour sender, int id, object data, object data2 = null)
+	public static MessageBase Create(MonoBehaviour sender, int id, object data = null, object data2 = null)
 	{
 		return new MessageBase (sender, id, data, data2);
 	}

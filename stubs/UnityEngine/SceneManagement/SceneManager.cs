@@ -1,0 +1,52 @@
+// Stand-in for Unity's SceneManager. There are no scene files: the start registers a builder for
+// each scene name, and loading one destroys the current scene's objects (not those kept by
+// DontDestroyOnLoad), prints `scene NAME` and builds the named scene, whose components wake only
+// once it is complete. The load happens at the start of the next frame, as in Unity.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
+        static string pending;
+        static Scene active;
+
+        public static void RegisterBuilder(string sceneName, Action build) { builders[sceneName] = build; }
+
+        public static void LoadScene(string sceneName) { pending = sceneName; }
+
+        public static Scene GetActiveScene() { return active; }
+
+        internal static void Reset()
+        {
+            pending = null;
+            active = default(Scene);
+        }
+
+        internal static void LoadPending()
+        {
+            if (pending == null) return;
+            string sceneName = pending;
+            pending = null;
+            if (!builders.TryGetValue(sceneName, out Action build))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: it has no builder.");
+                return;
+            }
+            Engine.UnloadScene();
+            PlayerLoop.Print("scene " + sceneName);
+            active = new Scene { name = sceneName };
+            Engine.building = true;
+            try { build(); }
+            catch (Exception e) { Engine.Report(e); }
+            Engine.WakeBuilt();
+        }
+    }
+}

@@ -170,8 +170,8 @@ public class CleaningGameView : MonoBehaviour {
 				}
 				foreach(Button btn in trashBucket) {
 					if(data.selectedObject == btn.gameObject && isDragging) {
-						MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Fault"));
-						MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Voice, null));
+						MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Fault"));
+						MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_FAIL_SOUND, null));
 						break;
 					}
 				}
@@ -187,8 +187,8 @@ public class CleaningGameView : MonoBehaviour {
 				}
 				foreach(Button btn in trashBasket) {
 					if(data.selectedObject == btn.gameObject && isDragging) {
-						MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Fault"));
-						MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Voice, null));
+						MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Fault"));
+						MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_FAIL_SOUND, null));
 						break;
 					}
 				}
@@ -357,7 +357,7 @@ public class CleaningGameView : MonoBehaviour {
 	/// </summary>
 	public void SwitchButtonDone() {
 		if (!btnDone.gameObject.activeSelf) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ItemIn"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
 
 			btnDone.GetComponent<Image> ().raycastTarget = true;
 			Vector2 startPos = btnDone.GetComponent<RectTransform> ().anchoredPosition;
@@ -365,8 +365,8 @@ public class CleaningGameView : MonoBehaviour {
 			btnDone.gameObject.SetActive (true);
 			btnDone.GetComponent<RectTransform> ().DOAnchorPosX (startPos.x, 0.5f).SetEase (Ease.OutBack);
 		} else {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Success"));
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ItemOut"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Success"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
 
 			// Turning off raycasts during the slide-out stops a second click from running
 			// DoneClick twice.
@@ -382,13 +382,13 @@ public class CleaningGameView : MonoBehaviour {
 
 	public void DoneClick() {
 		if (currentStage == CleaningStage.Greeting) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.Greeting));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.Greeting));
 		}		else if (currentStage == CleaningStage.Sorting) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.Sorting));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.Sorting));
 		}		else if (currentStage == CleaningStage.FridgeSorting) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.FridgeSorting));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.FridgeSorting));
 		}		else if (currentStage == CleaningStage.Congratulation) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Scene, "Menu"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
 		}
 	}
 
@@ -400,7 +400,7 @@ public class CleaningGameView : MonoBehaviour {
 			ShowSpeechBubble ();
 			break;
 		case CleaningStage.Sorting:
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Voice_Ne_Beda"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_Ne_Beda"));
 
 			RectTransform rtScrollItems = objSortingScrollProducts.GetComponent<RectTransform> ();
 			Vector2 scrollItemStartPos = rtScrollItems.anchoredPosition;
@@ -415,8 +415,8 @@ public class CleaningGameView : MonoBehaviour {
 			objCanvasSorting.SetActive (true);
 			break;
 		case CleaningStage.Congratulation:
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Voice_ura"));
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "CleanSparkle"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_ura"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
 			objSparkling.SetActive(true);
 			Invoke ("ShowSpeechBubble", 3);
 			break;
@@ -494,10 +494,10 @@ public class CleaningGameView : MonoBehaviour {
 
 	private void OnClick(int instanceID) {
 		if (instanceID == btnHome.GetInstanceID ()) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ButtonClick"));
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Scene, "Menu"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
 		}		else if (instanceID == btnHelp.GetInstanceID ()) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ButtonClick"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
 			if (!isHelpTurnedOn) {
 				ShowTips ();
 			} else {
@@ -527,7 +527,7 @@ public class CleaningGameView : MonoBehaviour {
 
 							smallSparks.gameObject.transform.position = btn.gameObject.transform.position;
 							smallSparks.Play();
-							MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Sparkle"));
+							MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
 
 							if (btn.transform.parent.gameObject.name.Contains("Shadow")) {
 								btn.transform.parent.GetComponent<Image>().enabled = false;
@@ -548,7 +548,7 @@ public class CleaningGameView : MonoBehaviour {
 								// that starts an animation adds one, so every product must be
 								// matched exactly once for the scroll bar to leave.
 								if (sortedProductsAmount == sortingProducts.Count) {
-									MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Voice_ura"));
+									MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_ura"));
 
 									RectTransform rtScrollItems = objSortingScrollProducts.GetComponent<RectTransform> ();
 									Vector2 scrollItemStartPos = rtScrollItems.anchoredPosition;
@@ -580,15 +580,15 @@ public class CleaningGameView : MonoBehaviour {
 					dirtFloorAmount -= 1;
 					smallSparks.gameObject.transform.position = btn.gameObject.transform.position;
 					smallSparks.Play();
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Sparkle"));
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.VoicePraise, null));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 				}
 
 				// This check runs on every wet pass over a patch, not only when one disappears.
 				// After the count reaches zero, any further pass over an active patch publishes
 				// the stage again.
 				if (dirtFloorAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.FloorCleaning));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.FloorCleaning));
 				}
 				return;
 			}
@@ -610,12 +610,12 @@ public class CleaningGameView : MonoBehaviour {
 
 					smallSparks.gameObject.transform.position = btn.gameObject.transform.position;
 					smallSparks.Play();
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Sparkle"));
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.VoicePraise, null));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 				}
 
 				if (dirtWallAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.WallCleaning));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.WallCleaning));
 				}
 
 				return;
@@ -640,10 +640,10 @@ public class CleaningGameView : MonoBehaviour {
 					});
 				});
 				trashAmount -= 1;
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ItemJump"));
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.VoicePraise, null));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemJump"));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 				if(trashAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.GarbageSorting));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.GarbageSorting));
 				}
 				return;
 			}
@@ -660,10 +660,10 @@ public class CleaningGameView : MonoBehaviour {
 					});
 				});
 				trashAmount -= 1;
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ItemJump"));
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.VoicePraise, null));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemJump"));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 				if(trashAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Stage, (object)CleaningStage.GarbageSorting));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.GarbageSorting));
 				}
 				return;
 			}
@@ -683,7 +683,7 @@ public class CleaningGameView : MonoBehaviour {
 
 			seq.Append (btnMop.transform.DOMove (deltaPos, 0.25f).OnComplete (() => {
 				objWaterBucket.SetActive(true);
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "WaterDrop"));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "WaterDrop"));
 			}));
 			seq.Append (btnMop.transform.DOMove (btnWaterBucket.transform.position, 0.25f).OnComplete (() => {
 				btnMop.transform.GetChild (0).GetChild (0).gameObject.SetActive (true);
@@ -698,7 +698,7 @@ public class CleaningGameView : MonoBehaviour {
 			// The mop returns to startPos, which OnBeginDrag set when the mop drag began. ShowTips
 			// can also overwrite this shared field.
 			seq.Append (btnMop.transform.DOMove (startPos, 0.5f).OnComplete (() => {
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ItemOut"));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
 			}));
 			// The bucket slides off to x 2700 and is then deactivated, so the dip can happen only
 			// once. Raycasts on the mop are turned back on only here, after the whole sequence.
@@ -726,8 +726,8 @@ public class CleaningGameView : MonoBehaviour {
 					productAmount++;
 					smallSparks.gameObject.transform.position = product.transform.position;
 					smallSparks.Play();
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Sparkle"));
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.VoicePraise, null));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 					// Uses >=, so extra placements cannot skip the finish. The scroll panel's
 					// grandparent is hidden after DoneClick publishes the stage.
 					if(productAmount >= fridgeProducts.Count) {
@@ -739,7 +739,7 @@ public class CleaningGameView : MonoBehaviour {
 		}
 	}
 	private void OnPointerDown(int instanceID) {
-		MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ButtonClick"));
+		MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
 
 		foreach(Button btn in trashBasket) {
 			if (instanceID == btn.GetInstanceID()) {
@@ -798,18 +798,18 @@ public class CleaningGameView : MonoBehaviour {
 			currentlyDragged = btnMop;
 
 			if (isMopWet) {
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsLoop, "Cleaning"));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Cleaning"));
 			}		}
 		if(instanceID == btnTowel.GetInstanceID()) {
 			startPos = btnTowel.transform.position;
 			btnTowel.GetComponent<CanvasGroup> ().blocksRaycasts = false;
 			currentlyDragged = btnTowel;
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsLoop, "Cleaning"));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Cleaning"));
 		}
 
 		foreach(Button btn in scrollProducts) {
 			if(instanceID == btn.GetInstanceID()) {
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "ButtonClick"));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
 				startPos = btn.transform.position;
 				btn.GetComponent<CanvasGroup>().blocksRaycasts = false;
 				currentlyDragged = btn;
@@ -906,10 +906,10 @@ public class CleaningGameView : MonoBehaviour {
 				// Letting go of a dry mop plays the fault feedback. Letting go of a wet mop stops
 				// the cleaning loop that began at drag start.
 				if (!isMopWet) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsSFX, "Fault"));
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.Voice, null));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Fault"));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_FAIL_SOUND, null));
 				}				else {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsStop, null));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
 				}
 			}
 		}
@@ -917,7 +917,7 @@ public class CleaningGameView : MonoBehaviour {
 			if(instanceID == btnTowel.GetInstanceID()) {
 				btnTowel.transform.DOMove(startPos, 0.3f);
 				btnTowel.GetComponent<CanvasGroup>().blocksRaycasts = true;
-				MessageBroker.Default.Publish(MessageBase.Create(this, MessageBase.Id.SoundsStop, null));
+				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
 			}
 		}
 

@@ -112,7 +112,7 @@ public partial class CookingGameView : MonoBehaviour {
                 // One second to let the full tray be seen before the stage change.
                 yield return new WaitForSeconds(1f);
                 // Moves the game on to the shape-to-plate stage; sent once, from slot 10 only.
-                MessageBroker.Default.Publish(MessageBase.Create(this, GameMessage.CookingSelected, CookingStage.ShapeToPlate));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPlate));
                 
             }
         }
@@ -197,7 +197,7 @@ public partial class CookingGameView : MonoBehaviour {
                 cookedFirShapes[0].gameObject.SetActive(false);
                 animating = false;
                 yield return new WaitForSeconds(1f);
-                MessageBroker.Default.Publish(MessageBase.Create(this, GameMessage.CookingSelected, CookingStage.ShapeToPlate));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPlate));
                 
             }
         }
@@ -276,7 +276,7 @@ public partial class CookingGameView : MonoBehaviour {
                 cookedBellShapes[0].gameObject.SetActive(false);
                 animating = false;
                 yield return new WaitForSeconds(1f);
-                MessageBroker.Default.Publish(MessageBase.Create(this, GameMessage.CookingSelected, CookingStage.ShapeToPlate));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPlate));
                 
             }
         }
@@ -355,7 +355,7 @@ public partial class CookingGameView : MonoBehaviour {
                 cookedSquirrelShapes[0].gameObject.SetActive(false);
                 animating = false;
                 yield return new WaitForSeconds(1f);
-                MessageBroker.Default.Publish(MessageBase.Create(this, GameMessage.CookingSelected, CookingStage.ShapeToPlate));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPlate));
                 
             }
         }
@@ -434,7 +434,7 @@ public partial class CookingGameView : MonoBehaviour {
                 cookedFishShapes[0].gameObject.SetActive(false);
                 animating = false;
                 yield return new WaitForSeconds(1f);
-                MessageBroker.Default.Publish(MessageBase.Create(this, GameMessage.CookingSelected, CookingStage.ShapeToPlate));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPlate));
                 
             }
         }
@@ -534,7 +534,7 @@ public partial class CookingGameView : MonoBehaviour {
         }
         // Sent after the delay whether or not the hint was shown, so listeners see ShapeChoosing
         // about 3.5 s after the press.
-        MessageBroker.Default.Publish(MessageBase.Create(this, GameMessage.CookingSelected, CookingStage.ShapeChoosing));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeChoosing));
     }
 
     

@@ -55,12 +55,19 @@ public partial class CookingGameView : MonoBehaviour
 
     private CompositeDisposable disposables;
 
+    /// <summary>
+    /// Holds the last item whose drag start passed its checks. OnEndDrag does not clear it.
+    /// </summary>
     private Button currentGameObject = null;
     private float animationDelay = 0.1f;
 
     private Vector3 startPos;
     private Vector2 desiredPosition;
     private Vector2 desPos;
+    /// <summary>
+    /// Blocks starting or moving most items. The pin uses pinAnimating instead, and the glazes
+    /// ignore both flags.
+    /// </summary>
     public bool animating = false;
     private bool dragging = false;
     private bool pinAnimating = false;
@@ -103,6 +110,9 @@ public partial class CookingGameView : MonoBehaviour
 
     private int i = 0;
     private int j = 0;
+    /// <summary>
+    /// Being static, its value is shared by every CookingGameView and outlives any single instance.
+    /// </summary>
     public static int s;
     private int c = 0;
 

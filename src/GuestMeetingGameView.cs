@@ -161,7 +161,7 @@ public class GuestMeetingGameView : MonoBehaviour {
         buttons.AddRange(objScrollPattern.GetComponentsInChildren<Button>());
         // OnEnable runs before Start, so tableclothes and cups are already filled when this list
         // is built. The list goes to the CHANGE_COLOR_LISTENERS listeners.
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.CHANGE_COLOR_LISTENERS, buttons));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons));
     }
 
     void OnEnable () {
@@ -422,7 +422,7 @@ public class GuestMeetingGameView : MonoBehaviour {
 
     void CheckLevelAvailability() {
         if (PlayerPrefs.GetInt("LevelGuestMeeting", 0) == 0) {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_AVAILABILITY_MESSAGE, null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_LOCK_SCREEN, null));
         }
     }
     #region Stages
@@ -435,8 +435,8 @@ public class GuestMeetingGameView : MonoBehaviour {
             case GuestMeetingStage.ChairsPlacing:
                 pnlServing.SetActive(true);
                 btnHelp.gameObject.SetActive(true);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Voice_Prazdnik"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_Prazdnik"));
 
                 startPos = (Vector2)btnTable.transform.parent.GetComponent<RectTransform>().anchoredPosition;
                 // The table drops in from y = -1200 to its layout position. It is activated when
@@ -471,7 +471,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 btnSpreadTablecloth.GetComponent<RectTransform>().anchoredPosition = new Vector2(startPos.x, 2500);
                 btnSpreadTablecloth.gameObject.SetActive(true);
                 btnSpreadTablecloth.GetComponent<RectTransform>().DOAnchorPosY(startPos.y, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 break;
             case GuestMeetingStage.ServingMainDishes:
                 startPos = btnSamovar.GetComponent<RectTransform>().anchoredPosition;
@@ -481,7 +481,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 pnlMainDishes.SetActive(true);
                 btnSamovar.transform.parent.GetComponent<Image>().DOFade(1, 0.5f);
                 btnSamovar.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 break;
             case GuestMeetingStage.ServingPlates:
                 startPos = plates[0].GetComponent<RectTransform>().anchoredPosition;
@@ -495,7 +495,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                     t.GetComponent<Image>().DOFade(1f, 0.5f);
                 }
                 plates[0].GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 break;
             case GuestMeetingStage.ServingSpoons:
                 startPos = spoons[0].GetComponent<RectTransform>().anchoredPosition;
@@ -509,7 +509,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                     t.GetComponent<Image>().DOFade(1f, 0.5f);
                 }
                 spoons[0].GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 // The spoon bounds start accepting drops one second later, after the slide-in.
                 Invoke("EnbaleTriggerForDishes", 1f);
                 break;
@@ -525,13 +525,13 @@ public class GuestMeetingGameView : MonoBehaviour {
                     t.GetComponent<Image>().DOFade(1f, 0.5f);
                 }
                 objCupsOptions.GetComponent<RectTransform>().DOAnchorPosY(startPos.y, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 pnlCups.SetActive(true);
                 Invoke("EnbaleTriggerForDishes", 1f);
                 break;
             case GuestMeetingStage.Sparkling:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Voice_ura"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "CleanSparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_ura"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
                 // GetComponentInChildren returns one RectTransform. Iterating it walks that
                 // transform's direct children, and the check skips objSparkling's own rect.
                 foreach (RectTransform rt in objSparkling.GetComponentInChildren<RectTransform>()) {
@@ -562,7 +562,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                             mySequence.SetLoops(-1).Play().OnPlay(()=>{particleBig.Play();objSparkling.SetActive(true);});
                         });
                     }
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.Sparkling));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Sparkling));
                 }
                 break;
             case GuestMeetingStage.Congratulation:
@@ -577,7 +577,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 viewDressing.HideDressing();
                 break;
             case GuestMeetingStage.TableclothSpreading:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemOut"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
                 Vector2 startPos = btnDeleteTablecloth.GetComponent<RectTransform>().anchoredPosition;
                 btnDeleteTablecloth.GetComponent<RectTransform>().DOAnchorPosX(-370f, 0.3f).SetEase(Ease.InBack).OnComplete(()=>{
                     btnDeleteTablecloth.gameObject.SetActive(false);
@@ -756,7 +756,7 @@ public class GuestMeetingGameView : MonoBehaviour {
     }
 
     void OnClick(int instanceID) {
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ButtonClick"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
         foreach (Button b in tableclothes) {
             if (instanceID == b.GetInstanceID()) {
                 if (b.transform.Find( "imgAd") != null && b.transform.Find( "imgAd").gameObject.activeSelf) {
@@ -779,7 +779,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                         });
                     }
                 }
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "CleanSparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
                 particleBig.Play();
                 btnTable.transform.Find(b.gameObject.name).gameObject.SetActive(true);
                 btnTable.transform.Find(b.gameObject.name).GetComponent<Image>().DOFade(1, 0.2f);
@@ -883,7 +883,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                         });
                     }
                 }
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "CleanSparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
             particleBig.Play();
             btnTable.transform.GetChild(0).gameObject.SetActive(true);
             btnTable.transform.GetChild(0).GetComponent<Image>().DOFade(1, 0.2f);
@@ -938,7 +938,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 btnPlate.transform.Find("MaskPattern").gameObject.SetActive(false);
             }
         } else if (instanceID == btnHome.GetInstanceID()) {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.CHANGE_SCENE, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         } else if (instanceID == btnUpTablecloth.GetInstanceID()) {
             // Moves the tablecloth strip by 300 units per press, with no limit at either end.
             objTableclothScroll.transform.GetComponent<RectTransform>().DOAnchorPosX(objTableclothScroll.transform.GetComponent<RectTransform>().anchoredPosition.x+300, 0.3f);
@@ -963,15 +963,15 @@ public class GuestMeetingGameView : MonoBehaviour {
     /// </summary>
     public void SwitchButtonDone() {
         if (!btnDone.gameObject.activeSelf) {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             btnDone.GetComponent<Image>().raycastTarget = true;
             Vector2 startPos = btnDone.GetComponent<RectTransform>().anchoredPosition;
             btnDone.GetComponent<RectTransform>().anchoredPosition = new Vector2(370, startPos.y);
             btnDone.gameObject.SetActive(true);
             btnDone.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
         } else {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Success"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemOut"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Success"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
             // Raycasts are turned off at once so a second tap during the slide-out cannot fire
             // DoneClick twice.
             btnDone.GetComponent<Image>().raycastTarget = false;
@@ -991,13 +991,13 @@ public class GuestMeetingGameView : MonoBehaviour {
     void DoneClick() {
         switch (currentStage) {
            case GuestMeetingStage.Greeting:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.Greeting));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Greeting));
                 break;
             case GuestMeetingStage.Dressing:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.Dressing));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Dressing));
                 break;
             case GuestMeetingStage.TableclothSpreading:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.TableclothSpreading));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.TableclothSpreading));
                 break;
             case GuestMeetingStage.ServingPlates:
                 // For plates, Done acts only while the plate editor is open.
@@ -1078,7 +1078,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                         currentlyDragged.transform.Find("MaskSticker(Clone)").SetAsLastSibling();
                     }
                     currentlyDragged.transform.Find("Overlay").SetAsLastSibling();
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
                     particleSmall.transform.position = currentlyDragged.transform.position;
                     particleSmall.Play();
                     HidePlateOptions();
@@ -1086,16 +1086,16 @@ public class GuestMeetingGameView : MonoBehaviour {
                 }
                 break;
             case GuestMeetingStage.Sparkling:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.Sparkling));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Sparkling));
                 break;
             case GuestMeetingStage.Coloring:
                 // Coloring ends only once the frame options are showing.
                 if (viewColorbook.objFrameOptions.activeSelf) {
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.Coloring));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Coloring));
                 }
                 break;
             case GuestMeetingStage.Congratulation:
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.CHANGE_SCENE, "Menu"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
                 break;
         }
     }
@@ -1119,7 +1119,7 @@ public class GuestMeetingGameView : MonoBehaviour {
     }
 
     void OnBeginDrag(int instanceID) {
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ButtonClick"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
         isDragging = true;
         // Any drag removes the current hint.
         HideTips();
@@ -1160,7 +1160,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 // A chair counts as placed as soon as its drag begins. The stage ends once every
                 // chair has been touched.
                 if (placedChairsNum == chairs.GetLength(0)) {
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.ChairsPlacing));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.ChairsPlacing));
                 }
             }
         }
@@ -1312,8 +1312,8 @@ public class GuestMeetingGameView : MonoBehaviour {
         // The placedObject check stops a second pointer-enter from restarting the cloth animation.
         if (instanceID == btnSpreadTablecloth.GetInstanceID() && placedObject != btnSpreadTablecloth) {
             placedObject = btnSpreadTablecloth;
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "CleanSparkle"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
             isAnimating = true;
             Sequence mySequence = DOTween.Sequence();
             mySequence.Append(btnSpreadTablecloth.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, -100), 0.5f).SetEase(Ease.OutBounce));
@@ -1345,8 +1345,8 @@ public class GuestMeetingGameView : MonoBehaviour {
             }));
         } else if (instanceID == btnSamovar.GetInstanceID() && btnSamovar != placedObject) {
             placedObject = btnSamovar;
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
             // The dish is locked by disabling its drag triggers, so it cannot be moved off the
             // tray again.
             RemoveTriggerObservables(btnSamovar);
@@ -1367,12 +1367,12 @@ public class GuestMeetingGameView : MonoBehaviour {
                 btnPie.transform.parent.gameObject.SetActive(true);
                 btnPie.transform.parent.GetComponent<Image>().DOFade(1, 0.5f);
                 btnPie.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             });
         } else if (instanceID == btnPie.GetInstanceID() && btnPie != placedObject) {
             placedObject = btnPie;
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
             RemoveTriggerObservables(btnPie);
             isAnimating = true;
             btnPie.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, 0), 0.5f).SetEase(bounce).OnComplete(()=>{
@@ -1387,12 +1387,12 @@ public class GuestMeetingGameView : MonoBehaviour {
                 btnBagels.transform.parent.gameObject.SetActive(true);
                 btnBagels.transform.parent.GetComponent<Image>().DOFade(1, 0.5f);
                 btnBagels.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             });
         } else if (instanceID == btnBagels.GetInstanceID() && btnBagels != placedObject) {
             placedObject = btnBagels;
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
             RemoveTriggerObservables(btnBagels);
             isAnimating = true;
             btnBagels.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, 0), 0.5f).SetEase(bounce).OnComplete(()=>{
@@ -1407,12 +1407,12 @@ public class GuestMeetingGameView : MonoBehaviour {
                 btnSugar.transform.parent.gameObject.SetActive(true);
                 btnSugar.transform.parent.GetComponent<Image>().DOFade(1, 0.5f);
                 btnSugar.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             });
         } else if (instanceID == btnSugar.GetInstanceID() && btnSugar != placedObject) {
             placedObject = btnSugar;
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
             RemoveTriggerObservables(btnSugar);
             isAnimating = true;
             btnSugar.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, 0), 0.5f).SetEase(bounce).OnComplete(()=>{
@@ -1422,7 +1422,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 btnSugar.transform.parent.gameObject.GetComponent<Image>().enabled = false;
                 isDragging = false;
                 // Sugar is the last dish, so its landing ends the main-dish stage.
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.ServingMainDishes));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.ServingMainDishes));
             });
         } else if (instanceID == btnPlateBound1.GetInstanceID()) {
             // Relies on currentlyDragged, which OnBeginDrag set from the plate, spoon or cup
@@ -1448,8 +1448,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     pnlPlates.transform.Find( "Shapes").Find( "imgShape" + 1 ).gameObject.SetActive(false);
                 });
             } else if (currentlyDragged.gameObject.name.Contains("btnSpoon") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 placedObject = currentlyDragged;
                 placedSpoonsNum++;
                 CheckSpoonsStage();
@@ -1469,14 +1469,14 @@ public class GuestMeetingGameView : MonoBehaviour {
                             b.GetComponent<RectTransform>().anchoredPosition = new Vector2(-2500, startPos.y);
                             b.gameObject.SetActive(true);     
                             b.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));   
+                            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));   
                             return;
                         }
                     }
                 });
             } else if (currentlyDragged.gameObject.name.Contains("Cup") && currentlyDragged != placedObject) {     
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 placedObject = currentlyDragged;
                 placedCupsNum++;
                 CheckCupsStage();
@@ -1510,8 +1510,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     pnlPlates.transform.Find( "Shapes").Find( "imgShape" + 2 ).gameObject.SetActive(false);
                 });
             } else if (currentlyDragged.gameObject.name.Contains("btnSpoon") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 placedObject = currentlyDragged;
                 placedSpoonsNum++;
                 CheckSpoonsStage();
@@ -1531,8 +1531,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     }
                 });
             } else if (currentlyDragged.gameObject.name.Contains("Cup") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 placedObject = currentlyDragged;
                 placedCupsNum++;
                 CheckCupsStage();
@@ -1564,8 +1564,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     pnlPlates.transform.Find( "Shapes").Find( "imgShape" + 3 ).gameObject.SetActive(false);
                 });
             } else if (currentlyDragged.gameObject.name.Contains("btnSpoon") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 // Items dropped on bounds 3 and 4 are mirrored horizontally, so they face the
                 // other way from those on bounds 1 and 2.
                 currentlyDragged.transform.localScale = new Vector2(-1, 1);
@@ -1588,8 +1588,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     }
                 });
             } else if (currentlyDragged.gameObject.name.Contains("Cup") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 currentlyDragged.transform.localScale = new Vector2(-1, 1);
                 placedObject = currentlyDragged;
                 placedCupsNum++;
@@ -1622,8 +1622,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     pnlPlates.transform.Find( "Shapes").Find( "imgShape" + 4 ).gameObject.SetActive(false);
                 });
             } else if (currentlyDragged.gameObject.name.Contains("btnSpoon") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 currentlyDragged.transform.localScale = new Vector2(-1, 1);
                 placedObject = currentlyDragged;
                 placedSpoonsNum++;
@@ -1644,8 +1644,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                     }
                 });
             } else if (currentlyDragged.gameObject.name.Contains("Cup") && currentlyDragged != placedObject) {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "Sparkle"));
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SHOW_CARPET));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND));
                 currentlyDragged.transform.localScale = new Vector2(-1, 1);
                 placedObject = currentlyDragged;
                 placedCupsNum++;
@@ -1677,7 +1677,7 @@ public class GuestMeetingGameView : MonoBehaviour {
         // Ends the stage when every plate is placed, then still slides in the next inactive plate,
         // if there is one.
         if (placedPlatesNum == plates.GetLength(0)) {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.ServingPlates));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.ServingPlates));
         }
         foreach (Button b in plates) {
             if (!b.gameObject.activeSelf) {
@@ -1685,7 +1685,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 b.GetComponent<RectTransform>().anchoredPosition = new Vector2(-2500, startPos.y);
                 b.gameObject.SetActive(true);
                 b.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PLAY_SOUND, "ItemIn"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 return;
             }
         }
@@ -1693,14 +1693,14 @@ public class GuestMeetingGameView : MonoBehaviour {
 
     void CheckSpoonsStage() {
         if (placedSpoonsNum == spoons.GetLength(0)) {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.ServingSpoons));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.ServingSpoons));
         }
     }
 
     void CheckCupsStage() {
         // cups.Count stays the same because CreateCup swaps rather than grows the list.
         if (placedCupsNum == cups.Count) {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.ENDING_STAGE, GuestMeetingStage.ServingCups));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.ServingCups));
         }
     }
 

@@ -441,7 +441,7 @@ public class JamGameView : MonoBehaviour
             // The text object's name is the key the dialog handler reads, so it is renamed to pick
             // the line.
             MarieSpeechText.gameObject.name = "LetsCollect";
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.DialogOpen, MarieSpeechText));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieSpeechText));
         }
         else if (currentStage == JamStage.MarieCongrats)
         {
@@ -449,17 +449,17 @@ public class JamGameView : MonoBehaviour
             // it.
             MarieSpeechText.GetComponent<RectTransform>().DOAnchorPosY(0f, 0f);
             MarieSpeechText.gameObject.name = "Excellent";
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.DialogOpen, MarieSpeechText));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieSpeechText));
         }
         else if (currentStage == JamStage.SpillingJamToTheBank)
         {
             MarieSpeechText.gameObject.name = "WellDone";
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.DialogOpen, MarieSpeechText));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieSpeechText));
         }
         else if (currentStage == JamStage.BearFeeding)
         {
             MarieSpeechText.gameObject.name = "Delicious";
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.DialogOpen, MarieSpeechText));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieSpeechText));
         }
 
         yield return new WaitForSeconds(1);
@@ -497,7 +497,7 @@ public class JamGameView : MonoBehaviour
         // MarieCongrats, and after the jar it starts the bear scene.
         if (prevStage == JamStage.CollectIngredients)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.MarieCongrats));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.MarieCongrats));
         }
         else if (prevStage == JamStage.SpillingJamToTheBank)
         {
@@ -566,15 +566,15 @@ public class JamGameView : MonoBehaviour
     {
         if (instanceID == homeButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.Sound, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.GoScene, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
         else if (instanceID == tutorialDoneButton.GetInstanceID())
         {
             tutorialDoneButton.gameObject.SetActive(false);
             if (!firstTimeAppearance)
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.MarieAppearance));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.MarieAppearance));
             }
             else
             {
@@ -583,8 +583,8 @@ public class JamGameView : MonoBehaviour
         }
         else if (instanceID == doneButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.Sound, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.GoScene, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
         else if (instanceID == helpButton.GetInstanceID())
         {
@@ -1421,7 +1421,7 @@ public class JamGameView : MonoBehaviour
         yield return dotweener5.WaitForKill();
         number.DOFade(0f, 0.5f);
         yield return new WaitForSeconds(1f);
-        MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.NumberCount));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.NumberCount));
     }
 
     private void OtherIngredientCreation()
@@ -1537,7 +1537,7 @@ public class JamGameView : MonoBehaviour
             // moved once the catching stage is over.
             basket.GetComponent<ObservableDragTrigger>().enabled = false;
             StartCoroutine(Sparkling());
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.CollectIngredients));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.CollectIngredients));
         }
     }
 
@@ -1838,7 +1838,7 @@ public class JamGameView : MonoBehaviour
             {
                 var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
                 MusicManager.Instance.PlaySound("ItemIn");
-                MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.JamCooking));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamCooking));
                 yield return new WaitForSeconds(3f);
                 if (!animating && !dragging && !scoopOnPan) { tipHand[3].SetActive(true); }
             }
@@ -1901,7 +1901,7 @@ public class JamGameView : MonoBehaviour
         scoop.GetComponent<Image>().raycastTarget = true;
         scoop.GetComponent<Image>().enabled = true;
         scoop.transform.DOMove(startPos, 0.5f);
-        MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.JamMixing));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamMixing));
         yield return new WaitForSeconds(0.5f);
         var scoop2 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500f, 0.5f).SetEase(Ease.InBack);
         // The tip arrow is moved to point at the next target. It is repositioned at each step.
@@ -1971,7 +1971,7 @@ public class JamGameView : MonoBehaviour
     IEnumerator CapCoroutine()
     {
         // ClosingJamWithCap completes as soon as the cap lands, before the 5.5 s boil plays out.
-        MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.ClosingJamWithCap));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.ClosingJamWithCap));
         capOnPan = true;
         currentGameObject = null;
         animating = true;
@@ -2011,7 +2011,7 @@ public class JamGameView : MonoBehaviour
         bluePanFront.GetComponent<RectTransform>().anchoredPosition = new Vector2(-846.4f, -144.8f);
         jamSlider.gameObject.GetComponent<RectTransform>().DOAnchorPosX(925, 0.5f).SetEase(Ease.OutBack);
         MusicManager.Instance.PlaySound("ItemIn");
-        MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.JamReady));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamReady));
         yield return new WaitForSeconds(3f);
         if (!animating && !dragging && scooped == 0 && !scoopOnPan) { tipHand[6].SetActive(true); }
     }
@@ -2324,7 +2324,7 @@ public class JamGameView : MonoBehaviour
         // resets its position, hides itself and then runs DoneClick.
         if (!doneButton.gameObject.activeSelf)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.Sound, "ItemIn"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             doneButton.GetComponent<Image>().raycastTarget = true;
             Vector2 vector2 = doneButton.GetComponent<RectTransform>().anchoredPosition;
             doneButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(370f, vector2.y);
@@ -2333,8 +2333,8 @@ public class JamGameView : MonoBehaviour
         }
         else
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.Sound, "Success"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.Sound, "ItemOut"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Success"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
             doneButton.GetComponent<Image>().raycastTarget = false;
             Vector2 startPos = doneButton.GetComponent<RectTransform>().anchoredPosition;
             // The original position is kept so the button reappears in the same place next time.
@@ -2348,15 +2348,15 @@ public class JamGameView : MonoBehaviour
         // DoneClick acts only on the stages listed here. Any other stage makes it do nothing.
         if (currentStage == JamStage.MarieCongrats)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.MarieCongrats));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.MarieCongrats));
         }
         else if (currentStage == JamStage.SpillingJamToTheBank)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.StageCompleted, JamStage.SpillingJamToTheBank));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.SpillingJamToTheBank));
         }
         else if (currentStage == JamStage.BearFeeding)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, Message.GoScene, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
     }
 

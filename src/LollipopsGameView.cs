@@ -172,7 +172,7 @@ public class LollipopsGameView : MonoBehaviour
         // Sends the shape buttons out with the UpdateStage message when the scene starts.
         List<Button> buttons = new List<Button>();
         buttons.AddRange(lollipopButtons);
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.UpdateStage, buttons));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons));
     }
 
     void OnEnable()
@@ -556,18 +556,18 @@ public class LollipopsGameView : MonoBehaviour
         MarieSpeech.GetComponent<Image>().color = col;
         Tween fadeSpeechImage = MarieSpeech.GetComponent<Image>().DOFade(1, 0.5f);
         yield return fadeSpeechImage.WaitForKill();
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PlaySound, "Voice_Aha"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_Aha"));
         if (currentStage == LollipopsStage.MarieAppearance)
         {
             // The localization message carries only the Text component, so the GameObject name set
             // just before it is what identifies the phrase.
             MarieSpeechText.gameObject.name = "LetsMakeLollipops";
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Localization, MarieSpeechText));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieSpeechText));
         }
         else if (currentStage == LollipopsStage.Freezing)
         {
             MarieSpeechText.gameObject.name = "GoodJob";
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Localization, MarieSpeechText));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieSpeechText));
         }
         col = MarieSpeechText.color;
         col.a = 0;
@@ -584,7 +584,7 @@ public class LollipopsGameView : MonoBehaviour
         // is, on Marie's first appearance.
         if (prevStage == LollipopsStage.None)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.MarieAppearance));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.MarieAppearance));
         }
         Marie.GetComponent<SkeletonGraphic>().freeze = true;
         MarieSpeechText.DOFade(0, 0.3f);
@@ -649,13 +649,13 @@ public class LollipopsGameView : MonoBehaviour
     {
         if (instanceID == homeButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PlaySound, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SceneChanged, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
         else if (instanceID == doneButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PlaySound, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.SceneChanged, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
 
         foreach (var b in bacteries)
@@ -677,7 +677,7 @@ public class LollipopsGameView : MonoBehaviour
                     toothBrushButton.GetComponent<RectTransform>().DOAnchorPosX(-1000, 0.5f).SetEase(Ease.OutBack);
                     // The brush catches raycasts again so the next stage can start a drag on it.
                     toothBrushButton.GetComponent<Image>().raycastTarget = true;
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.SweetsRemoveFromTeeth));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.SweetsRemoveFromTeeth));
                     if (!animating && !dragging)
                     {
                         tipHand[11].SetActive(true);
@@ -805,7 +805,7 @@ public class LollipopsGameView : MonoBehaviour
                 bigParticle.GetComponent<RectTransform>().DOAnchorPosX(-600, 0);
                 bigParticle.Play();
                 MusicManager.Instance.PlaySound("CleanSparkle");
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.Freezing));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.Freezing));
             }
         }
         
@@ -897,7 +897,7 @@ public class LollipopsGameView : MonoBehaviour
                 currentGameObject = null;
                 // Dropping the brush on Marie reports the MarieEating step. The brush is
                 // straightened at once.
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.MarieEating));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.MarieEating));
                 toothBrushButton.transform.DOLocalRotate(new Vector3(0, 0, 0), 0);
             }
         }
@@ -918,17 +918,17 @@ public class LollipopsGameView : MonoBehaviour
                     dirtiesAmount--;
                     starParticle.transform.position = d.transform.position;
                     starParticle.Play();
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PlaySound, "Sparkle"));
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.StopSound, null));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
                 }
 
                 // dirtiesAmount starts at 3. When the last dirty spot is gone, the brushing loop
                 // sound stops and the ending plays.
                 if (dirtiesAmount <= 0)
                 {
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.StopSoundLoop, null));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
                     animating = true;
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.TeethBrushing));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.TeethBrushing));
                     // Sparkle children 1 to 11 are placed instantly (duration 0) around the mouth
                     // before the sparkles are shown. Child 0 keeps its position.
                     objSparkling.transform.GetChild(1).GetComponent<RectTransform>().DOAnchorPos(new Vector2(-63, 468), 0);
@@ -943,7 +943,7 @@ public class LollipopsGameView : MonoBehaviour
                     objSparkling.transform.GetChild(10).GetComponent<RectTransform>().DOAnchorPos(new Vector2(243, -584), 0);
                     objSparkling.transform.GetChild(11).GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, -566), 0);
                     objSparkling.SetActive(true);
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.DirtiesRemoveFromTeeth));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.DirtiesRemoveFromTeeth));
                     StartCoroutine(EndingScene());
                 }
             }
@@ -1108,7 +1108,7 @@ public class LollipopsGameView : MonoBehaviour
             // it when the brush is let go.
             if (currentStage == LollipopsStage.DirtiesRemoveFromTeeth)
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PlaySoundLoop, "Lollipops_Tooth_Brushing"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Lollipops_Tooth_Brushing"));
             }
         }
     }
@@ -1420,7 +1420,7 @@ public class LollipopsGameView : MonoBehaviour
         if (instanceID == toothBrushButton.GetInstanceID() && !animating && currentGameObject == toothBrushButton)
         {
             toothBrushPicked = false;
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.StopSoundLoop, null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
             Tween moveKettle = toothBrushButton.transform.DOMove(startPos, 0.5f).SetEase(bounce);
             toothBrushButton.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.3f);
             yield return moveKettle.WaitForKill();
@@ -1429,7 +1429,7 @@ public class LollipopsGameView : MonoBehaviour
             // for every stage.
             if (currentStage == LollipopsStage.DirtiesRemoveFromTeeth)
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.StopSoundLoop, null));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
             }
         }
     }
@@ -1463,11 +1463,11 @@ public class LollipopsGameView : MonoBehaviour
         // has never been saved.
         if (PlayerPrefs.GetInt("LevelLollipops") == 0)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Tutorial));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_LOCK_SCREEN));
         }
 
         animating = false;
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.IngredientsAppearance));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.IngredientsAppearance));
         yield return new WaitForSeconds(3f);
         NextTipHand();
     }
@@ -1709,7 +1709,7 @@ public class LollipopsGameView : MonoBehaviour
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
         lollipopPanel.SetActive(false);
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.ShapeChoosing));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.ShapeChoosing));
         animating = false;
     }
 
@@ -1757,7 +1757,7 @@ public class LollipopsGameView : MonoBehaviour
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
         lollipopPanel.SetActive(false);
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.ShapeChoosing));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.ShapeChoosing));
     }
 
     private IEnumerator ScoopCoroutine()
@@ -1784,7 +1784,7 @@ public class LollipopsGameView : MonoBehaviour
         fireStove.GetComponent<Image>().DOFade(1, 1.2f).SetEase(Ease.Linear);
         // The PanMixing loop is stopped again near the end of this coroutine, after the scoop
         // returns.
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.PlaySoundLoop, "PanMixing"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "PanMixing"));
         MusicManager.Instance.PlaySound("PanBoiling");
         yield return new WaitForSeconds(0.3f);
         ingredientsInPan[0].GetComponent<Image>().DOFade(0, 0.3f);
@@ -1832,7 +1832,7 @@ public class LollipopsGameView : MonoBehaviour
         scoop.GetComponent<Image>().enabled = true;
         Tween moveKettle = scoop.transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack);
         yield return moveKettle.WaitForKill();    
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.StopSoundLoop, null));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
         MusicManager.Instance.PlaySound("ItemOut");
         scoop.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
         fireStove.GetComponent<Image>().DOFade(0, 0.5f).SetEase(Ease.Linear);
@@ -1840,7 +1840,7 @@ public class LollipopsGameView : MonoBehaviour
         fireStove.SetActive(false);
         Destroy(scoop.gameObject);
         animating = false;
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.SyrupDone));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.SyrupDone));
     }
 
     /// <summary>
@@ -2038,7 +2038,7 @@ public class LollipopsGameView : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             Destroy(pan.gameObject);
             Destroy(panShadow);
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.SpillingStage));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.SpillingStage));
             yield return new WaitForSeconds(2f);
             if (!animating && !dragging && !sticked)
             {
@@ -2101,7 +2101,7 @@ public class LollipopsGameView : MonoBehaviour
                 yield return new WaitForSeconds(1f);
                 
                 tipArrowPosition.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-150, 350), 0);
-                MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Instructions, LollipopsStage.StickingStage));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, LollipopsStage.StickingStage));
                 animating = false;
                 yield return new WaitForSeconds(3f);
                 if (!animating && !dragging && !formIsFreezing)
@@ -2602,7 +2602,7 @@ public class LollipopsGameView : MonoBehaviour
         // As with Marie's first speech, the Text object's name is set before the Localization
         // message is published.
         MarieEatingSpeechText.gameObject.name = "MyTeeth";
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Localization, MarieEatingSpeechText));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieEatingSpeechText));
         MarieEatingSpeechText.DOFade(1, 0.3f);
         // Track 1 lets this animation play over the eating animation on track 0.
         MarieSkeletonAnimation.state.SetAnimation(1, "u u u2", false);
@@ -2667,7 +2667,7 @@ public class LollipopsGameView : MonoBehaviour
         yield return fadeIn.WaitForKill();
         // The name is changed again before publishing, so the same Text shows a different phrase.
         MarieEatingSpeechText.gameObject.name = "GoodJob";
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageType.Localization, MarieEatingSpeechText));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieEatingSpeechText));
         MarieEatingSpeechText.DOFade(1, 0.3f);
         yield return new WaitForSeconds(4f);
         doneButton.gameObject.SetActive(true);

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// Drives the whole porridge scene: hidden-item finding, dragging ingredients into the pan, then
 /// scooping porridge to feed five animals. Stage changes arrive through
 /// SetCurrentStage/SetPrevStage, and this view reports the end of each stage by publishing
-/// HuntingMessage.CLOSE with that stage.
+/// MessageData.EVENT_STAGE_FINISHED with that stage.
 /// </summary>
 public class PorridgeGameView : MonoBehaviour
 {
@@ -376,19 +376,19 @@ public class PorridgeGameView : MonoBehaviour
     {
         if (prevStage == PorridgeStage.None)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.MarieAppearance));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.MarieAppearance));
         }
         else if (prevStage == PorridgeStage.ItemFinding)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.MarieSpeech));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.MarieSpeech));
         }
         else if (currentStage == PorridgeStage.PorridgeIngredients)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.PorridgeIngredients));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.PorridgeIngredients));
         }
         else if (currentStage == PorridgeStage.AnimalsFeeding)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.AnimalsFeeding));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.AnimalsFeeding));
         }
         
         Marie.GetComponent<SkeletonGraphic>().freeze = true;
@@ -446,8 +446,8 @@ public class PorridgeGameView : MonoBehaviour
         
         if (instanceID == homeButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CALL_SFX, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.GAME_EXIT_BUTTON_CLICKED, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
             return;
         }
         
@@ -569,8 +569,8 @@ public class PorridgeGameView : MonoBehaviour
         
         if (instanceID == doneButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CALL_SFX, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.GAME_EXIT_BUTTON_CLICKED, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
             return;
         }
     }
@@ -829,7 +829,7 @@ public class PorridgeGameView : MonoBehaviour
         // seven list entries have been destroyed.
         if (!milk && !scoop && !pan && !porridge && !jam && !sugar && !raspberry)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.ItemFinding));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.ItemFinding));
         }
         StartCoroutine("TipArrowsActivation");
     }
@@ -1721,7 +1721,7 @@ public class PorridgeGameView : MonoBehaviour
     {
         if (!doneButton.gameObject.activeSelf)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CALL_SFX, "ItemIn"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             doneButton.GetComponent<Image>().raycastTarget = true;
             var pos = doneButton.GetComponent<RectTransform>().anchoredPosition;
             doneButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(370f, pos.y);
@@ -1730,8 +1730,8 @@ public class PorridgeGameView : MonoBehaviour
         }
         else
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CALL_SFX, "Success"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CALL_SFX, "ItemOut"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Success"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
             
             doneButton.GetComponent<Image>().raycastTarget = false;
             var startPos = doneButton.GetComponent<RectTransform>().anchoredPosition;
@@ -1753,19 +1753,19 @@ public class PorridgeGameView : MonoBehaviour
         switch (currentStage)
         {
             case PorridgeStage.MarieAppearance:
-                MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.MarieAppearance));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.MarieAppearance));
                 break;
             
             case PorridgeStage.MarieSpeech:
-                MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.MarieSpeech));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.MarieSpeech));
                 break;
 
             case PorridgeStage.PorridgeIngredients:
-                MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.CLOSE, PorridgeStage.PorridgeIngredients));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.PorridgeIngredients));
                 break;
             
             case PorridgeStage.AnimalsFeeding:
-                MessageBroker.Default.Publish(MessageBase.Create(this, HuntingMessage.GAME_EXIT_BUTTON_CLICKED, "Menu"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
                 break;
             
             default:

@@ -1,14 +1,22 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The start: plays the engine's part of loading a scene, then hands standard input to the
-/// device stand-in.
+/// The start: plays the engine's part, registering how each scene is built and loading "Menu",
+/// then hands standard input to the device stand-in (tap, drag, type, wait, screen, quit).
 /// </summary>
 public static class Program
 {
     public static void Main()
     {
-        PlayerLoop.Frame();
+        RegisterScenes();
+        SceneManager.LoadScene("Menu");
+        Device.Run(Console.In);
+    }
+
+    public static void RegisterScenes()
+    {
+        SceneManager.RegisterBuilder("Menu", MenuScene.Build);
     }
 }

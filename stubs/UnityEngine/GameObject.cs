@@ -9,6 +9,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool keptOnLoad;
+        internal long shownAt;
+        static long shownCount;
         bool active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -43,6 +45,7 @@ namespace UnityEngine
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
+            if (value) shownAt = ++shownCount;
             if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
         }
 

@@ -55,6 +55,16 @@ namespace UnityEngine
             return null;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (GameObject go in Engine.AllObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.components)
+                        if (c is T t) found.Add(t);
+            return found.ToArray();
+        }
+
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null); }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object

@@ -20,6 +20,7 @@ namespace UnityEngine
             Engine.Frame();
             try { UniRx.Observable.Tick(); }
             catch (Exception e) { Engine.Report(e); }
+            DG.Tweening.DOTween.Tick();
             Engine.LateFrame();
         }
 
@@ -33,12 +34,16 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
+            Device.Reset();
+            DG.Tweening.DOTween.Reset();
             SceneManager.Reset();
             PlayerPrefs.Reset();
             Time.Reset();
             Random.Reset();
             UniRx.MessageBroker.Reset();
             UniRx.Observable.Reset();
+            EasyMobile.InAppPurchasing.Reset();
+            EasyMobile.Advertising.Reset();
         }
     }
 }

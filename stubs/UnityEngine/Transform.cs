@@ -70,7 +70,7 @@ namespace UnityEngine
         {
             // A blank object stands for the children the scene would have held.
             while (children.Count <= index)
-                new GameObject(name + "/" + children.Count).transform.SetParent(this, false);
+                new GameObject("child" + children.Count).transform.SetParent(this, false);
             return children[index];
         }
 
@@ -127,5 +127,15 @@ namespace UnityEngine
         }
 
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+    }
+
+    public static class RectTransformUtility
+    {
+        // With no layout, a screen point's local point is its offset from the rect's position.
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = screenPoint - (Vector2)rect.position;
+            return true;
+        }
     }
 }

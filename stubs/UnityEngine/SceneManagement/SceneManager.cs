@@ -44,7 +44,11 @@ namespace UnityEngine.SceneManagement
             PlayerLoop.Print("scene " + sceneName);
             active = new Scene { name = sceneName };
             Engine.building = true;
-            try { build(); }
+            try
+            {
+                build();
+                SceneFiller.Fill(Engine.built);
+            }
             catch (Exception e) { Engine.Report(e); }
             Engine.WakeBuilt();
         }

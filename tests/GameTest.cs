@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using UniRx;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in is one process-wide world, so the tests run one at a time.
@@ -39,5 +41,38 @@ namespace Game.Tests
         protected string[] LinesStarting(string prefix) { return Lines.Where(l => l.StartsWith(prefix)).ToArray(); }
 
         protected IEnumerable<MessageBase> Sent(int id) { return messages.Where(m => m.id == id); }
+
+        /// <summary>Starts the game as the start does: the scenes registered, "Menu" loaded, a first frame.</summary>
+        protected void StartGame()
+        {
+            Program.RegisterScenes();
+            SceneManager.LoadScene("Menu");
+            PlayerLoop.Frame();
+        }
+
+        /// <summary>Types device commands, as on the start's standard input.</summary>
+        protected void Do(params string[] commands)
+        {
+            foreach (string command in commands) Device.Execute(command);
+        }
+
+        protected static GameObject Object(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).First(go => go.name == name);
+        }
+
+        protected static bool Active(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
+        }
+
+        protected static string TextOf(string name) { return Object(name).GetComponent<Text>().text; }
+
+        /// <summary>The answer to a parents' question such as "7-8=?".</summary>
+        protected static string AnswerTo(string question)
+        {
+            int a = question[0] - '0', b = question[2] - '0';
+            return (question[1] == '+' ? a + b : a - b).ToString();
+        }
     }
 }

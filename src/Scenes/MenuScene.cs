@@ -17,6 +17,9 @@ public static class MenuScene
             managers.AddComponent<MusicManager>();
             managers.AddComponent<SceneLoadingManager>();
             managers.AddComponent<LocalizationManager>();
+            managers.AddComponent<StoreManager>();
+            managers.AddComponent<InAppManager>();
+            managers.AddComponent<AdManager>();
             managers.AddComponent<GameEditor>();
         }
 
@@ -70,7 +73,25 @@ public static class MenuScene
         view.btnCloseGames = Make<Button>("btnCloseGames", games);
 
         view.pnlStore = Popup("pnlStore", canvas);
-        view.btnCloseStore = Make<Button>("btnCloseStore", Body(view.pnlStore));
+        Transform store = Body(view.pnlStore);
+        view.btnCloseStore = Make<Button>("btnCloseStore", store);
+        StoreView storeView = view.pnlStore.AddComponent<StoreView>();
+        // Outside the store panel, so it hears the store's refresh before the panel opens.
+        Make<StoreController>("StoreController", canvas).viewMain = storeView;
+        storeView.btnNoAds = Product("NoAds", "btnNoAds", store);
+        storeView.btnDecorationPack = Product("DecorationPack", "btnDecorationPack", store);
+        storeView.btnDishWashingPack = Product("DishWashingPack", "btnDishWashingPack", store);
+        storeView.btnCookingLollipopsPack = Product("CookingLollipopsPack", "btnCookingLollipopsPack", store);
+        storeView.btnGuestMeetingPack = Product("GuestMeetingPack", "btnGuestMeetingPack", store);
+        storeView.btnGetEverything = Product("GetEverything", "btnGetEverything", store);
+        storeView.pnlConfirm = ConfirmPopup(view.pnlStore.transform);
+        storeView.txtQuestion = Find<Text>(storeView.pnlConfirm, "body/txtQuestion");
+        storeView.txtAnswer = Find<Text>(storeView.pnlConfirm, "body/inpAnswer/txtAnswer");
+        storeView.btnOk = Find<Button>(storeView.pnlConfirm, "body/btnOk");
+        storeView.btnCancel = Find<Button>(storeView.pnlConfirm, "body/btnCancel");
+        storeView.pnlWarning = Popup("pnlWarning", view.pnlStore.transform);
+        storeView.txtWarning = Make<Text>("txtWarning", Body(storeView.pnlWarning));
+        storeView.btnCloseStore = Make<Button>("btnCloseWarning", Body(storeView.pnlWarning));
 
         view.pnlRateUs = Popup("pnlRateUs", canvas);
         Transform rate = Body(view.pnlRateUs);

@@ -64,10 +64,18 @@ namespace UnityEngine
             GameObject cover = Engine.AllObjects().Where(go => covers.Contains(go) && go.activeInHierarchy).OrderBy(ShownAt).LastOrDefault();
             string[] parts = path.Split('/');
             foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)))
+                if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)) && Reachable(go))
                     return go;
             PlayerLoop.Print("no active object " + path);
             return null;
+        }
+
+        // A CanvasGroup that does not block raycasts lets the pointer through everything under it.
+        static bool Reachable(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (t.gameObject.components.OfType<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
+            return true;
         }
 
         static long ShownAt(GameObject go)

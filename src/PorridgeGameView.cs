@@ -570,7 +570,7 @@ public class PorridgeGameView : MonoBehaviour
         if (instanceID == doneButton.GetInstanceID())
         {
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
+            SwitchButtonDone();
             return;
         }
     }
@@ -1745,8 +1745,8 @@ public class PorridgeGameView : MonoBehaviour
     }
     
     /// <summary>
-    /// Only AnimalsFeeding leaves the scene. Every other stage reports its own CLOSE so the next
-    /// stage can be set.
+    /// Every stage reports its own CLOSE so the next stage can be set; AnimalsFeeding then leaves
+    /// the scene.
     /// </summary>
     public void DoneClick()
     {
@@ -1765,6 +1765,7 @@ public class PorridgeGameView : MonoBehaviour
                 break;
             
             case PorridgeStage.AnimalsFeeding:
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, PorridgeStage.AnimalsFeeding));
                 MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
                 break;
             

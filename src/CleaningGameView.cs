@@ -109,8 +109,13 @@ public class CleaningGameView : MonoBehaviour {
 			.Subscribe (_ => OnClick(btnDone.GetInstanceID ()))
 			.AddTo (disposables);
 
-		// trashAmount is taken from the lists each time the object is enabled. Nothing shown fills
-		// trashBasket or trashBucket, so it stays 0 unless they are filled elsewhere.
+		foreach (Button btn in objTrash.transform.GetChild (0).GetComponentsInChildren<Button> ()) {
+			trashBasket.Add (btn);
+		}
+		foreach (Button btn in objTrash.transform.GetChild (1).GetComponentsInChildren<Button> ()) {
+			trashBucket.Add (btn);
+		}
+		// trashAmount is taken from the lists each time the object is enabled.
 		trashAmount = trashBasket.Count + trashBucket.Count;
 
 		foreach(Button btn in trashBasket) {

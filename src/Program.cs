@@ -19,5 +19,6 @@ public static class Program
     {
         SceneManager.RegisterBuilder("Menu", MenuScene.Build);
         SceneManager.RegisterBuilder("Porridge", PorridgeScene.Build);
+        SceneManager.RegisterBuilder("Cleaning", CleaningScene.Build);
     }
 }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -41,7 +42,8 @@ namespace UnityEngine
 
         public static void Execute(string line)
         {
-            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            // A name holding spaces ("New Game Object", as new GameObject() names it) is written in double quotes.
+            string[] words = Regex.Matches(line.Trim(), "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
             if (words.Length == 0) return;
             PlayerLoop.Print("> " + line.Trim());
             switch (words[0])

@@ -583,6 +583,7 @@ public class JamGameView : MonoBehaviour
         }
         else if (instanceID == doneButton.GetInstanceID())
         {
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.BearFeeding));
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
@@ -1628,6 +1629,7 @@ public class JamGameView : MonoBehaviour
         {
             var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
             MusicManager.Instance.PlaySound("ItemIn");
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamCooking));
             yield return new WaitForSeconds(3f);
             if (!animating && !dragging && !scoopOnPan) { tipHand[3].SetActive(true); }
         }
@@ -1673,6 +1675,7 @@ public class JamGameView : MonoBehaviour
         {
             var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
             MusicManager.Instance.PlaySound("ItemIn");
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamCooking));
             yield return new WaitForSeconds(3f);
             if (!animating && !dragging && !scoopOnPan) { tipHand[3].SetActive(true); }
         }
@@ -2356,6 +2359,7 @@ public class JamGameView : MonoBehaviour
         }
         else if (currentStage == JamStage.BearFeeding)
         {
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.BearFeeding));
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         }
     }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UniRx;
 using Xunit;
 
@@ -56,14 +55,12 @@ namespace Game.Tests
         public void ALevelButtonLoadsItsSceneAndMarksItVisitedBackInTheMenu()
         {
             StartGame();
-            SceneManager.RegisterBuilder("Jam", () => new GameObject("JamScene"));
             Do("tap btnStart", "wait 1.5", "tap btnJam", "wait 1");
 
             Assert.Contains("scene Jam", Lines);
-            Assert.True(Active("JamScene"));
+            Assert.True(Active("JamGame"));
 
-            MessageBroker.Default.Publish(MessageBase.Create(null, MessageData.EVENT_LOAD_SCENE, "Menu"));
-            PlayerLoop.Frame();
+            Do("tap homeButton", "wait 0.1");
 
             Assert.True(Active("btnJam**"));
             Assert.False(Active("btnCookie**"));
@@ -73,10 +70,7 @@ namespace Game.Tests
         public void BackFromALevelTheRateUsPopUpWritesIsRatedOnRateAndNotOnLater()
         {
             StartGame();
-            SceneManager.RegisterBuilder("Jam", () => new GameObject("JamScene"));
-            Do("tap btnStart", "wait 1.5", "tap btnJam", "wait 1");
-            MessageBroker.Default.Publish(MessageBase.Create(null, MessageData.EVENT_LOAD_SCENE, "Menu"));
-            Do("wait 0.5");
+            Do("tap btnStart", "wait 1.5", "tap btnJam", "wait 1", "tap homeButton", "wait 0.5");
             Assert.True(Active("pnlRateUs"));
 
             Do("tap btnRateUsLater", "wait 0.5");
@@ -84,9 +78,7 @@ namespace Game.Tests
             Assert.DoesNotContain("prefs IsRated=1", Lines);
 
             // Asked once only: back again, no pop-up.
-            Do("tap btnStart", "wait 1.5", "tap btnJam", "wait 1");
-            MessageBroker.Default.Publish(MessageBase.Create(null, MessageData.EVENT_LOAD_SCENE, "Menu"));
-            Do("wait 0.5");
+            Do("tap btnStart", "wait 1.5", "tap btnJam", "wait 1", "tap homeButton", "wait 0.5");
             Assert.False(Active("pnlRateUs"));
 
             MessageBroker.Default.Publish(MessageBase.Create(null, MessageData.EVENT_SHOW_RATEUS));

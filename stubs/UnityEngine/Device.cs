@@ -152,6 +152,7 @@ namespace UnityEngine
             GameObject dragged = Handler<IDragHandler>(go) ?? Handler<IBeginDragHandler>(go);
             data.pointerDrag = dragged;
             Send<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
+            Dictionary<GameObject, Vector3> others = Colliders(go);
             // Dropped where nothing is: far off every object.
             pointerPosition = target == null ? new Vector3(100000f, 100000f, 0f) : target.transform.position;
             pointerTarget = target;
@@ -165,8 +166,18 @@ namespace UnityEngine
                 Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
             }
             if (target != null) TriggerEnter(go, target);
+            // What the drag moved along with the pressed object (an item that stands for it) enters too.
+            foreach (KeyValuePair<GameObject, Vector3> other in others)
+                if (target != null && other.Key.transform.position != other.Value) TriggerEnter(other.Key, target);
             Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
             Send<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
+        }
+
+        // The other active objects with an enabled Collider2D, and where they are.
+        static Dictionary<GameObject, Vector3> Colliders(GameObject go)
+        {
+            return Engine.AllObjects().Where(o => o != go && o.activeInHierarchy && o.components.OfType<Collider2D>().Any(c => c.enabled))
+                .ToDictionary(o => o, o => o.transform.position);
         }
 
         static void TriggerEnter(GameObject go, GameObject target)

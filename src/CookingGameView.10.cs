@@ -172,10 +172,10 @@ public partial class CookingGameView : MonoBehaviour
                 cookie.gameObject.SetActive(false);
                 stars[5].Play();
                 animating = false;
-                // cookieAmount drops as soon as the cookie is hidden, but the idle reset and the
-                // end check wait 6 s so the eating animation can finish.
-                cookieAmount--;
+                // The idle reset and the end check wait 6 s so the eating animation can finish;
+                // cookieAmount drops only then, so only the last cookie's check finds none left.
                 yield return new WaitForSeconds(6f);
+                cookieAmount--;
 
                 MarieEating.GetComponent<SkeletonAnimation>().state.SetAnimation(4, "idle", true);
 

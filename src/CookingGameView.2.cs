@@ -281,4 +281,146 @@ public partial class CookingGameView : MonoBehaviour
             HideStage();
         }
     }
+
+    /// <summary>
+    /// Sets the step the view stands at; the stage messages move it on from there.
+    /// </summary>
+    public void NavigateTo(CookingStage stage)
+    {
+        currentStage = stage;
+    }
+
+    /// <summary>
+    /// Starts what each stage brings in. Stages with no entry here begin with the end of the one
+    /// before them.
+    /// </summary>
+    private void ShowStage()
+    {
+        switch (currentStage)
+        {
+            case CookingStage.MarieAppearance:
+                // Marie has no entrance in this level, so her stage ends as it begins.
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.MarieAppearance));
+                break;
+            case CookingStage.Ingredients:
+                StartCoroutine(InStart());
+                break;
+            case CookingStage.ShapeChoosing:
+                UpAndDownButtonTurned();
+                break;
+            case CookingStage.ShapeToPan:
+                StartCoroutine(WoodenBoardAndCookies());
+                break;
+            case CookingStage.ShapeCooking:
+                StartCoroutine(CookiesOnGas());
+                break;
+            case CookingStage.Decorating:
+                ItemShapeInFinalDecoration();
+                StartCoroutine(DecorationPanelApperance());
+                break;
+            case CookingStage.MarieEating:
+                StartCoroutine(EndScene());
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Each stage's own coroutines put away what it showed, so no stage needs anything hidden here.
+    /// </summary>
+    private void HideStage()
+    {
+    }
+
+    /// <summary>
+    /// Ends the Ingredients stage once the fourth ingredient is in the pan.
+    /// </summary>
+    private void CheckIngredients()
+    {
+        foreach (Button ingredient in ingredientsInPan)
+        {
+            if (!ingredient.gameObject.activeSelf)
+            {
+                return;
+            }
+        }
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.Ingredients));
+    }
+
+    private void HideTips()
+    {
+        foreach (GameObject hand in tipHand)
+        {
+            hand.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Home and Done go to the menu, the decorations' Done ends decorating, help shows the current
+    /// step's hint, and a free shape button chooses its shape as a drop on the board does.
+    /// </summary>
+    private void OnClick(int instanceID)
+    {
+        if (instanceID == homeButton.GetInstanceID() || instanceID == doneButton.GetInstanceID())
+        {
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
+        }
+        else if (instanceID == decorationDoneButton.GetInstanceID())
+        {
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            decorationDoneButton.gameObject.SetActive(false);
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.Decorating));
+        }
+        else if (instanceID == helpButton.GetInstanceID() && !animating && !dragging)
+        {
+            switch (currentStage)
+            {
+                case CookingStage.Ingredients:
+                    // The same order as the hints after a drop: flour, kettle, sugar, egg.
+                    if (flour) { tipHand[0].SetActive(true); }
+                    else if (kettle) { tipHand[1].SetActive(true); }
+                    else if (sugar) { tipHand[2].SetActive(true); }
+                    else if (egg) { tipHand[3].SetActive(true); }
+                    break;
+                case CookingStage.Mixing:
+                    tipHand[4].SetActive(true);
+                    break;
+                case CookingStage.Dough:
+                    tipHand[pin.gameObject.activeSelf ? 6 : 5].SetActive(true);
+                    break;
+                case CookingStage.ShapeChoosing:
+                    tipHand[shapeChosen ? 7 : 10].SetActive(true);
+                    break;
+                case CookingStage.Shaping:
+                    tipHand[7].SetActive(true);
+                    break;
+                case CookingStage.ShapeToPan:
+                    tipHand[8].SetActive(true);
+                    break;
+                case CookingStage.ShapeToPlate:
+                    tipHand[9].SetActive(true);
+                    break;
+                case CookingStage.MarieEating:
+                    tipHand[11].SetActive(true);
+                    break;
+            }
+        }
+
+        foreach (Button sb in shapeButtons)
+        {
+            if (instanceID == sb.GetInstanceID() && currentStage == CookingStage.ShapeChoosing && !shapeChosen && !animating)
+            {
+                // A shape still locked by an ad or the store is left to the decorations' store.
+                if (sb.transform.Find("imgAd") != null && sb.transform.Find("imgAd").gameObject.activeSelf)
+                {
+                    return;
+                }
+                if (sb.transform.Find("imgLock") != null && sb.transform.Find("imgLock").gameObject.activeSelf)
+                {
+                    return;
+                }
+                StartCoroutine(ShapeNavigated(sb));
+            }
+        }
+    }
 }

@@ -231,13 +231,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedFirShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFirShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 } else if (c == 8)
                 {
                     cookedFirShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFirShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
 
@@ -245,13 +245,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedFirShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFirShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
                 else
                 {
                     cookedFirShapes[0].SetActive(true);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFirShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
             }
@@ -262,13 +262,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedBellShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedBellShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 } else if (c == 8)
                 {
                     cookedBellShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedBellShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
 
@@ -276,13 +276,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedBellShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedBellShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
                 else
                 {
                     cookedBellShapes[0].SetActive(true);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedBellShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
             }
@@ -293,13 +293,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedSquirrelShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedSquirrelShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 } else if (c == 8)
                 {
                     cookedSquirrelShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedSquirrelShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
 
@@ -307,13 +307,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedSquirrelShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedSquirrelShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
                 else
                 {
                     cookedSquirrelShapes[0].SetActive(true);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedSquirrelShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
             }
@@ -324,13 +324,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedFishShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFishShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 } else if (c == 8)
                 {
                     cookedFishShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFishShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
 
@@ -338,13 +338,13 @@ public partial class CookingGameView : MonoBehaviour
                 {
                     cookedFishShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFishShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
                 else
                 {
                     cookedFishShapes[0].SetActive(true);
-                    startPos = cookedHeartShapes[0].transform.position;
+                    startPos = cookedFishShapes[0].transform.position;
                     currentGameObject = cookieTouch;
                 }
             }

@@ -377,6 +377,7 @@ public partial class CookingGameView : MonoBehaviour
         tipHand[0].SetActive(false);
         HideTips();
         MusicManager.Instance.PlaySound("flourPouring");
+        flourPouringFrame1.SetActive(true);
         yield return new WaitForSeconds(animationDelay);
         flourPouringFrame2.SetActive(true);
         yield return new WaitForSeconds(animationDelay);
@@ -415,6 +416,7 @@ public partial class CookingGameView : MonoBehaviour
         // destroyed-object comparison. The hint logic depends on this.
         Destroy(flour.gameObject);
         animating = false;
+        CheckIngredients();
 
         // Three seconds after finishing, a hint hand points to the next item. It shows only if
         // that item still exists and no drag or animation is active at that moment.
@@ -447,6 +449,7 @@ public partial class CookingGameView : MonoBehaviour
         // sugar container is removed right away.
         Destroy(sugarCube.gameObject, 1f);
         animating = false;
+        CheckIngredients();
 
         yield return new WaitForSeconds(3f);
         // The hint goes to the first remaining item in the order flour, kettle, egg. Index 2 is
@@ -506,6 +509,7 @@ public partial class CookingGameView : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         Destroy(kettle.gameObject);
         animating = false;
+        CheckIngredients();
 
         yield return new WaitForSeconds(3f);
         // These two checks are independent ifs, but they cannot both pass because one needs the
@@ -573,6 +577,7 @@ public partial class CookingGameView : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         Destroy(brokenEgg.gameObject);
         animating = false;
+        CheckIngredients();
 
 
         yield return new WaitForSeconds(3f);

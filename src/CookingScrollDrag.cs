@@ -134,4 +134,18 @@ public class CookingScrollDrag : ScrollRect
         transform.SetParent(cParent);
         transform.SetSiblingIndex(siblingIndex);
     }
+
+    /// <summary>
+    /// Calls the action on every handler of type T on each parent, up to the root.
+    /// </summary>
+    private void DoForParents<T>(System.Action<T> action) where T : IEventSystemHandler
+    {
+        for (Transform parent = transform.parent; parent != null; parent = parent.parent)
+        {
+            foreach (T handler in parent.GetComponents<T>())
+            {
+                action(handler);
+            }
+        }
+    }
 }

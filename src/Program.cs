@@ -21,5 +21,6 @@ public static class Program
         SceneManager.RegisterBuilder("Porridge", PorridgeScene.Build);
         SceneManager.RegisterBuilder("Cleaning", CleaningScene.Build);
         SceneManager.RegisterBuilder("Jam", JamScene.Build);
+        SceneManager.RegisterBuilder("Cookie", CookieScene.Build);
     }
 }

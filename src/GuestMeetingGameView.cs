@@ -562,8 +562,8 @@ public class GuestMeetingGameView : MonoBehaviour {
                             mySequence.SetLoops(-1).Play().OnPlay(()=>{particleBig.Play();objSparkling.SetActive(true);});
                         });
                     }
-                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Sparkling));
                 }
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.Sparkling));
                 break;
             case GuestMeetingStage.Congratulation:
                 Invoke("ShowSpeechBubble", 3f);   
@@ -1333,6 +1333,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 // The Done button starts off-screen at x = 370 and slides back to its layout
                 // position.
                 btnDone.GetComponent<RectTransform>().anchoredPosition = new Vector2(370, startPos.y);
+                btnDone.GetComponent<Image>().raycastTarget = true;
                 btnDone.gameObject.SetActive(true);
                 btnDone.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
                 startPos = btnDeleteTablecloth.GetComponent<RectTransform>().anchoredPosition;
@@ -1713,6 +1714,7 @@ public class GuestMeetingGameView : MonoBehaviour {
         btnHelp.gameObject.SetActive(false);
         Vector2 startPos = btnDone.GetComponent<RectTransform>().anchoredPosition;
         btnDone.GetComponent<RectTransform>().anchoredPosition = new Vector2(370, startPos.y);
+        btnDone.GetComponent<Image>().raycastTarget = true;
         btnDone.gameObject.SetActive(true);
         btnDone.GetComponent<RectTransform>().DOAnchorPosX(startPos.x, 0.5f).SetEase(Ease.OutBack);
         startPos = objPlateOptions.GetComponent<RectTransform>().anchoredPosition;
@@ -1748,18 +1750,19 @@ public class GuestMeetingGameView : MonoBehaviour {
     /// against that count.
     /// </summary>
     void CreateCup() {
-        Transform obj = objCupsOptions.transform.GetChild(0).Find(currentlyDragged.gameObject.name);
+        Transform obj = currentlyDragged.transform;
         GameObject go = new GameObject();
         go.AddComponent<RectTransform>();
         go.GetComponent<RectTransform>().anchoredPosition = obj.GetComponent<RectTransform>().anchoredPosition;
-        go.GetComponent<RectTransform>().sizeDelta = obj.GetComponent<RectTransform>().sizeDelta;
+        go.GetComponent<RectTransform>().sizeDelta = startSize;
         go.AddComponent<Image>();
         go.GetComponent<Image>().sprite = obj.GetComponent<Image>().sprite;
         go.GetComponent<Image>().preserveAspect = true;
         go.AddComponent<Button>();
         go.AddComponent<CanvasGroup>();
         GameObject copy = Instantiate(go, objCupsOptions.transform.GetChild(0));
-        // The name is copied so that Find by name and the "Cup" check still match the new button.
+        copy.transform.position = startPos;
+        // The name is copied so that the "Cup" check still matches the new button.
         copy.gameObject.name = currentlyDragged.gameObject.name;
         Destroy(go);
         // The placed cup leaves the pool and the copy takes its place. AddCupObservable then wires

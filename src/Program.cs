@@ -22,5 +22,6 @@ public static class Program
         SceneManager.RegisterBuilder("Cleaning", CleaningScene.Build);
         SceneManager.RegisterBuilder("Jam", JamScene.Build);
         SceneManager.RegisterBuilder("Cookie", CookieScene.Build);
+        SceneManager.RegisterBuilder("GuestMeeting", GuestMeetingScene.Build);
     }
 }

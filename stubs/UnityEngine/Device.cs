@@ -157,17 +157,23 @@ namespace UnityEngine
             pointerTarget = target;
             data.position = pointerPosition;
             data.delta = pointerPosition - start;
+            // What the drag carries: PATH, or, when PATH has no enabled Collider2D, the object with
+            // one that the game moves with the pointer in its place.
+            Dictionary<GameObject, Vector3> before = Engine.AllObjects().ToDictionary(o => o, o => o.transform.position);
             Send<IDragHandler>(dragged, h => h.OnDrag(data));
+            GameObject carried = Collides(go) ? go : before.Keys.FirstOrDefault(o => o.transform.position != before[o] && Collides(o)) ?? go;
             for (int i = 0; i < enters && target != null; i++)
             {
                 if (i > 0) Send<IPointerExitHandler>(target, h => h.OnPointerExit(data));
                 data.pointerEnter = target;
                 Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
             }
-            if (target != null) TriggerEnter(go, target);
+            if (target != null) TriggerEnter(carried, target);
             Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
             Send<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
         }
+
+        static bool Collides(GameObject go) { return go.components.OfType<Collider2D>().Any(c => c.enabled); }
 
         static void TriggerEnter(GameObject go, GameObject target)
         {

@@ -758,7 +758,7 @@ public class LollipopsGameView : MonoBehaviour
                     }
                     break;
                 case LollipopsStage.DirtiesRemoveFromTeeth:
-                    if (!animating && !dragging && !bacteriesCrushed)
+                    if (!animating && !dragging && dirtiesAmount > 0)
                     {
                         tipHand[11].SetActive(true);                        
                     }
@@ -1342,7 +1342,7 @@ public class LollipopsGameView : MonoBehaviour
         }
         else if (instanceID == sticksButton.GetInstanceID() && !animating && currentGameObject == sticksButton)
         {
-            Tween moveKettle = stickInCup.transform.DOLocalJump(startPos, 200, 1, 0.5f);
+            Tween moveKettle = stickInCup.transform.DOJump(startPos, 200, 1, 0.5f);
             yield return moveKettle.WaitForKill();
             stickInCup.SetActive(false);
             stickInCup.GetComponent<Image>().raycastTarget = true;

@@ -23,5 +23,6 @@ public static class Program
         SceneManager.RegisterBuilder("Jam", JamScene.Build);
         SceneManager.RegisterBuilder("Cookie", CookieScene.Build);
         SceneManager.RegisterBuilder("GuestMeeting", GuestMeetingScene.Build);
+        SceneManager.RegisterBuilder("Lollipops", LollipopsScene.Build);
     }
 }

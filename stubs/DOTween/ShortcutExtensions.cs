@@ -129,7 +129,7 @@ namespace DG.Tweening
 
         public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return RotateTo(t, () => t.localEulerAngles, v => t.localRotation = Quaternion.Euler(v), endValue, duration, mode);
+            return RotateTo(t, () => t.localRotation.eulerAngles, v => t.localRotation = Quaternion.Euler(v), endValue, duration, mode);
         }
 
         public static Tweener DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
@@ -139,7 +139,7 @@ namespace DG.Tweening
 
         public static Tweener DOPunchRotation(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
-            return PunchTo(t, () => t.localEulerAngles, v => t.localRotation = Quaternion.Euler(v), punch, duration, vibrato, elasticity);
+            return PunchTo(t, () => t.localRotation.eulerAngles, v => t.localRotation = Quaternion.Euler(v), punch, duration, vibrato, elasticity);
         }
 
         // ---- RectTransform ----

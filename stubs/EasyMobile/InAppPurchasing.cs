@@ -16,7 +16,6 @@ namespace EasyMobile
         static readonly HashSet<string> owned = new HashSet<string>();
 
         public static event Action<string> PurchaseCompleted;
-        public static event Action<string, string> PurchaseFailed;
 
         internal static void MarkPaid(string productId) { paid.Add(productId); }
 
@@ -25,7 +24,6 @@ namespace EasyMobile
             paid.Clear();
             owned.Clear();
             PurchaseCompleted = null;
-            PurchaseFailed = null;
         }
 
         public static bool IsInitialized() { return true; }
@@ -39,7 +37,6 @@ namespace EasyMobile
             if (!paid.Contains(productId))
             {
                 PlayerLoop.Print("purchase " + productId + " failed: unpaid");
-                PurchaseFailed?.Invoke(productId, "unpaid");
                 return;
             }
             owned.Add(productId);

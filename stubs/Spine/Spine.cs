@@ -19,37 +19,22 @@ namespace Spine
     public class TrackEntry
     {
         internal const float Duration = 1f;
-        internal float time, delay;
+        internal float time;
 
         public Animation Animation { get; internal set; }
         public bool Loop { get; set; }
-        public int TrackIndex { get; internal set; }
     }
 
     public class AnimationState
     {
         readonly Dictionary<int, TrackEntry> current = new Dictionary<int, TrackEntry>();
-        readonly Dictionary<int, Queue<TrackEntry>> queued = new Dictionary<int, Queue<TrackEntry>>();
 
         public event TrackEntryDelegate Complete;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop, TrackIndex = trackIndex };
+            var entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
             current[trackIndex] = entry;
-            queued.Remove(trackIndex);
-            return entry;
-        }
-
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop, TrackIndex = trackIndex, delay = delay };
-            if (!current.ContainsKey(trackIndex)) current[trackIndex] = entry;
-            else
-            {
-                if (!queued.ContainsKey(trackIndex)) queued[trackIndex] = new Queue<TrackEntry>();
-                queued[trackIndex].Enqueue(entry);
-            }
             return entry;
         }
 
@@ -61,11 +46,7 @@ namespace Spine
                 if (entry.time + 1e-4f < TrackEntry.Duration) continue;
                 entry.time -= TrackEntry.Duration;
                 // A finished animation that is not looping holds its last frame until the next one starts.
-                if (!entry.Loop)
-                {
-                    if (queued.TryGetValue(entry.TrackIndex, out Queue<TrackEntry> next) && next.Count > 0) current[entry.TrackIndex] = next.Dequeue();
-                    else entry.time = float.NegativeInfinity;
-                }
+                if (!entry.Loop) entry.time = float.NegativeInfinity;
                 Complete?.Invoke(entry);
             }
         }

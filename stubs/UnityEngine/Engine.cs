@@ -27,7 +27,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public string method;
-            public float due, repeat;
+            public float due;
         }
 
         internal static void Reset()
@@ -222,9 +222,9 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void Invoke(MonoBehaviour b, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour b, string method, float time)
         {
-            invocations.Add(new Invocation { owner = b, method = method, due = Time.time + time, repeat = repeat });
+            invocations.Add(new Invocation { owner = b, method = method, due = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour b, string method)
@@ -242,8 +242,7 @@ namespace UnityEngine
             foreach (Invocation i in new List<Invocation>(invocations))
             {
                 if (!invocations.Contains(i) || Time.time + 1e-4f < i.due) continue;
-                if (i.repeat > 0f) i.due += i.repeat;
-                else invocations.Remove(i);
+                invocations.Remove(i);
                 if (!i.owner.destroyed) CallMethod(i.owner, i.method);
             }
         }

@@ -51,8 +51,6 @@ namespace UnityEngine
 
         internal void SetActiveQuietly(bool value) { active = value; }
 
-        public bool CompareTag(string value) { return tag == value; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -135,13 +133,6 @@ namespace UnityEngine
         {
             foreach (GameObject go in Engine.AllObjects())
                 if (go.activeInHierarchy && go.name == path) return go;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy && go.tag == tag) return go;
             return null;
         }
     }

@@ -13,10 +13,8 @@ namespace UnityEngine
         public Vector2 size = new Vector2(100f, 100f);
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 50f;
-    }
+
+    public class CircleCollider2D : Collider2D { }
 
     public class CapsuleCollider2D : Collider2D
     {

@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -66,20 +65,13 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    public class Animator : Behaviour
-    {
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void Play(string stateName) { }
-    }
+    public class Animator : Behaviour { }
 
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public bool isPlaying { get; private set; }
-
-        public void Play(bool withChildren = true) { isPlaying = true; }
-        public void Stop(bool withChildren = true) { isPlaying = false; }
+        public void Play(bool withChildren = true) { }
+        public void Stop(bool withChildren = true) { }
         public void Clear(bool withChildren = true) { }
         public void Simulate(float t, bool withChildren = true) { }
     }
@@ -103,8 +95,6 @@ namespace UnityEngine
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 
     public static class Input

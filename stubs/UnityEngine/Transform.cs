@@ -35,10 +35,6 @@ namespace UnityEngine
 
         public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-
-        public Vector3 lossyScale { get { return localScale; } }
-
         public Vector3 right { get { return Vector3.right; } }
 
         public Vector3 up { get { return Vector3.up; } }
@@ -107,8 +103,6 @@ namespace UnityEngine
                 if (t == other) return true;
             return false;
         }
-
-        public void Translate(Vector3 translation) { localPosition += translation; }
 
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
     }

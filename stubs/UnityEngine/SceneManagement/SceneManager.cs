@@ -7,27 +7,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static string pending;
-        static Scene active;
 
         public static void RegisterBuilder(string sceneName, Action build) { builders[sceneName] = build; }
 
         public static void LoadScene(string sceneName) { pending = sceneName; }
 
-        public static Scene GetActiveScene() { return active; }
-
         internal static void Reset()
         {
             pending = null;
-            active = default(Scene);
         }
 
         internal static void LoadPending()
@@ -42,7 +33,6 @@ namespace UnityEngine.SceneManagement
             }
             Engine.UnloadScene();
             PlayerLoop.Print("scene " + sceneName);
-            active = new Scene { name = sceneName };
             Engine.building = true;
             try
             {

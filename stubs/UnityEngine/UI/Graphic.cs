@@ -14,21 +14,14 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-
         public Sprite sprite;
         public bool preserveAspect;
-        public float fillAmount = 1f;
         public int fillOrigin;
-        public Type type;
-
-        public void SetNativeSize() { }
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public abstract class BaseMeshEffect : UIBehaviour { }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
 
         public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
 
@@ -33,10 +32,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-
         public Text textComponent;
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         string value = "";
 
         Text Shown { get { return textComponent != null ? textComponent : GetComponentInChildren<Text>(true); } }
@@ -49,30 +45,20 @@ namespace UnityEngine.UI
                 this.value = value ?? "";
                 Text shown = Shown;
                 if (shown != null) shown.text = this.value;
-                onValueChanged.Invoke(this.value);
             }
         }
     }
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-
         public float minValue;
         public float maxValue = 1f;
-        public SliderEvent onValueChanged = new SliderEvent();
         float current;
 
         public float value
         {
             get { return current; }
-            set
-            {
-                float clamped = Mathf.Clamp(value, minValue, maxValue);
-                if (clamped == current) return;
-                current = clamped;
-                onValueChanged.Invoke(current);
-            }
+            set { current = Mathf.Clamp(value, minValue, maxValue); }
         }
     }
 
@@ -81,9 +67,8 @@ namespace UnityEngine.UI
         public RectTransform content;
         public bool horizontal = true;
         public bool vertical = true;
-        public Vector2 velocity;
 
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { }
 
         public virtual void OnBeginDrag(PointerEventData eventData) { }
 

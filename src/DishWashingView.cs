@@ -644,7 +644,7 @@ public class DishWashingView : MonoBehaviour
                     }
                     else
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, DishWashingStage.DishWashing));
                     }
                 });
             });
@@ -734,7 +734,7 @@ public class DishWashingView : MonoBehaviour
         maxPosition *= .6f;
         
         // With the int overload, Random.Range excludes its upper bound.
-        GameObject new_bubble = Instantiate(bubbles[Random.Range(0,bubbles.Length-1)].gameObject, btnBasin.transform.parent);
+        GameObject new_bubble = Instantiate(bubbles[Random.Range(0,bubbles.Length)].gameObject, btnBasin.transform.parent);
         new_bubble.GetComponent<RectTransform>().anchoredPosition = new Vector2( Random.Range(-maxPosition, maxPosition), btnBasin.GetComponent<RectTransform>().anchoredPosition.y);
         new_bubble.GetComponent<RectTransform>().sizeDelta = Vector2.zero;
 

@@ -18,5 +18,6 @@ public static class Program
     public static void RegisterScenes()
     {
         SceneManager.RegisterBuilder("Menu", MenuScene.Build);
+        SceneManager.RegisterBuilder("DishWashing", DishWashingScene.Build);
     }
 }

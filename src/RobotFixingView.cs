@@ -558,7 +558,7 @@ public class RobotFixingView : MonoBehaviour
     /// </summary>
     void AnimateBubble()
     {
-        GameObject prefabBubble = bubbles[UnityEngine.Random.Range(0, bubbles.GetLength(0) - 1)].gameObject;
+        GameObject prefabBubble = bubbles[UnityEngine.Random.Range(0, bubbles.GetLength(0))].gameObject;
 
         Vector2 basePos1 = Vector2.zero;
         Vector2 basePos2 = Vector2.zero;

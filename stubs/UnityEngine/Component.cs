@@ -71,7 +71,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine((IEnumerator)Engine.CallMethod(this, methodName));
+            var routine = (IEnumerator)Engine.CallMethod(this, methodName);
+            // Named, so that StopCoroutine(methodName) finds it.
+            return gameObject.activeInHierarchy ? Engine.StartCoroutine(this, routine, methodName) : StartCoroutine(routine);
         }
 
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine, null, null); }

@@ -108,13 +108,14 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(this, includeInactive, found);
+            Collect(this, includeInactive, found, true);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
+        // The object itself is always searched, active or not; its children only while active.
+        static void Collect<T>(GameObject go, bool includeInactive, List<T> found, bool self = false)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeInHierarchy && !self) return;
             foreach (Component c in go.components)
                 if (c is T t) found.Add(t);
             foreach (Transform child in go.transform)

@@ -24,5 +24,6 @@ public static class Program
         SceneManager.RegisterBuilder("Cookie", CookieScene.Build);
         SceneManager.RegisterBuilder("GuestMeeting", GuestMeetingScene.Build);
         SceneManager.RegisterBuilder("Lollipops", LollipopsScene.Build);
+        SceneManager.RegisterBuilder("DishWashing", DishWashingScene.Build);
     }
 }

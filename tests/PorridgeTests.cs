@@ -16,7 +16,7 @@ namespace Game.Tests
         void StartLevel()
         {
             StartGame();
-            Do("tap btnStart", "wait 1.5", "tap btnPorridge", "wait 2", "wait 3");
+            Do("tap btnStart", "wait 1.5", "tap btnPorridge", "wait 2", "wait 5");
         }
 
         void Find(params string[] items)

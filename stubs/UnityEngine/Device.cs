@@ -66,18 +66,22 @@ namespace UnityEngine
             GameObject cover = Engine.AllObjects().Where(go => covers.Contains(go) && go.activeInHierarchy).OrderBy(ShownAt).LastOrDefault();
             string[] parts = path.Split('/');
             foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)) && Reachable(go))
+                if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)))
                     return go;
             PlayerLoop.Print("no active object " + path);
             return null;
         }
 
-        // A CanvasGroup that does not block raycasts lets the pointer through everything under it.
-        static bool Reachable(GameObject go)
+        // The pointer presses an object through its graphics, as Unity's raycasts do: not under a
+        // CanvasGroup that lets raycasts through, nor when all its graphics ignore raycasts. The
+        // press then reaches nothing, as on the device.
+        static GameObject Pressable(GameObject go)
         {
+            if (go == null) return null;
             for (Transform t = go.transform; t != null; t = t.parent)
-                if (t.gameObject.components.OfType<CanvasGroup>().Any(g => !g.blocksRaycasts)) return false;
-            return true;
+                if (t.gameObject.components.OfType<CanvasGroup>().Any(g => !g.blocksRaycasts)) return null;
+            Graphic[] graphics = go.GetComponentsInChildren<Graphic>();
+            return graphics.Length == 0 || graphics.Any(g => g.raycastTarget && g.enabled) ? go : null;
         }
 
         static long ShownAt(GameObject go)
@@ -136,7 +140,7 @@ namespace UnityEngine
 
         static void Tap(string path)
         {
-            GameObject go = Find(path);
+            GameObject go = Pressable(Find(path));
             if (go == null) return;
             PointerEventData data = Press(go);
             Send<IPointerUpHandler>(Handler<IPointerUpHandler>(go), h => h.OnPointerUp(data));
@@ -145,7 +149,7 @@ namespace UnityEngine
 
         static void Drag(string path, string targetPath, int enters)
         {
-            GameObject go = Find(path);
+            GameObject go = Pressable(Find(path));
             if (go == null) return;
             GameObject target = targetPath == "-" ? null : Find(targetPath);
             if (target == null && targetPath != "-") return;

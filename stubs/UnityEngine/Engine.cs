@@ -227,14 +227,9 @@ namespace UnityEngine
             invocations.Add(new Invocation { owner = b, method = method, due = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour b, string method)
+        internal static void CancelInvoke(MonoBehaviour b)
         {
-            invocations.RemoveAll(i => i.owner == (object)b && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour b, string method)
-        {
-            return invocations.Exists(i => i.owner == (object)b && (method == null || i.method == method));
+            invocations.RemoveAll(i => i.owner == (object)b);
         }
 
         static void RunInvocations()
@@ -353,7 +348,7 @@ namespace UnityEngine
             if (c is MonoBehaviour b)
             {
                 StopAllCoroutines(b);
-                CancelInvoke(b, null);
+                CancelInvoke(b);
                 if (b.awoken && !b.destroyed) Send(b, "OnDestroy");
                 behaviours.Remove(b);
             }

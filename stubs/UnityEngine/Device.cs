@@ -61,9 +61,11 @@ namespace UnityEngine
 
         // ---- finding objects ----
 
-        static GameObject Find(string path)
+        // The first active object at PATH; for the pointer and the keyboard (reach), one inside the
+        // covering panel shown last, if one is shown.
+        static GameObject Find(string path, bool reach = true)
         {
-            GameObject cover = Engine.AllObjects().Where(go => covers.Contains(go) && go.activeInHierarchy).OrderBy(ShownAt).LastOrDefault();
+            GameObject cover = reach ? Engine.AllObjects().Where(go => covers.Contains(go) && go.activeInHierarchy).OrderBy(ShownAt).LastOrDefault() : null;
             string[] parts = path.Split('/');
             foreach (GameObject go in Engine.AllObjects())
                 if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)))
@@ -210,7 +212,7 @@ namespace UnityEngine
                 foreach (GameObject root in Engine.Roots()) Print(root, 0);
                 return;
             }
-            GameObject go = Find(path);
+            GameObject go = Find(path, false);
             if (go != null) Print(go, 0);
         }
 

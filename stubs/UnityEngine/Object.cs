@@ -107,7 +107,7 @@ namespace UnityEngine
             for (Type t = to.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     if (!engineType && !Engine.IsSerialized(f)) continue;
                     if (f.DeclaringType == typeof(Transform)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));

@@ -117,6 +117,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OneTapOnABubblePopsThatBubbleAlone()
+        {
+            Open();
+            FillTheBasin();
+            Do("tap \"bubble0(Clone)\"", "wait 0.1");
+            Assert.Single(LinesStarting("sound BubbleTap"));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Button>(), b => b.name.StartsWith("bubble") && !b.enabled);
+        }
+
+        [Fact]
+        public void ARinsedPlateCannotBeRinsedAgain()
+        {
+            Open();
+            FillTheBasin();
+            Do("drag btnPlate btnBasin", "wait 8", "drag btnSponge btnPlate 20", "wait 2", "drag btnPlate btnBasin", "wait 6");
+            int rinses = LinesStarting("loop Water").Length;
+            Do("drag btnPlate btnBasin", "wait 6");
+            Assert.Equal(rinses, LinesStarting("loop Water").Length);
+        }
+
+        [Fact]
         public void ADishDroppedInTheWrongCupboardSlotReturns()
         {
             WashAndBuy();

@@ -48,6 +48,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShapeTappedDuringTheGreetingIsOutOfReachAndTheLockStillOpens()
+        {
+            StartGame();
+            Do("tap btnStart", "wait 1.5", "tap btnLollipops", "wait 2", "tap Lollipop1", "wait 12");
+            Assert.True(Active("pnlLock"));
+            Assert.DoesNotContain("analytics Level:Lollipops:ShapeChoosingCompleted", Lines);
+        }
+
+        [Fact]
         public void TheUnboughtLevelOpensItsLockScreenWhereOnlyCloseLeadsOn()
         {
             OpenLevel();

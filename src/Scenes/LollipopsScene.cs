@@ -65,6 +65,7 @@ public static class LollipopsScene
         // The shape list: five shapes, the last two locked (one by an ad, one by the store), with
         // its up and down buttons.
         view.lollipopPanel = Make("lollipopPanel", game);
+        Device.MarkOffScreen(view.lollipopPanel);
         ScrollRectEx list = Make<ScrollRectEx>("shapeList", view.lollipopPanel.transform);
         list.horizontal = false;
         view.shapeScrollProduct = Make("shapeScrollProduct", list.transform);

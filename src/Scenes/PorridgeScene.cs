@@ -57,6 +57,7 @@ public static class PorridgeScene
         view.c_raspberry = Held("c_raspberry", "Raspberry", front);
         view.c_sugar = Held("c_sugar", "Sugar", front);
         view.c_scoop = Held("c_scoop", "Scoop", front);
+        Device.MarkOffScreen(view.c_scoop.gameObject);
         view.ingredientShadows = new GameObject[6];
         view.ingredientsInPan = Inactive("ingredientsInPan", 4, front);
         view.milkFrames = Inactive("milkFrames", 7, front);

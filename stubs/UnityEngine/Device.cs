@@ -17,14 +17,20 @@ namespace UnityEngine
         internal static Vector3 pointerPosition;
         internal static GameObject pointerTarget;
         static readonly List<GameObject> covers = new List<GameObject>();
+        static readonly Dictionary<GameObject, Vector3> offScreen = new Dictionary<GameObject, Vector3>();
 
         // Marks a panel that covers the whole screen when shown: while it is the last one shown,
         // the pointer reaches only what is inside it.
         public static void MarkCover(GameObject panel) { covers.Add(panel); }
 
+        // Marks what the game slides in from off-screen at its stage: out of reach while it still
+        // stands where the scene left it.
+        public static void MarkOffScreen(GameObject item) { offScreen[item] = item.transform.localPosition; }
+
         internal static void Reset()
         {
             covers.Clear();
+            offScreen.Clear();
             pointerTarget = null;
             pointerPosition = Vector3.zero;
         }
@@ -61,14 +67,14 @@ namespace UnityEngine
 
         // ---- finding objects ----
 
-        // The first active object at PATH; for the pointer and the keyboard (reach), one inside the
-        // covering panel shown last, if one is shown.
+        // The first active object at PATH; for the pointer and the keyboard (reach), one on the
+        // screen and inside the covering panel shown last, if one is shown.
         static GameObject Find(string path, bool reach = true)
         {
             GameObject cover = reach ? Engine.AllObjects().Where(go => covers.Contains(go) && go.activeInHierarchy).OrderBy(ShownAt).LastOrDefault() : null;
             string[] parts = path.Split('/');
             foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)))
+                if (go.activeInHierarchy && Matches(go.transform, parts) && (cover == null || go.transform.IsChildOf(cover.transform)) && !(reach && OffScreen(go)))
                     return go;
             PlayerLoop.Print("no active object " + path);
             return null;
@@ -84,6 +90,13 @@ namespace UnityEngine
                 if (t.gameObject.components.OfType<CanvasGroup>().Any(g => !g.blocksRaycasts)) return null;
             Graphic[] graphics = go.GetComponentsInChildren<Graphic>();
             return graphics.Length == 0 || graphics.Any(g => g.raycastTarget && g.enabled) ? go : null;
+        }
+
+        static bool OffScreen(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (offScreen.TryGetValue(t.gameObject, out Vector3 left) && t.localPosition == left) return true;
+            return false;
         }
 
         static long ShownAt(GameObject go)
@@ -162,16 +175,18 @@ namespace UnityEngine
             Send<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
             // Dropped where nothing is: far off every object.
             pointerPosition = target == null ? new Vector3(100000f, 100000f, 0f) : target.transform.position;
-            pointerTarget = target;
+            // The drop reaches the target only where a press there could; 2D triggers still touch it.
+            GameObject reached = Pressable(target);
+            pointerTarget = reached;
             data.position = pointerPosition;
             data.delta = pointerPosition - start;
             Dictionary<GameObject, Vector3> before = Engine.AllObjects().ToDictionary(o => o, o => o.transform.position);
             Send<IDragHandler>(dragged, h => h.OnDrag(data));
-            for (int i = 0; i < enters && target != null; i++)
+            for (int i = 0; i < enters && reached != null; i++)
             {
-                if (i > 0) Send<IPointerExitHandler>(target, h => h.OnPointerExit(data));
-                data.pointerEnter = target;
-                Send<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
+                if (i > 0) Send<IPointerExitHandler>(reached, h => h.OnPointerExit(data));
+                data.pointerEnter = reached;
+                Send<IPointerEnterHandler>(reached, h => h.OnPointerEnter(data));
             }
             if (target != null)
             {

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -117,6 +118,7 @@ namespace UnityEngine
         static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            if (value is UnityEvent e) return e.Copy();
             if (value is Array array && !array.GetType().GetElementType().IsValueType)
             {
                 Array copy = (Array)array.Clone();

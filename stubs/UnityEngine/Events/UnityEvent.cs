@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEvent and UnityAction: listeners called in the order they were added.
 // Not Unity's code; only the members the game calls.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -13,6 +14,14 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { listeners.Add(call); }
 
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+
+        // A clone's own event, with the listeners the original has now.
+        internal UnityEvent Copy()
+        {
+            var copy = (UnityEvent)Activator.CreateInstance(GetType());
+            copy.listeners.AddRange(listeners);
+            return copy;
+        }
 
         public void Invoke()
         {

@@ -20,12 +20,17 @@ public partial class CookingGameView : MonoBehaviour
         doneButton.OnClickAsObservable().Subscribe(_ => OnClick(doneButton.GetInstanceID())).AddTo(disposables);
         helpButton.OnClickAsObservable().Subscribe(_ => OnClick(helpButton.GetInstanceID())).AddTo(disposables);
         decorationDoneButton.OnClickAsObservable().Subscribe(_ => OnClick(decorationDoneButton.GetInstanceID())).AddTo(disposables);
+        brushButton.OnClickAsObservable().Subscribe(_ => OnClick(brushButton.GetInstanceID())).AddTo(disposables);
 
         foreach (Button sb in shapeButtons)
         {
             // Each loop iteration captures its own button, so each click reports the ID of the
             // button that was pressed.
             sb.OnClickAsObservable().Subscribe(_ => OnClick(sb.GetInstanceID())).AddTo(disposables);
+        }
+        foreach (Button cb in brushColorButtons)
+        {
+            cb.OnClickAsObservable().Subscribe(_ => OnClick(cb.GetInstanceID())).AddTo(disposables);
         }
 
         flour.OnBeginDragAsObservable().Subscribe(_ => OnBeginDrag(flour.GetInstanceID())).AddTo(disposables);
@@ -356,7 +361,8 @@ public partial class CookingGameView : MonoBehaviour
 
     /// <summary>
     /// Home and Done go to the menu, the decorations' Done ends decorating, help shows the current
-    /// step's hint, and a free shape button chooses its shape as a drop on the board does.
+    /// step's hint, the brush button picks the brush and a colour button its colour, and a free
+    /// shape button chooses its shape as a drop on the board does.
     /// </summary>
     private void OnClick(int instanceID)
     {
@@ -370,6 +376,10 @@ public partial class CookingGameView : MonoBehaviour
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             decorationDoneButton.gameObject.SetActive(false);
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.Decorating));
+        }
+        else if (instanceID == brushButton.GetInstanceID())
+        {
+            brushSelected = true;
         }
         else if (instanceID == helpButton.GetInstanceID() && !animating && !dragging)
         {
@@ -403,6 +413,14 @@ public partial class CookingGameView : MonoBehaviour
                 case CookingStage.MarieEating:
                     tipHand[11].SetActive(true);
                     break;
+            }
+        }
+
+        for (int i = 0; i < brushColorButtons.Length; i++)
+        {
+            if (instanceID == brushColorButtons[i].GetInstanceID())
+            {
+                previewColor = brushColor[i];
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -47,6 +48,7 @@ namespace Game.Tests
             PlayToDecorating();
             Do(Decorating);
             Assert.True(Active("glaze[0]"));
+            Assert.Equal(1f, Object("glaze[0]").GetComponent<Image>().color.a);
             Assert.True(Active("sprinkle2[0]"));
             Assert.True(Active("decoration[0]"));
             Do(Eating);
@@ -113,6 +115,17 @@ namespace Game.Tests
             Do("drag HeartButton woodenBoard", "wait 4");
             Assert.Equal(CookingStage.ShapeChoosing, Finished().Last());
             Assert.True(Active("HeartCutter"));
+        }
+
+        [Fact]
+        public void TheBrushPaintsTheChosenColourOnTheCookie()
+        {
+            PlayToDecorating();
+            Do("tap brushButton", "tap brushColorButtons[2]", "drag heartGlaze heartGlaze");
+
+            GameObject dab = Object("brush(Clone)");
+            Assert.True(dab.transform.IsChildOf(Object("itemShape[0]").transform));
+            Assert.Equal(new Color(0f, 0f, 1f), dab.GetComponent<Image>().color);
         }
 
         [Fact]

@@ -107,13 +107,19 @@ public static class CookieScene
         view.decoratedCookies = Buttons("decoratedCookies", 5, plate, true);
 
         // Decorating: the kind buttons open their panel; glazes, sprinkles and toppings show on
-        // the cookie; the second topping is unlocked by an ad, the third sold in the store.
+        // the cookie, and the brush paints on its glaze; the second topping is unlocked by an ad,
+        // the third sold in the store. btnUp/btnDown scroll the glaze, brush and topping lists.
         view.decPanel = Make("decPanel", canvas);
         Transform dec = view.decPanel.transform;
         view.typeChoosingPanel = Make("typeChoosingPanel", dec);
         view.choosingPanel = Make("choosingPanel", dec);
         view.itemPanel = Make("itemPanel", dec);
         view.itemShape = Objects("itemShape", 5, view.itemPanel.transform, false);
+        view.heartGlaze = Make<Button>("heartGlaze", view.itemShape[0].transform);
+        view.butterflyGlaze = Make<Button>("butterflyGlaze", view.itemShape[1].transform);
+        view.bellGlaze = Make<Button>("bellGlaze", view.itemShape[2].transform);
+        view.duckGlaze = Make<Button>("duckGlaze", view.itemShape[3].transform);
+        view.fishGlaze = Make<Button>("fishGlaze", view.itemShape[4].transform);
         view.decorationDoneButton = Make<Button>("decorationDoneButton", dec, false);
         view.btnUp = Make<Button>("btnUp", view.choosingPanel.transform);
         view.btnUp.onClick.AddListener(() => view.ScrollButton(0));
@@ -129,10 +135,18 @@ public static class CookieScene
             ui.buttons[i].onClick.AddListener(() => ui.NavigateTo(k));
             ui.panels[i] = Make("pnl" + kinds[i], view.choosingPanel.transform, i == 0);
         }
+        view.glazeScrollProduct = Make("glazeScrollProduct", ui.panels[0].transform);
+        view.brushScrollProduct = Make("brushScrollProduct", ui.panels[0].transform);
+        view.decorationScrollProduct = Make("decorationScrollProduct", ui.panels[2].transform);
         Transform item = view.itemPanel.transform;
         ui.glaze = Objects("glaze", 1, item, false);
-        ui.glazeButtons = Buttons("glazeButtons", 3, ui.panels[0].transform, true);
-        typeof(DecorationUI).GetField("color", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui, new Color[3]);
+        ui.glazeButtons = Buttons("glazeButtons", 3, view.glazeScrollProduct.transform, true);
+        typeof(DecorationUI).GetField("color", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ui,
+            new[] { new Color(1f, 0.6f, 0.75f), new Color(0.45f, 0.25f, 0.1f), new Color(1f, 0.9f, 0.3f) });
+        view.brushButton = Make<Button>("brushButton", view.brushScrollProduct.transform);
+        view.brushColorButtons = Buttons("brushColorButtons", 3, view.brushScrollProduct.transform, true);
+        typeof(CookingGameView).GetField("brushColor", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view,
+            new[] { new Color(1f, 0f, 0f), new Color(0f, 0.6f, 0f), new Color(0f, 0f, 1f) });
         ui.sprinkle = Objects("sprinkle", 1, item, false);
         ui.sprinkle1 = Objects("sprinkle1", 1, item, false);
         ui.sprinkle2 = Objects("sprinkle2", 1, item, false);
@@ -143,7 +157,7 @@ public static class CookieScene
         ui.decoration2 = Objects("decoration2", 3, item, false);
         ui.decoration3 = Objects("decoration3", 3, item, false);
         ui.decoration4 = Objects("decoration4", 3, item, false);
-        ui.decorationButtons = Buttons("decorationButtons", 3, ui.panels[2].transform, true);
+        ui.decorationButtons = Buttons("decorationButtons", 3, view.decorationScrollProduct.transform, true);
         Make("imgAd", ui.decorationButtons[1].transform);
         Make("imgLock", ui.decorationButtons[2].transform);
         for (int i = 0; i < 3; i++)

@@ -114,6 +114,8 @@ public static class CookieScene
         view.typeChoosingPanel = Make("typeChoosingPanel", dec);
         view.choosingPanel = Make("choosingPanel", dec);
         view.itemPanel = Make("itemPanel", dec);
+        Device.MarkOffScreen(view.typeChoosingPanel);
+        Device.MarkOffScreen(view.choosingPanel);
         view.itemShape = Objects("itemShape", 5, view.itemPanel.transform, false);
         view.heartGlaze = Make<Button>("heartGlaze", view.itemShape[0].transform);
         view.butterflyGlaze = Make<Button>("butterflyGlaze", view.itemShape[1].transform);

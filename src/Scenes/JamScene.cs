@@ -75,6 +75,11 @@ public static class JamScene
         view.stove.gameObject.AddComponent<BoxCollider2D>();
         view.jamSlider = Make<Slider>("jamSlider", game);
         view.jamSlider.gameObject.AddComponent<BoxCollider2D>();
+        // What slides in at its stage waits off-screen.
+        foreach (Component item in new Component[] { view.kettle, view.sugar, view.scoop, view.cap, view.secondScoop, view.pan.transform, view.jamSlider })
+        {
+            Device.MarkOffScreen(item.gameObject);
+        }
         view.bluePanFront = Make<SpriteRenderer>("bluePanFront", game, false);
         view.waterFrames = Hidden("waterFrames", 5, game);
         view.ingredientsInPan = Hidden("ingredientsInPan", 1, game);

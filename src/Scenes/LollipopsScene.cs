@@ -65,7 +65,6 @@ public static class LollipopsScene
         // The shape list: five shapes, the last two locked (one by an ad, one by the store), with
         // its up and down buttons.
         view.lollipopPanel = Make("lollipopPanel", game);
-        Device.MarkOffScreen(view.lollipopPanel);
         ScrollRectEx list = Make<ScrollRectEx>("shapeList", view.lollipopPanel.transform);
         list.horizontal = false;
         view.shapeScrollProduct = Make("shapeScrollProduct", list.transform);
@@ -79,6 +78,12 @@ public static class LollipopsScene
         Make("imgLock", view.lollipopButtons[4].transform);
         Make<Button>("btnUp", view.lollipopPanel.transform).onClick.AddListener(() => view.ScrollButton(1));
         Make<Button>("btnDown", view.lollipopPanel.transform).onClick.AddListener(() => view.ScrollButton(0));
+        // What slides in at its stage waits off-screen; the scoop, which slides in to x 0, at x 2000.
+        view.scoop.transform.localPosition = new Vector3(2000f, 0f, 0f);
+        foreach (Component item in new Component[] { view.kettle, view.jam, view.scoop, view.sugar, view.form, view.lollipopPanel.transform })
+        {
+            Device.MarkOffScreen(item.gameObject);
+        }
 
         // Marie eating: the lollipops of the chosen shape are fed to her trigger; then her mouth
         // close-up, with the bacteria to tap and the dirty spots to brush.

@@ -73,6 +73,8 @@ public static class PorridgeScene
         view.wolf2Feed = Fed("wolf2Feed", "Wolf2", animals);
         view.squirrelFeed = Fed("squirrelFeed", "Squirrel", animals);
         view.hedgehogFeed = Fed("hedgehogFeed", "Hedgehog", animals);
+        Device.MarkOffScreen(view.scoopForAnimals.gameObject);
+        Device.MarkOffScreen(view.panForAnimals);
     }
 
     /// <summary>Something dragged: its collider is on only while it is held.</summary>

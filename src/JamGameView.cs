@@ -568,6 +568,7 @@ public class JamGameView : MonoBehaviour
         {
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
+            Time.timeScale = 1f;
         }
         else if (instanceID == tutorialDoneButton.GetInstanceID())
         {
@@ -583,9 +584,8 @@ public class JamGameView : MonoBehaviour
         }
         else if (instanceID == doneButton.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.BearFeeding));
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
+            SwitchButtonDone();
         }
         else if (instanceID == helpButton.GetInstanceID())
         {

@@ -68,6 +68,8 @@ namespace Game.Tests
             JamStage[] shown = Sent(MessageData.EVENT_SET_GAME_STAGES).Select(m => (JamStage)m.data).ToArray();
             Assert.Equal(System.Enum.GetValues<JamStage>().Skip(1).Append(JamStage.None), shown);
             Assert.Equal("scene Menu", Lines.SkipWhile(l => l != "analytics Level:Jam:Completed").First(l => l.StartsWith("scene")));
+            // Done slides out first.
+            Assert.Contains("sound Success", Lines.SkipWhile(l => l != "> tap doneButton"));
             Assert.True(Active("btnJam"));
         }
 
@@ -145,6 +147,16 @@ namespace Game.Tests
             // The tutorial button only lets the game go on: the stage stays.
             Assert.Equal(1, Reported(JamStage.MarieAppearance));
             Assert.Equal(stages, Sent(MessageData.EVENT_SET_GAME_STAGES).Count());
+        }
+
+        [Fact]
+        public void HomeDuringTheHelpPauseLeavesTheMenuRunning()
+        {
+            StartLevel();
+            Do("tap helpButton", "tap homeButton", "wait 1", "tap btnCloseRateUs", "wait 1", "tap btnStart", "wait 1.5");
+
+            Assert.False(Active("pnlRateUs"));
+            Assert.True(Active("pnlMenu"));
         }
     }
 }

@@ -27,7 +27,9 @@ public class InAppManager : MonoBehaviour
 
     void Start()
     {
-        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STORE_PRODUCTS_RETRIEVED, InAppPurchasing.GetOwnedProducts()));
+        List<string> owned = InAppPurchasing.GetOwnedProducts();
+        owned.ForEach(id => SetFlags(StoreManager.Instance.GetProductEnum(id)));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STORE_PRODUCTS_RETRIEVED, owned));
     }
 
     void OnEnable()
@@ -54,11 +56,10 @@ public class InAppManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A failed purchase changes nothing; a completed one opens its product.
+    /// Saves what an owned product opens.
     /// </summary>
-    void OnPurchaseCompleted(string productID)
+    void SetFlags(StoreProduct product)
     {
-        StoreProduct product = StoreManager.Instance.GetProductEnum(productID);
         switch (product)
         {
             case StoreProduct.NoAds:
@@ -85,6 +86,15 @@ public class InAppManager : MonoBehaviour
                 PlayerPrefs.SetInt("EverythingAvailable", 1);
                 break;
         }
+    }
+
+    /// <summary>
+    /// A failed purchase changes nothing; a completed one opens its product.
+    /// </summary>
+    void OnPurchaseCompleted(string productID)
+    {
+        StoreProduct product = StoreManager.Instance.GetProductEnum(productID);
+        SetFlags(product);
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STORE_PRODUCT_PURCHASED, productID));
         if (product == StoreProduct.NoAds)
         {
@@ -100,6 +110,7 @@ public class InAppManager : MonoBehaviour
         }
         if (product == StoreProduct.Everything)
         {
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_DECORATIONS_PURCHASED));
             // Everything holds every product, so each is now owned.
             var ids = new List<string>();
             foreach (StoreProduct each in System.Enum.GetValues(typeof(StoreProduct)))

@@ -18,6 +18,7 @@ public class MenuController : MonoBehaviour
         MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_GET_LOADED_SCENES_LIST && msg.data is List<string>).Subscribe(msg => viewMain.SetMainMenuButtons((List<string>)msg.data)).AddTo(disposables);
         MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_SWITCH_STORE).Subscribe(_ => viewMain.SwitchStore()).AddTo(disposables);
         MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_SHOW_RATEUS).Subscribe(_ => viewMain.SwitchRateUs()).AddTo(disposables);
+        MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_UPDATE_LEVEL_ACCESSIBILITY).Subscribe(_ => viewMain.SetLevelsAccessibility()).AddTo(disposables);
     }
 
     void OnDisable()

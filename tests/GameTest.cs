@@ -68,9 +68,10 @@ namespace Game.Tests
 
         protected static string TextOf(string name) { return Object(name).GetComponent<Text>().text; }
 
-        /// <summary>The answer to a parents' question such as "7-8=?".</summary>
+        /// <summary>The answer to a parents' question such as "7-8=?" or "7 - 8=?".</summary>
         protected static string AnswerTo(string question)
         {
+            question = question.Replace(" ", "");
             int a = question[0] - '0', b = question[2] - '0';
             return (question[1] == '+' ? a + b : a - b).ToString();
         }

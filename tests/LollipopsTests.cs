@@ -108,6 +108,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PaidEverythingFromTheDecorationStoreUnlocksTheShapesAtOnce()
+        {
+            BuyAndMakeSyrup();
+            InAppPurchasing.MarkPaid(StoreManager.Instance.GetProductID(StoreProduct.Everything));
+            Do("tap Lollipop4", "wait 0.5", "tap btnGetEverything", "wait 0.5");
+            AnswerTheParents();
+            Do("tap btnCloseStore", "wait 0.5", "tap Lollipop4", "wait 1");
+
+            Assert.False(Active("imgLock"));
+            Assert.True(Active("lollipopShapes[4]"));
+        }
+
+        [Fact]
         public void ThreePoursFromThePanFillTheChosenShapesThreeCavities()
         {
             BuyAndMakeSyrup();

@@ -55,7 +55,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APaidLevelPackSetsItsFlagAndLocksItsButton()
+        public void APaidLevelPackSetsItsFlagLocksItsButtonAndUnlocksItsLevelInTheMenu()
         {
             OpenStore();
             InAppPurchasing.MarkPaid(StoreManager.Instance.GetProductID(StoreProduct.GuestMeetingPack));
@@ -65,6 +65,7 @@ namespace Game.Tests
             Assert.Equal(StoreProduct.GuestMeetingPack, Sent(MessageData.EVENT_UPDATE_LEVEL_ACCESSIBILITY).Single().data);
             Assert.False(Object("btnGuestMeetingPack").GetComponent<Button>().interactable);
             Assert.True(Object("btnNoAds").GetComponent<Button>().interactable);
+            Assert.True(Active("btnGuestMeeting*"));
         }
 
         [Fact]

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
 /// Shows texts in the chosen language. A Text's object name is its key in the table
-/// Resources/Localization.csv (key,en,de,sp,ru). Kept across scenes.
+/// Resources/Localization.csv (key,en,de,sp,ru). Kept across scenes; fills each scene's Texts
+/// when it has loaded.
 /// </summary>
 public class LocalizationManager : MonoBehaviour
 {
@@ -40,11 +42,28 @@ public class LocalizationManager : MonoBehaviour
         disposables = new CompositeDisposable();
         MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_LOCALIZE_TEXT).Subscribe(msg => Localize((Text)msg.data)).AddTo(disposables);
         MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_LOCALIZE_SCENE).Subscribe(msg => LocalizeScene((string)msg.data)).AddTo(disposables);
+        SceneManager.sceneLoaded += OnSceneLoaded;
     }
 
     void OnDisable()
     {
         disposables.Dispose();
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    /// <summary>
+    /// Every Text of the loaded scene, hidden ones too, in the current language; the choice stays
+    /// as saved.
+    /// </summary>
+    void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        foreach (GameObject root in scene.GetRootGameObjects())
+        {
+            foreach (Text text in root.GetComponentsInChildren<Text>(true))
+            {
+                Localize(text);
+            }
+        }
     }
 
     /// <summary>

@@ -43,6 +43,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMenuShowsItsTitlesInTheCurrentLanguageWhenItOpensAndAfterALevel()
+        {
+            StartGame();
+            Do("tap btnStart", "wait 1.5");
+            Assert.Equal("Cookies", TextOf("Cookie"));
+
+            Do("tap btnLang", "wait 0.5", "tap btnDE", "tap btnJam", "wait 1", "tap homeButton", "wait 0.1");
+            Assert.Equal("Kekse", TextOf("Cookie"));
+        }
+
+        [Fact]
         public void AMoreGamesButtonOpensItsLink()
         {
             StartGame();

@@ -1,14 +1,29 @@
 // Stand-in for Unity's SceneManager. There are no scene files: the start registers a builder for
 // each scene name, and loading one destroys the current scene's objects (not those kept by
 // DontDestroyOnLoad), prints `scene NAME` and builds the named scene, whose components wake only
-// once it is complete. The load happens at the start of the next frame, as in Unity.
+// once it is complete, then tells sceneLoaded. The load happens at the start of the next frame,
+// as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
+    public enum LoadSceneMode { Single, Additive }
+
+    // The loaded scene: its name and root objects (not those kept by DontDestroyOnLoad).
+    public struct Scene
+    {
+        public string name { get; internal set; }
+
+        public GameObject[] GetRootGameObjects() { return Engine.Roots().Where(go => !go.keptOnLoad).ToArray(); }
+    }
+
     public static class SceneManager
     {
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
         static string pending;
 
@@ -41,6 +56,8 @@ namespace UnityEngine.SceneManagement
             }
             catch (Exception e) { Engine.Report(e); }
             Engine.WakeBuilt();
+            try { sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single); }
+            catch (Exception e) { Engine.Report(e); }
         }
     }
 }

@@ -69,10 +69,10 @@ public class GuestMeetingColoringView : MonoBehaviour
     void Start()
     {
         List<Button> buttons = new List<Button>();
-        buttons.AddRange(objScrollBrush.GetComponentsInChildren<Button>());
-        buttons.AddRange(objScrollColor.GetComponentsInChildren<Button>());
-        buttons.AddRange(objScrollSticker.GetComponentsInChildren<Button>());
-        buttons.AddRange(objScrollFrame.GetComponentsInChildren<Button>());
+        buttons.AddRange(objScrollBrush.GetComponentsInChildren<Button>(true));
+        buttons.AddRange(objScrollColor.GetComponentsInChildren<Button>(true));
+        buttons.AddRange(objScrollSticker.GetComponentsInChildren<Button>(true));
+        buttons.AddRange(objScrollFrame.GetComponentsInChildren<Button>(true));
 
         // Message 801 hands every selectable item button to another component. It runs once in
         // Start, so items added later are not included.
@@ -93,19 +93,19 @@ public class GuestMeetingColoringView : MonoBehaviour
         btnSave.OnClickAsObservable().Subscribe(_ => { OnClick(btnSave.GetInstanceID()); }).AddTo(disposables);
         btnDone.OnClickAsObservable().Subscribe(_ => { OnClick(btnDone.GetInstanceID()); }).AddTo(disposables);
 
-        Button[] button_colors = objScrollColor.GetComponentsInChildren<Button>();
+        Button[] button_colors = objScrollColor.GetComponentsInChildren<Button>(true);
         foreach(var button in button_colors){
             button.OnClickAsObservable().Subscribe(_ => { OnClick(button.GetInstanceID()); }).AddTo(disposables);
         }
-        Button[] button_brushes = objScrollBrush.GetComponentsInChildren<Button>();
+        Button[] button_brushes = objScrollBrush.GetComponentsInChildren<Button>(true);
         foreach(var button in button_brushes){
             button.OnClickAsObservable().Subscribe(_ => { OnClick(button.GetInstanceID()); }).AddTo(disposables);
         }
-        Button[] button_stickers = objScrollSticker.GetComponentsInChildren<Button>();
+        Button[] button_stickers = objScrollSticker.GetComponentsInChildren<Button>(true);
         foreach(var button in button_stickers){
             button.OnClickAsObservable().Subscribe(_ => { OnClick(button.GetInstanceID()); }).AddTo(disposables);
         }
-        Button[] button_frames = objScrollFrame.GetComponentsInChildren<Button>();
+        Button[] button_frames = objScrollFrame.GetComponentsInChildren<Button>(true);
         foreach(var button in button_frames){
             button.OnClickAsObservable().Subscribe(_ => { OnClick(button.GetInstanceID()); }).AddTo(disposables);
         }

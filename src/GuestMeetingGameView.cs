@@ -155,10 +155,10 @@ public class GuestMeetingGameView : MonoBehaviour {
         List<Button> buttons = new List<Button>();
         buttons.AddRange(tableclothes);
         buttons.AddRange(cups);
-        buttons.AddRange(objScrollBrush.GetComponentsInChildren<Button>());
-        buttons.AddRange(objScrollColor.GetComponentsInChildren<Button>());
-        buttons.AddRange(objScrollSticker.GetComponentsInChildren<Button>());
-        buttons.AddRange(objScrollPattern.GetComponentsInChildren<Button>());
+        buttons.AddRange(objScrollBrush.GetComponentsInChildren<Button>(true));
+        buttons.AddRange(objScrollColor.GetComponentsInChildren<Button>(true));
+        buttons.AddRange(objScrollSticker.GetComponentsInChildren<Button>(true));
+        buttons.AddRange(objScrollPattern.GetComponentsInChildren<Button>(true));
         // OnEnable runs before Start, so tableclothes and cups are already filled when this list
         // is built. The list goes to the CHANGE_COLOR_LISTENERS listeners.
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons));
@@ -184,7 +184,7 @@ public class GuestMeetingGameView : MonoBehaviour {
         btnSpreadTablecloth.OnBeginDragAsObservable().Subscribe(_ => { OnBeginDrag(btnSpreadTablecloth.GetInstanceID()); }).AddTo (disposables);
         btnSpreadTablecloth.OnDragAsObservable().Subscribe(_ => { OnDrag(btnSpreadTablecloth.GetInstanceID()); }).AddTo (disposables);
         btnSpreadTablecloth.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(btnSpreadTablecloth.GetInstanceID()); }).AddTo (disposables);
-        foreach (Button b in objTableclothScroll.GetComponentsInChildren<Button>()) {
+        foreach (Button b in objTableclothScroll.GetComponentsInChildren<Button>(true)) {
             tableclothes.Add(b);
         }
         foreach (Button b in tableclothes) {
@@ -218,7 +218,7 @@ public class GuestMeetingGameView : MonoBehaviour {
             b.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(b.GetInstanceID()); }).AddTo (disposables);
         }
         // Cups are the buttons under the first child of objCupsOptions.
-        foreach (Button b in objCupsOptions.transform.GetChild(0).GetComponentsInChildren<Button>()) {
+        foreach (Button b in objCupsOptions.transform.GetChild(0).GetComponentsInChildren<Button>(true)) {
             cups.Add(b);
         }
         foreach (Button b in cups) {
@@ -321,16 +321,16 @@ public class GuestMeetingGameView : MonoBehaviour {
         btnPattern.OnClickAsObservable().Subscribe(_ => { OnClick(btnPattern.GetInstanceID()); }).AddTo (disposables);
         btnUpPlateOptions.OnClickAsObservable().Subscribe(_ => { OnClick(btnUpPlateOptions.GetInstanceID()); }).AddTo (disposables);
         btnDownPlateOptions.OnClickAsObservable().Subscribe(_ => { OnClick(btnDownPlateOptions.GetInstanceID()); }).AddTo (disposables);
-        foreach (Button b in objScrollColor.GetComponentsInChildren<Button>()) {
+        foreach (Button b in objScrollColor.GetComponentsInChildren<Button>(true)) {
             b.OnClickAsObservable().Subscribe(_ => { OnClick(b.GetInstanceID()); }).AddTo (disposables);
         }
-        foreach (Button b in objScrollPattern.GetComponentsInChildren<Button>()) {
+        foreach (Button b in objScrollPattern.GetComponentsInChildren<Button>(true)) {
             b.OnClickAsObservable().Subscribe(_ => { OnClick(b.GetInstanceID()); }).AddTo (disposables);
         }
-        foreach (Button b in objScrollSticker.GetComponentsInChildren<Button>()) {
+        foreach (Button b in objScrollSticker.GetComponentsInChildren<Button>(true)) {
             b.OnClickAsObservable().Subscribe(_ => { OnClick(b.GetInstanceID()); }).AddTo (disposables);
         }
-        foreach (Button b in objScrollBrush.GetComponentsInChildren<Button>()) {
+        foreach (Button b in objScrollBrush.GetComponentsInChildren<Button>(true)) {
             b.OnClickAsObservable().Subscribe(_ => { OnClick(b.GetInstanceID()); }).AddTo (disposables);
         }
         btnPlate.OnDragAsObservable().Subscribe(_ => { OnDrag(btnPlate.GetInstanceID()); }).AddTo (disposables);
@@ -413,6 +413,9 @@ public class GuestMeetingGameView : MonoBehaviour {
                 break;
             case GuestMeetingStage.Dressing: 
                 viewDressing.HideDressing();
+                break;
+            case GuestMeetingStage.Coloring: 
+                viewColorbook.HideColorbook();
                 break;
             default:
                 HideStage();

@@ -84,6 +84,26 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void DoneEndsTheTableclothStageOnlyOnceAClothIsOnTheTable()
+        {
+            OpenPaidLevel();
+            PlayStages(2);
+
+            Do("tap content/Frame1", "wait 0.6", "tap btnDone", "wait 0.6");
+            Assert.DoesNotContain("analytics Level:GuestMeeting:TableclothSpreadingCompleted", Lines);
+        }
+
+        [Fact]
+        public void ACupCantBePlacedWhileThePlatesAreServed()
+        {
+            OpenPaidLevel();
+            PlayStages(4);
+
+            Do("drag Cup1 btnPlateBound1", "wait 0.6", "drag btnPlate1 btnPlateBound1", "wait 1.1");
+            Assert.True(Active("btnDone"));
+        }
+
+        [Fact]
         public void ADishDroppedOffTheTableGoesBackToItsPlace()
         {
             OpenPaidLevel();
@@ -106,7 +126,7 @@ namespace Game.Tests
             Do("drag btnPlate1 btnPlateBound1", "wait 1.1");
             Assert.True(Object("btnDone").GetComponent<Image>().raycastTarget);
 
-            Do("tap PlateColor2", "tap content/PlatePattern1", "tap PlateSticker1", "wait 0.6", "tap btnDone", "wait 0.6");
+            Do("tap PlateColor2", "tap btnPattern", "tap content/PlatePattern1", "tap btnSticker", "tap PlateSticker1", "wait 0.6", "tap btnDone", "wait 0.6");
             Transform plate = Object("btnPlate1").transform;
             Assert.Equal(new Color(0x1E / 255f, 0x88 / 255f, 0xE5 / 255f), plate.GetComponent<Image>().color);
             Assert.Equal(new[] { "PlatePattern1" }, plate.Find("MaskPattern(Clone)").Cast<Transform>().Select(t => t.name));

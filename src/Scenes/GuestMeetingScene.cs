@@ -5,8 +5,8 @@ using static SceneParts;
 /// <summary>
 /// Builds the "GuestMeeting" scene: Marie's greeting, dressing, the chairs, the tablecloth, the
 /// dishes, plates (with their editor), spoons and cups, the sparkles, the colouring book with its
-/// frames, the level's lock screen and the decorations' store. The panels whose buttons the views
-/// collect when they start (the cloth, cup, plate-editor and colouring lists) are active then.
+/// frames, the level's lock screen and the decorations' store. Each option panel starts hidden
+/// until the stage that shows it, and each editor opens on its colour list.
 /// </summary>
 public static class GuestMeetingScene
 {
@@ -48,10 +48,12 @@ public static class GuestMeetingScene
         // The tablecloths: child 0 of the table is the plain cloth, then one per cloth button.
         view.btnSpreadTablecloth = Make<Button>("btnSpreadTablecloth", serving, false);
         Make<Image>("Tablecloth0", view.btnTable.transform, false);
-        view.pnlTableclothOptions = Make("pnlTableclothOptions", g);
+        view.pnlTableclothOptions = Make("pnlTableclothOptions", g, false);
         view.btnDeleteTablecloth = Make<Button>("btnDeleteTablecloth", view.pnlTableclothOptions.transform, false);
         view.objTableclothOptions = Make("objTableclothOptions", view.pnlTableclothOptions.transform);
         view.objTableclothScroll = Make("objTableclothScroll", view.objTableclothOptions.transform);
+        view.btnUpTablecloth = Make<Button>("btnUpTablecloth", view.objTableclothOptions.transform);
+        view.btnDownTablecloth = Make<Button>("btnDownTablecloth", view.objTableclothOptions.transform);
         for (int i = 1; i <= 3; i++)
         {
             Make<Button>("Tablecloth" + i, view.objTableclothScroll.transform);
@@ -84,7 +86,7 @@ public static class GuestMeetingScene
             view.spoons[i] = Make<Button>("btnSpoon" + (i + 1), view.pnlSpoons.transform, i == 0);
         }
         view.pnlCups = Panel("pnlCups", serving);
-        view.objCupsOptions = Make("objCupsOptions", g);
+        view.objCupsOptions = Make("objCupsOptions", g, false);
         Transform cups = Make("objCupsRow", view.objCupsOptions.transform).transform;
         for (int i = 1; i <= 4; i++)
         {
@@ -99,7 +101,7 @@ public static class GuestMeetingScene
         // The plate editor: the big plate with its brush, sticker and pattern layers, the tabs,
         // and the four lists, whose first child scrolls. Colour and brush buttons name their
         // colour in their first child.
-        view.pnlPlateOptions = Make("pnlPlateOptions", g);
+        view.pnlPlateOptions = Make("pnlPlateOptions", g, false);
         Transform editor = view.pnlPlateOptions.transform;
         view.btnPlate = Make<Button>("btnPlate", editor);
         Make("MaskBrush", view.btnPlate.transform, false);
@@ -113,20 +115,21 @@ public static class GuestMeetingScene
         view.btnPattern = Make<Button>("btnPattern", view.objPlateOptions.transform);
         view.objPlateSubOptions = Make("objPlateSubOptions", editor);
         Transform lists = view.objPlateSubOptions.transform;
-        view.objScrollColor = List("objScrollColor", lists, "PlateColor", 2, "E53935", "1E88E5");
-        view.objScrollBrush = List("objScrollBrush", lists, "PlateBrush", 1, "43A047");
-        view.objScrollSticker = List("objScrollSticker", lists, "PlateSticker", 2);
-        view.objScrollPattern = List("objScrollPattern", lists, "PlatePattern", 2);
+        view.objScrollColor = List("objScrollColor", lists, true, "PlateColor", 2, "E53935", "1E88E5");
+        view.objScrollBrush = List("objScrollBrush", lists, false, "PlateBrush", 1, "43A047");
+        view.objScrollSticker = List("objScrollSticker", lists, false, "PlateSticker", 2);
+        view.objScrollPattern = List("objScrollPattern", lists, false, "PlatePattern", 2);
+        view.btnUpPlateOptions = Make<Button>("btnUpPlateOptions", lists);
+        view.btnDownPlateOptions = Make<Button>("btnDownPlateOptions", lists);
         foreach (Transform pattern in view.objScrollPattern.transform.GetChild(0))
         {
             Make<Image>(pattern.name, patterns, false);
         }
 
         // The colouring book: its pieces (readable sprites), its layers, its tabs and lists, the
-        // frame with one child per frame button, and the frame list. The list sits beside the
-        // frame options, which stay hidden until the frame is shown: Done ends the colouring only
-        // once they are.
-        book.pnlColorbook = Make<Image>("pnlColorbook", g).gameObject;
+        // frame with one child per frame button, and the frame options with the frame list, hidden
+        // until the frame is shown: Done ends the colouring only once they are.
+        book.pnlColorbook = Make<Image>("pnlColorbook", g, false).gameObject;
         Transform colorbook = book.pnlColorbook.transform;
         book.btnColorbook = Make<Button>("btnColorbook", colorbook, false);
         Transform pieces = Make("Pieces", book.btnColorbook.transform).transform;
@@ -142,15 +145,19 @@ public static class GuestMeetingScene
         book.btnSticker = Make<Button>("btnBookSticker", Make<Image>("StickerTab", book.objColorbookOptions.transform).transform);
         book.objColorbookSubOptions = Make("objColorbookSubOptions", colorbook);
         Transform bookLists = book.objColorbookSubOptions.transform;
-        book.objScrollColor = List("objScrollColor", bookLists, "BookColor", 2, "FDD835", "8E24AA");
-        book.objScrollBrush = List("objScrollBrush", bookLists, "BookBrush", 1, "FB8C00");
-        book.objScrollSticker = List("objScrollSticker", bookLists, "BookSticker", 1);
+        book.objScrollColor = List("objScrollColor", bookLists, true, "BookColor", 2, "FDD835", "8E24AA");
+        book.objScrollBrush = List("objScrollBrush", bookLists, false, "BookBrush", 1, "FB8C00");
+        book.objScrollSticker = List("objScrollSticker", bookLists, false, "BookSticker", 1);
+        book.btnUp = Make<Button>("btnUp", bookLists);
+        book.btnDown = Make<Button>("btnDown", bookLists);
         book.btnDelete = Make<Button>("btnDelete", colorbook, false);
         book.btnSave = Make<Button>("btnSave", colorbook, false);
         book.objFrame = Make("objFrame", colorbook, false);
         Make("Sheet", book.objFrame.transform);
         book.objFrameOptions = Make("objFrameOptions", colorbook, false);
-        book.objScrollFrame = List("objScrollFrame", colorbook, "Frame", 2);
+        book.objScrollFrame = List("objScrollFrame", book.objFrameOptions.transform, true, "Frame", 2);
+        book.btnUpFrame = Make<Button>("btnUpFrame", book.objFrameOptions.transform);
+        book.btnDownFrame = Make<Button>("btnDownFrame", book.objFrameOptions.transform);
         foreach (Transform frame in book.objScrollFrame.transform.GetChild(0))
         {
             Make(frame.name, book.objFrame.transform, false);
@@ -178,12 +185,12 @@ public static class GuestMeetingScene
     }
 
     /// <summary>
-    /// A list of count buttons named prefix1, prefix2, ... in its scrolling first child; a button
-    /// given a colour names it in its first child.
+    /// A list, open or not, of count buttons named prefix1, prefix2, ... in its scrolling first
+    /// child; a button given a colour names it in its first child.
     /// </summary>
-    static GameObject List(string name, Transform parent, string prefix, int count, params string[] colours)
+    static GameObject List(string name, Transform parent, bool open, string prefix, int count, params string[] colours)
     {
-        GameObject list = Make(name, parent);
+        GameObject list = Make(name, parent, open);
         Transform content = Make<Image>("content", list.transform).transform;
         for (int i = 0; i < count; i++)
         {

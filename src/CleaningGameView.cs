@@ -251,10 +251,10 @@ public class CleaningGameView : MonoBehaviour {
 
 		// These lists are added to on every OnEnable without being cleared. Disabling and enabling
 		// again duplicates the entries and their subscriptions.
-		foreach (Button btn in objFridgeProduct.GetComponentsInChildren<Button> ()) {
+		foreach (Button btn in objFridgeProduct.GetComponentsInChildren<Button> (true)) {
 			fridgeProducts.Add (btn);
 		}
-		foreach (Button btn in objScrollProduct.GetComponentsInChildren<Button> ()) {
+		foreach (Button btn in objScrollProduct.GetComponentsInChildren<Button> (true)) {
 			scrollProducts.Add (btn);
 		}
 
@@ -291,7 +291,7 @@ public class CleaningGameView : MonoBehaviour {
 		foreach(Button btn in objSortingProducts.GetComponentsInChildren<Button> ()) {
 			sortingProducts.Add (btn);
 		}
-		foreach(Button btn in objSortingScrollProducts.GetComponentsInChildren<Button> ()) {
+		foreach(Button btn in objSortingScrollProducts.GetComponentsInChildren<Button> (true)) {
 			scrollSortingProducts.Add (btn);
 		}
 		foreach(Button btn in sortingProducts) {
@@ -423,6 +423,7 @@ public class CleaningGameView : MonoBehaviour {
 			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_ura"));
 			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
 			objSparkling.SetActive(true);
+			AnimateSparkling ();
 			Invoke ("ShowSpeechBubble", 3);
 			break;
 		}
@@ -521,7 +522,7 @@ public class CleaningGameView : MonoBehaviour {
 			if (instanceID == btn.GetInstanceID() && !isAnimating) {
 				int counter = 0;
 				foreach(Button btnScroll in scrollSortingProducts) {
-					if(btnScroll.gameObject.activeSelf) {
+					if(btnScroll.gameObject.activeInHierarchy) {
 						counter++;
 						// Only the first four active scroll slots can be matched. The counter
 						// rises only for active slots, so once matched slots are deactivated,
@@ -904,7 +905,7 @@ public class CleaningGameView : MonoBehaviour {
 			}
 		}
 
-		if (currentStage == CleaningStage.FloorCleaning) {
+		{
 			if (instanceID == btnMop.GetInstanceID() && !isAnimating) {
 				btnMop.transform.DOMove (startPos, 0.3f);
 				btnMop.GetComponent<CanvasGroup> ().blocksRaycasts = true;
@@ -918,7 +919,7 @@ public class CleaningGameView : MonoBehaviour {
 				}
 			}
 		}
-		if(currentStage == CleaningStage.WallCleaning) {
+		{
 			if(instanceID == btnTowel.GetInstanceID()) {
 				btnTowel.transform.DOMove(startPos, 0.3f);
 				btnTowel.GetComponent<CanvasGroup>().blocksRaycasts = true;

@@ -36,6 +36,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATowelTouchedDuringTheGarbageStageStillCleansTheWallLater()
+        {
+            Play(Greeting);
+            Do("drag btnTowel -");
+            Do(GarbageSorting);
+            Do(FloorCleaning);
+            Do(WallCleaning);
+
+            Assert.Contains("analytics Level:Cleaning:WallCleaningCompleted", Lines);
+        }
+
+        [Fact]
+        public void TheCleaningLoopStopsAfterTheWall()
+        {
+            Play(Greeting, GarbageSorting, FloorCleaning, WallCleaning);
+
+            Assert.Equal("stop Cleaning", LinesAfter("drag btnTowel dirtWall[2] 10").Last(l => l.EndsWith(" Cleaning")));
+        }
+
+        [Fact]
         public void TrashDroppedInTheWrongBinPlaysTheFaultAndStays()
         {
             Play(Greeting);

@@ -17,10 +17,8 @@ public static class CleaningScene
         Make<CleaningGameController>("CleaningController", canvas).viewMain = view;
         Make<CleaningGameManager>("CleaningManager", canvas);
 
-        // The fridge canvas is active from the start, drawn under the room until the room is
-        // hidden: the view collects its slots and products when it is enabled, and only active
-        // objects are found then.
-        view.objCanvasSorting = Make("objCanvasSorting", canvas);
+        // The fridge canvas starts inactive: FridgeSorting shows it.
+        view.objCanvasSorting = Make("objCanvasSorting", canvas, false);
         Transform sorting = view.objCanvasSorting.transform;
         view.objFridgeProduct = Make("objFridgeProduct", sorting);
         view.objScrollProduct = Make("objScrollProduct", Make("Viewport", Make("pnlScroll", sorting).transform).transform);
@@ -52,18 +50,22 @@ public static class CleaningScene
         view.dirtWall = Buttons(room, "dirtWall[0]", "dirtWall[1]", "dirtWall[2]");
 
         // Each thing to sort has a slot of the same name in the list that drops in; one stands on
-        // a shadow. The list is active from the start too, for the view to collect its slots.
+        // a shadow. The list starts inactive: Sorting shows it.
         view.objSortingProducts = Make("objSortingProducts", room);
         Buttons(view.objSortingProducts.transform, "Book", "Doll");
         Make<Button>("Ball", Make<Image>("BallShadow", view.objSortingProducts.transform).transform);
         Buttons(view.objSortingProducts.transform, "Car", "Cube");
-        view.objSortingScrollProducts = Make("objSortingScrollProducts", room);
+        view.objSortingScrollProducts = Make("objSortingScrollProducts", room, false);
         Buttons(view.objSortingScrollProducts.transform, "Book", "Doll", "Ball", "Car", "Cube");
 
         view.btnDone = Make<Button>("btnDone", canvas, false);
         view.rtHand = Make<Image>("rtHand", canvas, false).GetComponent<RectTransform>();
         view.rtArrow = new[] { Make<Image>("rtArrow", canvas, false).GetComponent<RectTransform>() };
         view.objSparkling = Make("objSparkling", canvas, false);
+        for (int i = 0; i < 3; i++)
+        {
+            Make<Image>("sparkle" + i, view.objSparkling.transform);
+        }
         view.objMarie = Make("objMarie", canvas);
         view.viewSpeaker = Speaker(canvas, view.objMarie, view.objCanvasCleaning, view.objCanvasSorting);
     }

@@ -83,9 +83,10 @@ public class DishWashingGameManager : MonoBehaviour
 			GameAnalytics.NewDesignEvent("Level:DishWashing:RobotCongratulationCompleted", 1f);
 			prevStage = currentStage;
 			// After the last stage the current stage is None, so the controller only hides
-			// RobotCongartulation and shows nothing.
+			// RobotCongartulation and shows nothing, and the level goes back to the menu.
 			currentStage = DishWashingStage.None;
 			GameAnalytics.NewDesignEvent("Level:DishWashing:Completed", 1f);
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
 			break;
 		default:
 			break;

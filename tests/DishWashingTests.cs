@@ -98,7 +98,7 @@ namespace Game.Tests
                 Sent(MessageData.EVENT_SET_GAME_STAGES).Select(m => (DishWashingStage)m.data));
             Assert.Equal("analytics Level:DishWashing:Completed", LinesStarting("analytics").Last());
             Assert.Equal(6, LinesStarting("analytics Level:DishWashing:").Count(l => l.EndsWith("Completed") && !l.EndsWith(":Completed")));
-            Assert.False(Active("cnvRobotFixing"));
+            Assert.Equal("scene Menu", LinesStarting("scene ").Last());
         }
 
         [Fact]

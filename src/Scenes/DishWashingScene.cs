@@ -103,7 +103,11 @@ public static class DishWashingScene
         view.pnlRobot = Make("pnlRobot", cnv);
         view.pnlWires = Make("pnlWires", cnv, false);
         Transform robot = view.pnlRobot.transform;
+        // The robot and its shadow start clear: they fade in as it is built.
         view.spineRobot = Make<SkeletonGraphic>("spineRobot", robot);
+        view.spineRobot.color = new Color(1f, 1f, 1f, 0f);
+        view.imgRobotShadow = Make<Image>("imgRobotShadow", robot);
+        view.imgRobotShadow.color = new Color(1f, 1f, 1f, 0f);
         view.objRobotShapes = Make("objRobotShapes", robot);
         view.objRobotParts = Make("objRobotParts", robot);
         foreach (string part in new[] { "Body", "Head", "Arm" })
@@ -139,14 +143,15 @@ public static class DishWashingScene
     }
 
     /// <summary>
-    /// Two bubble templates, each with its pop look hidden.
+    /// Two bubble templates under an inactive parent, each with its pop look hidden.
     /// </summary>
     static Button[] Bubbles(Transform parent)
     {
+        Transform templates = Make("bubbles", parent, false).transform;
         var bubbles = new Button[2];
         for (int i = 0; i < bubbles.Length; i++)
         {
-            bubbles[i] = Make<Button>("bubble" + i, parent);
+            bubbles[i] = Make<Button>("bubble" + i, templates);
             Make<Image>("pop", bubbles[i].transform, false);
         }
         return bubbles;

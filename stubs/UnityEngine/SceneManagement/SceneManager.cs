@@ -10,13 +10,11 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
-    // The loaded scene: its name and root objects (not those kept by DontDestroyOnLoad).
+    // The loaded scene: its root objects (not those kept by DontDestroyOnLoad).
     public struct Scene
     {
-        public string name { get; internal set; }
-
         public GameObject[] GetRootGameObjects() { return Engine.Roots().Where(go => !go.keptOnLoad).ToArray(); }
     }
 
@@ -56,7 +54,7 @@ namespace UnityEngine.SceneManagement
             }
             catch (Exception e) { Engine.Report(e); }
             Engine.WakeBuilt();
-            try { sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single); }
+            try { sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single); }
             catch (Exception e) { Engine.Report(e); }
         }
     }

@@ -118,14 +118,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBrushPaintsTheChosenColourOnTheCookie()
+        public void TheBrushPaintsTheChosenColourOnTheCookieAndTrashClearsIt()
         {
             PlayToDecorating();
             Do("tap brushButton", "tap brushColorButtons[2]", "drag heartGlaze heartGlaze");
 
             GameObject dab = Object("brush(Clone)");
-            Assert.True(dab.transform.IsChildOf(Object("itemShape[0]").transform));
+            Assert.Equal("heartMaskBrush", dab.transform.parent.name);
             Assert.Equal(new Color(0f, 0f, 1f), dab.GetComponent<Image>().color);
+
+            Do("tap btnTrash", "wait 0.5");
+            Assert.False(Active("brush(Clone)"));
         }
 
         [Fact]

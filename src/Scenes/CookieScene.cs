@@ -107,7 +107,7 @@ public static class CookieScene
         view.decoratedCookies = Buttons("decoratedCookies", 5, plate, true);
 
         // Decorating: the kind buttons open their panel; glazes, sprinkles and toppings show on
-        // the cookie, and the brush paints on its glaze; the second topping is unlocked by an ad,
+        // the cookie, and the brush paints on its glaze's mask, which Trash clears; the second topping is unlocked by an ad,
         // the third sold in the store. btnUp/btnDown scroll the glaze, brush and topping lists.
         view.decPanel = Make("decPanel", canvas);
         Transform dec = view.decPanel.transform;
@@ -122,6 +122,11 @@ public static class CookieScene
         view.bellGlaze = Make<Button>("bellGlaze", view.itemShape[2].transform);
         view.duckGlaze = Make<Button>("duckGlaze", view.itemShape[3].transform);
         view.fishGlaze = Make<Button>("fishGlaze", view.itemShape[4].transform);
+        ui.heartMaskBrush = Make("heartMaskBrush", view.heartGlaze.transform);
+        ui.butterflyMaskBrush = Make("butterflyMaskBrush", view.butterflyGlaze.transform);
+        ui.bellMaskBrush = Make("bellMaskBrush", view.bellGlaze.transform);
+        ui.duckMaskBrush = Make("duckMaskBrush", view.duckGlaze.transform);
+        ui.fishMaskBrush = Make("fishMaskBrush", view.fishGlaze.transform);
         view.decorationDoneButton = Make<Button>("decorationDoneButton", dec, false);
         view.btnUp = Make<Button>("btnUp", view.choosingPanel.transform);
         view.btnUp.onClick.AddListener(() => view.ScrollButton(0));

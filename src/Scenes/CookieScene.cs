@@ -107,8 +107,9 @@ public static class CookieScene
         view.decoratedCookies = Buttons("decoratedCookies", 5, plate, true);
 
         // Decorating: the kind buttons open their panel; glazes, sprinkles and toppings show on
-        // the cookie, and the brush paints on its glaze's mask, which Trash clears; the second topping is unlocked by an ad,
-        // the third sold in the store. btnUp/btnDown scroll the glaze, brush and topping lists.
+        // the cookie, and the brush paints on its glaze's mask, which Trash clears; the second
+        // topping is unlocked by an ad, the third sold in the store. btnUp/btnDown scroll the
+        // glaze, brush and topping lists.
         view.decPanel = Make("decPanel", canvas);
         Transform dec = view.decPanel.transform;
         view.typeChoosingPanel = Make("typeChoosingPanel", dec);

@@ -109,6 +109,8 @@ public class CleaningGameView : MonoBehaviour {
 			.Subscribe (_ => OnClick(btnDone.GetInstanceID ()))
 			.AddTo (disposables);
 
+		trashBasket.Clear ();
+		trashBucket.Clear ();
 		foreach (Button btn in objTrash.transform.GetChild (0).GetComponentsInChildren<Button> ()) {
 			trashBasket.Add (btn);
 		}
@@ -249,8 +251,10 @@ public class CleaningGameView : MonoBehaviour {
 				.AddTo (disposables);
 		}
 
-		// These lists are added to on every OnEnable without being cleared. Disabling and enabling
-		// again duplicates the entries and their subscriptions.
+		// These lists are cleared and filled again on every OnEnable, so disabling and enabling
+		// again neither duplicates the entries nor their subscriptions.
+		fridgeProducts.Clear ();
+		scrollProducts.Clear ();
 		foreach (Button btn in objFridgeProduct.GetComponentsInChildren<Button> (true)) {
 			fridgeProducts.Add (btn);
 		}
@@ -288,7 +292,9 @@ public class CleaningGameView : MonoBehaviour {
 				.AddTo (disposables);
 		}
 
-		foreach(Button btn in objSortingProducts.GetComponentsInChildren<Button> ()) {
+		sortingProducts.Clear ();
+		scrollSortingProducts.Clear ();
+		foreach(Button btn in objSortingProducts.GetComponentsInChildren<Button> (true)) {
 			sortingProducts.Add (btn);
 		}
 		foreach(Button btn in objSortingScrollProducts.GetComponentsInChildren<Button> (true)) {
@@ -608,10 +614,9 @@ public class CleaningGameView : MonoBehaviour {
 					btn.gameObject.SetActive(false);
 					dirtWallAmount -= 1;
 					Color colorBtn = btnTowel.transform.GetChild(0).GetComponent<Image>().color;
-					// Each cleaned wall patch raises the towel overlay alpha by the fraction
-					// already cleaned, so the increments add up. With 4 patches, the alpha gains
-					// 0.25, then 0.5, then 0.75, then 1.
-					colorBtn.a += 1 - (float)dirtWallAmount / (float)dirtWall.GetLength(0);
+					// Each cleaned wall patch sets the towel overlay alpha to the fraction already
+					// cleaned. With 4 patches, the alpha is 0.25, then 0.5, then 0.75, then 1.
+					colorBtn.a = 1 - (float)dirtWallAmount / (float)dirtWall.GetLength(0);
 					btnTowel.transform.GetChild(0).GetComponent<Image>().color = colorBtn;
 
 					smallSparks.gameObject.transform.position = btn.gameObject.transform.position;

@@ -36,6 +36,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLevelStillFinishesEachStageAfterTheViewIsDisabledAndEnabledAgain()
+        {
+            Play(Greeting);
+            Toggle();
+            Do(GarbageSorting);
+            Do(FloorCleaning);
+            Do(WallCleaning);
+            Do(Sorting.Take(4).ToArray());
+            Toggle();
+            Do(Sorting.Skip(4).ToArray());
+            Do(FridgeSorting);
+
+            string[] stages = { "Started", "GreetingCompleted", "GarbageSortingCompleted", "FloorCleaningCompleted", "WallCleaningCompleted", "SortingCompleted", "FridgeSortingCompleted", "Completed" };
+            Assert.Equal(stages.Select(s => "analytics Level:Cleaning:" + s), LinesStarting("analytics Level:Cleaning:"));
+            // All five things are sorted, each with its sparkle, before the sorting stage ends.
+            Assert.Equal(5, LinesAfter("tap Book").TakeWhile(l => l != "analytics Level:Cleaning:SortingCompleted").Count(l => l == "sound Sparkle"));
+        }
+
+        static void Toggle()
+        {
+            GameObject view = UnityEngine.Object.FindObjectOfType<CleaningGameView>().gameObject;
+            view.SetActive(false);
+            view.SetActive(true);
+        }
+
+        [Fact]
         public void ATowelTouchedDuringTheGarbageStageStillCleansTheWallLater()
         {
             Play(Greeting);

@@ -579,9 +579,9 @@ public class CleaningGameView : MonoBehaviour {
 	}
 	private void OnPointerEnter(int instanceID) {
 		foreach(Button btn in dirtFloor) {
-			// The floor is cleaned only with a wet mop. Passes with a dry mop over a patch fall
-			// through to the later checks without effect.
-			if (instanceID == btn.GetInstanceID() && isMopWet) {
+			// The floor is cleaned only with a wet mop in its own stage. Other passes over a patch
+			// fall through to the later checks without effect.
+			if (instanceID == btn.GetInstanceID() && isMopWet && currentStage == CleaningStage.FloorCleaning) {
 				Color color = btn.GetComponent<Image>().color;
 				color.a -= 0.1f;
 				btn.GetComponent<Image>().color = color;
@@ -606,7 +606,7 @@ public class CleaningGameView : MonoBehaviour {
 			}
 		}
 		foreach(Button btn in dirtWall) {
-			if (instanceID == btn.GetInstanceID()) {
+			if (instanceID == btn.GetInstanceID() && currentStage == CleaningStage.WallCleaning) {
 				Color color = btn.GetComponent<Image>().color;
 				color.a -= 0.1f;
 				btn.GetComponent<Image>().color = color;

@@ -74,6 +74,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMopAndTowelCleanNothingBeforeTheirStagesSoNoStageIsSkipped()
+        {
+            Play(Greeting);
+            Do("drag btnMop btnWaterBucket", "wait 2.2", "drag btnMop dirtFloor[0] 10", "drag btnTowel dirtWall[0] 10", "wait 1");
+
+            Assert.True(Active("dirtFloor[0]"));
+            Assert.True(Active("dirtWall[0]"));
+
+            Do(GarbageSorting);
+            Do("drag btnMop dirtFloor[0] 10", "drag btnMop dirtFloor[1] 10", "drag btnMop dirtFloor[2] 10", "wait 0.5");
+            Do(WallCleaning);
+            Assert.Equal(new[] { "GarbageSortingCompleted", "FloorCleaningCompleted", "WallCleaningCompleted" }.Select(s => "analytics Level:Cleaning:" + s), LinesStarting("analytics Level:Cleaning:").Skip(2));
+        }
+
+        [Fact]
         public void TheCleaningLoopStopsAfterTheWall()
         {
             Play(Greeting, GarbageSorting, FloorCleaning, WallCleaning);

@@ -109,9 +109,9 @@ public partial class CookingGameView : MonoBehaviour
         {
             case 0:
             default:
-                // Moves down only while y is at least -150, so from 150 the scroll stops at -150
+                // Moves down only while y is above -150, so from 150 the scroll stops at -150
                 // after one more step. Taps that are refused play no sound.
-                if (shapeScroll.GetComponent<RectTransform>().anchoredPosition.y >= -150)
+                if (shapeScroll.GetComponent<RectTransform>().anchoredPosition.y > -150)
                 {
                     MusicManager.Instance.PlaySound("button_tap");
                     shapeScroll.DOAnchorPosY(shapeScroll.anchoredPosition.y - 300, .3f);
@@ -119,7 +119,7 @@ public partial class CookingGameView : MonoBehaviour
                 break;
 
             case 1:
-                if (shapeScroll.GetComponent<RectTransform>().anchoredPosition.y <= 150)
+                if (shapeScroll.GetComponent<RectTransform>().anchoredPosition.y < 150)
                 {
                     MusicManager.Instance.PlaySound("button_tap");
                     shapeScroll.DOAnchorPosY(shapeScroll.anchoredPosition.y + 300, .3f);

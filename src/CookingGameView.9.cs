@@ -485,8 +485,9 @@ public partial class CookingGameView : MonoBehaviour {
         // left.
         shapePanel.transform.GetComponent<RectTransform>().DOAnchorPosX(-1700f, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
         // Only the pressed button is hidden; the panel itself is deactivated after the slide
-        // finishes.
+        // finishes. A hidden item gets no end of drag, so its hold ends here.
         sb.gameObject.SetActive(false);
+        CookingScrollDrag.itemHeld = false;
         // The mapping depends on exact GameObject names in the scene; renaming a button leaves s
         // unchanged and no shape object is shown. Butterfly maps to s 1 and Duck to s 3, the same
         // indices FinalPlacing uses for its Fir and Squirrel arrays.

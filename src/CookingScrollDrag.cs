@@ -93,7 +93,7 @@ public class CookingScrollDrag : ScrollRect
                 CookingGameView.Instance.tipArrow.SetActive(true);
                 siblingIndex = transform.GetSiblingIndex();
                 GetComponent<Image>().raycastTarget = false;
-                startPos = transform.localPosition;
+                startPos = transform.position;
                 // Parent and sibling index are saved before reparenting so DragEndCoroutine can
                 // put the item back in its old place in the list.
                 this.transform.SetParent(CookingGameView.Instance.shapePanel.transform);
@@ -113,7 +113,7 @@ public class CookingScrollDrag : ScrollRect
         {
             if (transform.Find("imgAd") != null && transform.Find("imgAd").gameObject.activeSelf) { return; }
             if (transform.Find("imgLock") != null && transform.Find("imgLock").gameObject.activeSelf) { return; }
-            if ((vertical == false) && (CookingGameView.Instance.animating == false))
+            if ((vertical == false) && (transform.parent != cParent))
             {
                 itemHeld = false;
                 CookingGameView.Instance.tipArrow.SetActive(false);
@@ -125,7 +125,7 @@ public class CookingScrollDrag : ScrollRect
     }
     private IEnumerator DragEndCoroutine()
     {
-        Tween moveInTransit = transform.DOLocalMove(startPos, 0.5f).SetEase(CookingGameView.Instance.bounce);
+        Tween moveInTransit = transform.DOMove(startPos, 0.5f).SetEase(CookingGameView.Instance.bounce);
         // The item is reparented only after the return tween finishes, so it does not jump into
         // the layout while it is still moving.
         yield return moveInTransit.WaitForKill();

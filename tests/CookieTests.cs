@@ -118,6 +118,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShapeDroppedBesideTheBoardGoesBackToItsPlaceInTheScrolledList()
+        {
+            StartGame();
+            Do(Start);
+            Do(Ingredients);
+            Do(Mixing);
+            Do(Rolls);
+            Do("wait 1", "tap shapeDown", "wait 0.5");
+            Transform heart = Object("HeartButton").transform;
+            Vector3 home = heart.position;
+            Do("drag HeartButton -", "wait 1");
+
+            Assert.Equal("shapeScroll", heart.parent.name);
+            Assert.Equal(home, heart.position);
+        }
+
+        [Fact]
+        public void AShapeDraggedRightAfterTheChosenOneIsNotChosenToo()
+        {
+            StartGame();
+            Do(Start);
+            Do(Ingredients);
+            Do(Mixing);
+            Do(Rolls);
+            Do("wait 1", "drag HeartButton woodenBoard", "wait 0.2", "drag BellButton woodenBoard", "wait 4");
+
+            Assert.Single(Finished(), CookingStage.ShapeChoosing);
+            Assert.True(Active("HeartCutter"));
+            Assert.False(Active("BellCutter"));
+        }
+
+        [Fact]
         public void TheBrushPaintsTheChosenColourOnTheCookieAndTrashClearsIt()
         {
             PlayToDecorating();

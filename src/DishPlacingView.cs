@@ -98,11 +98,11 @@ public class DishPlacingView : MonoBehaviour
         disposables = new CompositeDisposable();
         // повторять таймер с задержкой 10 секунд
         Observable.Repeat(Observable.Timer(TimeSpan.FromSeconds(10))).Subscribe(_ => IsTipRequired()).AddTo(disposables);
+        dishes.Clear();
+        shapes.Clear();
         foreach (Transform child in objDishes.transform)
         {
             var dish = child.GetComponent<UnityEngine.UI.Button>();
-            // dishes and shapes are only ever added to, so each OnEnable after the first adds the
-            // same children again. Counts and indexing depend on them being filled only once.
             dishes.Add(dish);
             dish.OnBeginDragAsObservable().Subscribe(_ => OnBeginDrag(dish.GetInstanceID())).AddTo(disposables);
             dish.OnDragAsObservable().Subscribe(_ => OnDrag(dish.GetInstanceID())).AddTo(disposables);

@@ -758,8 +758,8 @@ public class DishWashingView : MonoBehaviour
         new_bubble.GetComponent<Button>().OnClickAsObservable()
             .Subscribe(_ =>
             {
-                // Killing the move tween also skips its OnComplete, so a popped bubble is not
-                // destroyed by it.
+                // Killing the move tween also skips its OnComplete, so a popped bubble is
+                // destroyed here once its pop effect has faded.
                 tweenBubbleMove.Kill();
                 MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "BubbleTap"));
                 new_bubble.GetComponent<Image>().enabled = false;
@@ -769,6 +769,7 @@ public class DishWashingView : MonoBehaviour
                 new_bubble.transform.GetChild(0).gameObject.SetActive(true);
                 new_bubble.transform.GetChild(0).DOScale(new Vector3(2f,2f,0f), .25f);
                 new_bubble.transform.GetChild(0).GetComponent<Image>().DOFade(0f, .5f);
+                Destroy(new_bubble.gameObject, .5f);
             })
             .AddTo(disposables);
     }

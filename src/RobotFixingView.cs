@@ -93,6 +93,10 @@ public class RobotFixingView : MonoBehaviour
     void OnEnable()
     {
         disposables = new CompositeDisposable();
+        rob_parts.Clear();
+        rob_shapes.Clear();
+        wires.Clear();
+        ports.Clear();
 
         // The random 1 to 3 second delay is drawn once, when the timer is built, so every bubble
         // after that comes at the same interval until the next enable.
@@ -187,7 +191,7 @@ public class RobotFixingView : MonoBehaviour
             Button b = childPorts.GetComponent<Button>();
 
             ports.Add(b);
-            port_counter.Add(b, 0);
+            port_counter.TryAdd(b, 0);
 
             // A port accepts a wire only while that wire is being dragged and only when both have
             // the same name.
@@ -479,13 +483,18 @@ public class RobotFixingView : MonoBehaviour
                 placedObject.transform.DOMove(b.transform.position, 0.2f).SetEase(Ease.OutBack);
 
                 // The part is hidden and its outline child shown only after the resize ends.
-                // placedObject stays set until then, so OnDrag and OnEndDrag leave it alone.
+                // placedObject stays set until then, or until the next part is placed, so OnDrag
+                // and OnEndDrag leave it alone.
+                Button part = placedObject;
                 placedObject.GetComponent<RectTransform>().DOSizeDelta(b.GetComponent<RectTransform>().sizeDelta, 0.5f).SetEase(Ease.OutBack).OnComplete(() =>
                 {
                     b.GetComponent<ObservablePointerEnterTrigger>().enabled = false;
                     b.transform.GetChild(0).gameObject.SetActive(true);
-                    placedObject.gameObject.SetActive(false);
-                    placedObject = null;
+                    part.gameObject.SetActive(false);
+                    if (placedObject == part)
+                    {
+                        placedObject = null;
+                    }
                     b.GetComponent<Image>().DOFade(0.0f, 0.5f);
                 });
 

@@ -156,6 +156,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ViewsEnabledAgainStillCountTheirDishesAndPorts()
+        {
+            WashAndBuy();
+            GameObject placing = Object("DishPlacing");
+            placing.SetActive(false);
+            placing.SetActive(true);
+            PlaceTheDishes();
+            Assert.False(Under("objDishes", "Plate").gameObject.activeSelf);
+            Assert.Contains(DishWashingStage.DishPlacing, Sent(MessageData.EVENT_STAGE_FINISHED).Select(m => m.data));
+
+            FixTheRobot();
+            Do("drag BlueLeft objPorts/Blue", "wait 0.5");
+            GameObject robot = Object("RobotFixing");
+            robot.SetActive(false);
+            robot.SetActive(true);
+            foreach (string wire in new[] { "BlueRight", "RedLeft", "RedRight" })
+                Do("drag " + wire + " objPorts/" + wire.Replace("Left", "").Replace("Right", ""), "wait 0.5");
+            Do("wait 8");
+            Assert.Equal("scene Menu", LinesStarting("scene ").Last());
+        }
+
+        [Fact]
+        public void TwoRobotPartsPlacedWithinHalfASecondBothGoIntoTheirOutlines()
+        {
+            WashAndBuy();
+            PlaceTheDishes();
+            Do("wait 4", "drag trayBody/Body objRobotShapes/Body", "wait 0.1", "drag trayHead/Head objRobotShapes/Head", "wait 1");
+            Assert.Empty(PlayerLoop.Errors);
+            Assert.False(Under("trayBody", "Body").gameObject.activeSelf);
+            Assert.False(Under("trayHead", "Head").gameObject.activeSelf);
+            Assert.True(Under("objRobotShapes", "Head/filled").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void APortCompletesOnlyOnItsSecondWire()
         {
             WashAndBuy();

@@ -115,6 +115,11 @@ public class GuestMeetingColoringView : MonoBehaviour
 
         btnUpFrame.OnClickAsObservable().Subscribe(_ => { OnClick(btnUpFrame.GetInstanceID()); }).AddTo(disposables);
         btnDownFrame.OnClickAsObservable().Subscribe(_ => { OnClick(btnDownFrame.GetInstanceID()); }).AddTo(disposables);
+        // Stickers kept from before a disable already carry their drag trigger, which
+        // AddStickerObservable skips, so their drags are subscribed again here.
+        foreach (Transform child in btnColorbook.transform.Find("MaskSticker")){
+            child.GetComponent<Button>().OnDragAsObservable().Subscribe(_ => { OnStickerDrag(child.gameObject); }).AddTo(disposables);
+        }
     }
 
     void OnDisable()
@@ -208,6 +213,7 @@ public class GuestMeetingColoringView : MonoBehaviour
 				gameObject.AddComponent<Button>();
 
                 Instantiate(gameObject, btnColorbook.transform.Find("MaskSticker"));
+                Destroy(gameObject);
                 // Drag subscriptions are attached after a delay by scanning all stickers. A
                 // sticker already carrying an ObservableDragTrigger is skipped, so it is not
                 // subscribed twice.
@@ -324,7 +330,7 @@ public class GuestMeetingColoringView : MonoBehaviour
         if(instanceID == btnSave.GetInstanceID()){
             // The relative path is resolved by Unity's platform rules, and each save overwrites
             // the same file.
-            ScreenCapture.CaptureScreenshot("Screenhot");
+            ScreenCapture.CaptureScreenshot("Screenhot.png");
             return;
         }
 
@@ -446,21 +452,29 @@ public class GuestMeetingColoringView : MonoBehaviour
             btnDelete.gameObject.SetActive(true);
 
             pnlColorbook.GetComponent<Image>().enabled = true;
+            pnlColorbook.GetComponent<Image>().DOFade(1, 0);
             btnColorbook.gameObject.SetActive(true);
         }else{
             MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ItemOut"));
+            Vector2 optionsPosition = objColorbookOptions.GetComponent<RectTransform>().anchoredPosition;
+            Vector2 subOptionsPosition = objColorbookSubOptions.GetComponent<RectTransform>().anchoredPosition;
+            Vector2 deletePosition = btnDelete.GetComponent<RectTransform>().anchoredPosition;
+            Vector2 colorbookPosition = btnColorbook.GetComponent<RectTransform>().anchoredPosition;
             objColorbookOptions.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
             objColorbookSubOptions.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
             btnDelete.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
-            // Objects are deactivated only after the slide and the panel fade finish. Their
-            // anchored positions stay at -2500 and 2500, which is why the show branch first
-            // captures the current position.
+            // Objects are deactivated only after the slide and the panel fade finish, and then go
+            // back to their layout positions, from which the show branch slides them in again.
             btnColorbook.GetComponent<RectTransform>().DOAnchorPosY(2500, 0.5f).SetEase(Ease.InBack).OnComplete(()=>{
                 pnlColorbook.GetComponent<Image>().DOFade(0, 0.5f).OnComplete(()=>{
                     objColorbookOptions.SetActive(false);
                     objColorbookSubOptions.SetActive(false);
                     btnDelete.gameObject.SetActive(false);
                     btnColorbook.gameObject.SetActive(false);
+                    objColorbookOptions.GetComponent<RectTransform>().anchoredPosition = optionsPosition;
+                    objColorbookSubOptions.GetComponent<RectTransform>().anchoredPosition = subOptionsPosition;
+                    btnDelete.GetComponent<RectTransform>().anchoredPosition = deletePosition;
+                    btnColorbook.GetComponent<RectTransform>().anchoredPosition = colorbookPosition;
                 });
             });
         }

@@ -334,6 +334,11 @@ public class GuestMeetingGameView : MonoBehaviour {
             b.OnClickAsObservable().Subscribe(_ => { OnClick(b.GetInstanceID()); }).AddTo (disposables);
         }
         btnPlate.OnDragAsObservable().Subscribe(_ => { OnDrag(btnPlate.GetInstanceID()); }).AddTo (disposables);
+        // Stickers kept from before a disable already carry their drag trigger, which
+        // AddStickerObservable skips, so their drags are subscribed again here.
+        foreach (Transform t in btnPlate.transform.Find("MaskSticker")) {
+            t.GetComponent<Button>().OnDragAsObservable().Subscribe(_=>{ OnStickerDrag(t.gameObject); }).AddTo(disposables);
+        }
         btnDeletePlateDesign.OnClickAsObservable().Subscribe(_=>{ OnClick(btnDeletePlateDesign.GetInstanceID()); }).AddTo(disposables);
         // Repeat of a 5 s Timer runs IsTipRequired every 5 s until disposables is disposed.
         Observable.Repeat( Observable.Timer(TimeSpan.FromSeconds(5)) ).Subscribe(_ => IsTipRequired()).AddTo (disposables);
@@ -850,6 +855,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 go.GetComponent<Image>().preserveAspect = true;
                 go.AddComponent<Button>();
                 Instantiate(go, btnPlate.transform.Find("MaskSticker"));
+                Destroy(go);
                 // Each new sticker gets its drag subscription from AddStickerObservable half a
                 // second later.
                 Invoke("AddStickerObservable", 0.5f);
@@ -1702,8 +1708,8 @@ public class GuestMeetingGameView : MonoBehaviour {
     }
 
     void CheckCupsStage() {
-        // cups.Count stays the same because CreateCup swaps rather than grows the list.
-        if (placedCupsNum == cups.Count) {
+        // One cup goes to each of the four bounds; the row may offer more cups (ad or locked ones).
+        if (placedCupsNum == 4) {
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, GuestMeetingStage.ServingCups));
         }
     }
@@ -1749,8 +1755,7 @@ public class GuestMeetingGameView : MonoBehaviour {
 
     /// <summary>
     /// Replaces the placed cup in the options row with a fresh copy that has the same name,
-    /// position, size and sprite. This keeps cups.Count unchanged, and CheckCupsStage compares
-    /// against that count.
+    /// position, size and sprite. This keeps cups.Count unchanged.
     /// </summary>
     void CreateCup() {
         Transform obj = currentlyDragged.transform;

@@ -104,6 +104,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCupsStageEndsWithACupOnEachPlaceThoughTheRowOffersMoreCups()
+        {
+            OpenPaidLevel();
+            PlayStages(6);
+
+            Do("drag Cup5 btnPlateBound1", "drag Cup6 btnPlateBound1", "wait 0.6");
+            Assert.Equal("objCupsRow", Object("Cup5").transform.parent.name);
+            Do(Stages[6]);
+            Assert.Contains("analytics Level:GuestMeeting:ServingCupsCompleted", Lines);
+        }
+
+        [Fact]
         public void ADishDroppedOffTheTableGoesBackToItsPlace()
         {
             OpenPaidLevel();
@@ -162,7 +174,7 @@ namespace Game.Tests
             Assert.NotNull(Object("Sheet").transform.Find("Pieces(Clone)"));
 
             Do("tap btnSave");
-            Assert.Equal("screenshot Screenhot", Lines.Last());
+            Assert.Equal("screenshot Screenhot.png", Lines.Last());
         }
     }
 }

@@ -92,6 +92,9 @@ public static class GuestMeetingScene
         {
             Make<Button>("Cup" + i, cups);
         }
+        // The row also offers an ad cup and a locked cup, more cups than the four places.
+        Make("imgAd", Make<Button>("Cup5", cups).transform);
+        Make("imgLock", Make<Button>("Cup6", cups).transform);
         view.objSparkling = Make("objSparkling", serving);
         for (int i = 1; i <= 3; i++)
         {

@@ -1450,8 +1450,8 @@ public class JamGameView : MonoBehaviour
         new_ingredient.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, startPosY);
         // Each spawned item adds its own listener to the basket. The listener checks that this
         // item still exists and forwards that item's collider, so dispatch in OnTriggerEnter2D
-        // follows the item's tag.
-        basket.OnTriggerEnter2DAsObservable()
+        // follows the item's tag. It is released when the item is destroyed, 2 seconds on.
+        var basketHit = basket.OnTriggerEnter2DAsObservable()
             .Subscribe(data =>
             {
                 if (data.gameObject.tag == "OtherIngredients" && new_ingredient)
@@ -1465,6 +1465,7 @@ public class JamGameView : MonoBehaviour
         if (new_ingredient)
         {
             Destroy(new_ingredient, 2f);
+            Observable.Timer(System.TimeSpan.FromSeconds(2f)).Subscribe(_ => basketHit.Dispose());
         }
     }
 
@@ -1485,7 +1486,7 @@ public class JamGameView : MonoBehaviour
         var posX = UnityEngine.Random.Range(-1000f, 1000f);
         var startPosY = 1500f;
         new_ingredient.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, startPosY);
-        basket.OnTriggerEnter2DAsObservable()
+        var basketHit = basket.OnTriggerEnter2DAsObservable()
             .Subscribe(data =>
             {
                 if (data.gameObject.tag == "CollectingIngredients" && new_ingredient)
@@ -1497,6 +1498,7 @@ public class JamGameView : MonoBehaviour
         if (new_ingredient)
         {
             Destroy(new_ingredient, 2f);
+            Observable.Timer(System.TimeSpan.FromSeconds(2f)).Subscribe(_ => basketHit.Dispose());
         }
     }
 

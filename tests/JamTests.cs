@@ -90,6 +90,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData("basket", "sugar", "kettle")]
+        [InlineData("basket", "kettle", "sugar")]
         [InlineData("kettle", "sugar", "basket")]
         public void JamCookingFinishesWithWhicheverIngredientComesLast(string first, string second, string last)
         {

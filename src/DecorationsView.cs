@@ -188,7 +188,7 @@ public class DecorationsView : MonoBehaviour
 
     /// <summary>
     /// Buttons are added after the first enable, so the existing subscriptions are dropped and
-    /// rebuilt to cover the new ones. Calling this while the object is disabled still subscribes.
+    /// rebuilt to cover the new ones. While the object is disabled, its next OnEnable does that.
     /// </summary>
     public void AddDecorations(List<Button> decs)
     {
@@ -198,7 +198,10 @@ public class DecorationsView : MonoBehaviour
         {
             disposables.Dispose();
         }
-        OnEnable();
+        if(isActiveAndEnabled)
+        {
+            OnEnable();
+        }
     }
 
     /// <summary>
@@ -302,6 +305,7 @@ public class DecorationsView : MonoBehaviour
         }
 
         txtQuestion.text = question1 + " " + questionSign + " " + question2 + "=?";
+        btnOk.interactable = true;
         AnimatePopupOpen(pnlConfirm);
     }
 
@@ -316,6 +320,7 @@ public class DecorationsView : MonoBehaviour
         {
             // productToBuy is set by the store button that opened this popup.
             MessageBroker.Default.Publish( MessageBase.Create( this, 503, productToBuy ));
+            btnOk.interactable = false;
             AnimatePopupClose(pnlConfirm);
         }
         else
@@ -333,14 +338,15 @@ public class DecorationsView : MonoBehaviour
     private void AnimatePopupOpen(GameObject popup)
     {
         Transform t = popup.transform.GetChild(0);
+        DOTween.Kill(t);
         t.transform.localScale = new Vector3(0, 0, 0);
         popup.SetActive(true);
         t.DOScale(new Vector3(1, 1, 1), 0.3f).SetEase(Ease.OutBack, 1.25f);
     }
 
     /// <summary>
-    /// The panel is deactivated only after the 0.3 s shrink ends. Reopening during that time still
-    /// lets the pending completion hide it.
+    /// The panel is deactivated only after the 0.3 s shrink ends. Reopening during that time kills
+    /// the shrink, so its completion does not hide the reopened panel.
     /// </summary>
     private void AnimatePopupClose(GameObject popup)
     {

@@ -227,7 +227,8 @@ public class MenuView : MonoBehaviour
             MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
             ShowSparks(btnCleaning);
             // CallGame reads game_name only when the Invoke fires. If a second level is tapped
-            // within 0.8 s, both pending calls publish the most recent name.
+            // within 0.8 s, the first pending call publishes the most recent name and the later
+            // ones find it cleared.
             game_name = "Cleaning";
             Invoke(nameof(CallGame), 0.8f);
         }
@@ -281,8 +282,13 @@ public class MenuView : MonoBehaviour
 
     public void CallGame()
     {
+        if (game_name == String.Empty)
+        {
+            return;
+        }
         // Message 301 carries the scene name chosen in OnClick.
         MessageBroker.Default.Publish(MessageBase.Create(this, 301, game_name));
+        game_name = String.Empty;
     }
 
     public void ShowMainMenu()

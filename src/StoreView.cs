@@ -281,6 +281,7 @@ public class StoreView : MonoBehaviour
 		// The String.Empty parts force string joining; without them firstNumber and secondNumber
 		// would be added as numbers.
 		txtQuestion.text = firstNumber + String.Empty + operation + String.Empty + secondNumber + "=?";
+		btnOk.interactable = true;
 		AnimatePopupOpen(pnlConfirm);
 	}
 	
@@ -291,6 +292,7 @@ public class StoreView : MonoBehaviour
 		// the popup.
 		if (txtAnswer.text == this.answer.ToString()) {
 			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STORE_PURCHASE_PRODUCT, productToBuy));
+			btnOk.interactable = false;
 			AnimatePopupClose(pnlConfirm);
 		} else ShowConfirmation();
 	}
@@ -329,6 +331,7 @@ public class StoreView : MonoBehaviour
 	{
 		// The first child is the panel that scales; it starts at zero so it grows in from nothing.
 		Transform panel = popup.transform.GetChild(0);
+		DOTween.Kill(panel);
 		panel.transform.localScale = new Vector3(0f, 0f, 0f);
 		popup.SetActive(true);
 		panel.DOScale(new Vector3(1f, 1f, 1f), 0.3f).SetEase(Ease.OutBack, 1.25f);

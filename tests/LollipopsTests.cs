@@ -1,6 +1,8 @@
 using System.Linq;
 using EasyMobile;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -127,6 +129,21 @@ namespace Game.Tests
 
             Assert.False(Active("imgLock"));
             Assert.True(Active("lollipopShapes[4]"));
+        }
+
+        [Fact]
+        public void ShapesAddedWhileTheDecorationsAreHiddenAnswerEachTapOnceWhenShownAgain()
+        {
+            GameObject decorations = null;
+            UnityAction<Scene, LoadSceneMode> hide = (scene, mode) => { if (Active("Decorations")) (decorations = Object("Decorations")).SetActive(false); };
+            SceneManager.sceneLoaded += hide;
+            try { BuyAndMakeSyrup(); }
+            finally { SceneManager.sceneLoaded -= hide; }
+            decorations.SetActive(true);
+            Do("tap Lollipop4", "wait 0.5");
+
+            Assert.True(Active("pnlDecorationStore"));
+            Assert.Single(LinesStarting("analytics Decoration:RedirectedToStore:"));
         }
 
         [Fact]

@@ -290,7 +290,7 @@ public class LollipopsGameView : MonoBehaviour
                     {
                         OnPointerEnter(dirty.GetInstanceID());
                     }
-                });
+                }).AddTo(disposables);
         }
 
         //---------------------------------------------------
@@ -315,7 +315,7 @@ public class LollipopsGameView : MonoBehaviour
                 {
                     OnTriggerEnter2D(scoop.GetComponent<BoxCollider2D>());
                 }
-            });
+            }).AddTo(disposables);
         //---------------------------------------------------
         form.OnTriggerEnter2DAsObservable()
             .Subscribe(data =>
@@ -325,7 +325,7 @@ public class LollipopsGameView : MonoBehaviour
                 {
                     OnTriggerEnter2D(pan.GetComponent<BoxCollider2D>());
                 }
-            });
+            }).AddTo(disposables);
 
         form.OnPointerEnterAsObservable()
             .Subscribe(data =>
@@ -344,7 +344,7 @@ public class LollipopsGameView : MonoBehaviour
                         OnPointerEnter(button.GetInstanceID());
                     }
                 }
-            });
+            }).AddTo(disposables);
 
         //---------------------------------------------------
         formInTheFridge.OnPointerEnterAsObservable()
@@ -354,7 +354,7 @@ public class LollipopsGameView : MonoBehaviour
                 {
                     OnPointerEnter(form.GetInstanceID());
                 }
-            });
+            }).AddTo(disposables);
 
         tableTrigger.OnPointerEnterAsObservable()
             .Subscribe(data =>
@@ -363,7 +363,7 @@ public class LollipopsGameView : MonoBehaviour
                 {
                     OnPointerEnter(formInTheFridge.GetInstanceID());
                 }
-            });
+            }).AddTo(disposables);
 
         //---------------------------------------------------
         MarieEatingTrigger.OnPointerEnterAsObservable()
@@ -404,7 +404,7 @@ public class LollipopsGameView : MonoBehaviour
                         OnPointerEnter(button.GetInstanceID());
                     }
                 }
-            });
+            }).AddTo(disposables);
 
         MarieEatingTrigger.OnPointerEnterAsObservable()
             .Subscribe(data =>
@@ -413,7 +413,7 @@ public class LollipopsGameView : MonoBehaviour
                 {
                     OnPointerEnter(toothBrushButton.GetInstanceID());
                 }
-            });
+            }).AddTo(disposables);
         //---------------------------------------------------
     }
 

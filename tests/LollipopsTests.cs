@@ -164,6 +164,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterTheViewIsDisabledAndEnabledAgainEachPourFillsOneCavity()
+        {
+            BuyAndMakeSyrup();
+            GameObject view = Object("LollipopsGameView");
+            view.SetActive(false);
+            view.SetActive(true);
+            Do("tap Lollipop2", "wait 4");
+            Pour(1);
+            float[] filled = Enumerable.Range(0, 3).Select(i => Object("leavesSlider[" + i + "]").GetComponent<Slider>().value).ToArray();
+            Assert.Equal(new[] { 0f, 0f, 1f }, filled);
+        }
+
+        [Fact]
         public void HelpWhileBrushingTheDirtySpotsShowsTheirHint()
         {
             BuyAndMakeSyrup();

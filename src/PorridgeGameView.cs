@@ -199,8 +199,7 @@ public class PorridgeGameView : MonoBehaviour
         c_jam.OnEndDragAsObservable().Subscribe(_ => OnEndDrag(c_jam.GetInstanceID())).AddTo(disposables);
         
         // Maps whatever entered the pan's trigger to the matching ingredient's collider, so the
-        // shared OnTriggerEnter2D can dispatch by tag. This subscription is not added to
-        // disposables, so it is not cleared by OnDisable.
+        // shared OnTriggerEnter2D can dispatch by tag.
         c_pan.OnTriggerEnter2DAsObservable().Subscribe(data =>
         {
             if (data.gameObject.tag == "Sugar")
@@ -227,14 +226,14 @@ public class PorridgeGameView : MonoBehaviour
             {
                 OnTriggerEnter2D(c_jam.GetComponent<BoxCollider2D>());
             }
-        });
+        }).AddTo(disposables);
 
         scoopForAnimals.OnBeginDragAsObservable().Subscribe(_ => OnBeginDrag(scoopForAnimals.GetInstanceID())).AddTo(disposables);
         scoopForAnimals.OnDragAsObservable().Subscribe(_ => OnDrag(scoopForAnimals.GetInstanceID())).AddTo(disposables);
         scoopForAnimals.OnEndDragAsObservable().Subscribe(_ => OnEndDrag(scoopForAnimals.GetInstanceID())).AddTo(disposables);
         
         // Same tag mapping for the feeding scoop. Touching the pan loads porridge, and touching an
-        // animal feeds it. This subscription is also not added to disposables.
+        // animal feeds it.
         scoopForAnimals.OnTriggerEnter2DAsObservable().Subscribe(data =>
         {
             if (data.gameObject.tag == "Hare")
@@ -261,7 +260,7 @@ public class PorridgeGameView : MonoBehaviour
             {
                 OnTriggerEnter2D(panForAnimals.GetComponent<BoxCollider2D>());
             }
-        });
+        }).AddTo(disposables);
     }
     
     private void OnDisable()

@@ -119,5 +119,24 @@ namespace Game.Tests
             Assert.True(Active("wolf1Feed"));
             Assert.Single(Lines, "sound BearEating");
         }
+
+        [Fact]
+        public void AfterTheViewIsDisabledAndEnabledEachDropRunsOnce()
+        {
+            StartLevel();
+            GameObject view = Object("PorridgeGame");
+            view.SetActive(false);
+            view.SetActive(true);
+            Find(Items);
+            Do("wait 7", "drag c_porridge c_pan", "wait 4");
+
+            Assert.Single(Lines, "sound PorridgeDrop");
+
+            foreach (string ingredient in Ingredients.Skip(1)) Do("drag " + ingredient + " c_pan", "wait 4");
+            Do("drag c_scoop c_pan", "wait 12");
+            Feed("hareFeed");
+
+            Assert.Single(Lines, "sound BearEating");
+        }
     }
 }

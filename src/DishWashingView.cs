@@ -753,8 +753,7 @@ public class DishWashingView : MonoBehaviour
         float size = Random.Range(150f, 300f);
         new_bubble.GetComponent<RectTransform>().DOSizeDelta(new Vector2(size,size), 1.5f);
 
-        // Subscriptions go into disposables, so they end when the view is disabled, as well as
-        // when the bubble is destroyed.
+        // The subscription ends when the bubble is destroyed.
         new_bubble.GetComponent<Button>().OnClickAsObservable()
             .Subscribe(_ =>
             {
@@ -771,7 +770,7 @@ public class DishWashingView : MonoBehaviour
                 new_bubble.transform.GetChild(0).GetComponent<Image>().DOFade(0f, .5f);
                 Destroy(new_bubble.gameObject, .5f);
             })
-            .AddTo(disposables);
+            .AddTo(new_bubble);
     }
 
     IEnumerator WaterPouring()

@@ -1450,22 +1450,21 @@ public class JamGameView : MonoBehaviour
         new_ingredient.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, startPosY);
         // Each spawned item adds its own listener to the basket. The listener checks that this
         // item still exists and forwards that item's collider, so dispatch in OnTriggerEnter2D
-        // follows the item's tag. It is released when the item is destroyed, 2 seconds on.
-        var basketHit = basket.OnTriggerEnter2DAsObservable()
+        // follows the item's tag. It is released when the item is destroyed.
+        basket.OnTriggerEnter2DAsObservable()
             .Subscribe(data =>
             {
                 if (data.gameObject.tag == "OtherIngredients" && new_ingredient)
                 {
                     OnTriggerEnter2D(new_ingredient.GetComponent<BoxCollider2D>());
                 }
-            });
+            }).AddTo(new_ingredient);
         // The item falls from y 1500 to -1400 in 2 seconds at a steady speed. The 2 second Destroy
         // removes it just as the fall ends if it isn't caught.
         new_ingredient.GetComponent<RectTransform>().DOAnchorPosY(-1400, 2f).SetEase(Ease.Linear);
         if (new_ingredient)
         {
             Destroy(new_ingredient, 2f);
-            Observable.Timer(System.TimeSpan.FromSeconds(2f)).Subscribe(_ => basketHit.Dispose());
         }
     }
 
@@ -1486,19 +1485,18 @@ public class JamGameView : MonoBehaviour
         var posX = UnityEngine.Random.Range(-1000f, 1000f);
         var startPosY = 1500f;
         new_ingredient.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, startPosY);
-        var basketHit = basket.OnTriggerEnter2DAsObservable()
+        basket.OnTriggerEnter2DAsObservable()
             .Subscribe(data =>
             {
                 if (data.gameObject.tag == "CollectingIngredients" && new_ingredient)
                 {
                     OnTriggerEnter2D(new_ingredient.GetComponent<BoxCollider2D>());
                 }
-            });
+            }).AddTo(new_ingredient);
         new_ingredient.GetComponent<RectTransform>().DOAnchorPosY(-1400, 2f).SetEase(Ease.Linear);
         if (new_ingredient)
         {
             Destroy(new_ingredient, 2f);
-            Observable.Timer(System.TimeSpan.FromSeconds(2f)).Subscribe(_ => basketHit.Dispose());
         }
     }
 

@@ -608,8 +608,7 @@ public class RobotFixingView : MonoBehaviour
 
         new_bubble.transform.DORotate(new Vector3(0.0f,0.0f,359.0f),durationAnimation,RotateMode.FastBeyond360);
 
-        // This subscription goes into the view's bag, so it stays alive until OnDisable even after
-        // the bubble is destroyed.
+        // This subscription is released when the bubble is destroyed.
         new_bubble.GetComponent<Button>().OnClickAsObservable().Subscribe(_ =>
         {
             MessageBroker.Default.Publish(MessageBase.Create(this, 202, "BubbleTap", null));
@@ -623,7 +622,7 @@ public class RobotFixingView : MonoBehaviour
             new_bubble.transform.GetChild(0).DOScale(new Vector3(2.0f, 2.0f, 0.0f), 0.25f);
             new_bubble.transform.GetChild(0).GetComponent<Image>().DOFade(0f, 0.5f);
         })
-        .AddTo(disposables);
+        .AddTo(new_bubble);
     }
 
     void ShowCongrats()

@@ -59,5 +59,12 @@ namespace UniRx
             container.Add(disposable);
             return disposable;
         }
+
+        // Disposed when the object is destroyed.
+        public static T AddTo<T>(this T disposable, UnityEngine.GameObject gameObject) where T : IDisposable
+        {
+            (gameObject.Find<Triggers.ObservableDestroyTrigger>() ?? gameObject.AddComponent<Triggers.ObservableDestroyTrigger>()).Add(disposable);
+            return disposable;
+        }
     }
 }

@@ -62,6 +62,16 @@ namespace UniRx.Triggers
         void OnTriggerEnter2D(Collider2D other) { enter.OnNext(other); }
     }
 
+    // Disposes what is added to it when its object is destroyed (UniRx's AddTo(GameObject)).
+    public class ObservableDestroyTrigger : MonoBehaviour
+    {
+        [NonSerialized] readonly CompositeDisposable disposables = new CompositeDisposable();
+
+        internal void Add(IDisposable disposable) { disposables.Add(disposable); }
+
+        void OnDestroy() { disposables.Dispose(); }
+    }
+
     public static class ObservableTriggerExtensions
     {
         static T Trigger<T>(Component component) where T : Component

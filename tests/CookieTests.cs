@@ -125,13 +125,29 @@ namespace Game.Tests
             Do(Ingredients);
             Do(Mixing);
             Do(Rolls);
-            Do("wait 1", "tap shapeDown", "wait 0.5");
+            Do("wait 1", "tap shapeUp", "wait 0.5");
             Transform heart = Object("HeartButton").transform;
             Vector3 home = heart.position;
             Do("drag HeartButton -", "wait 1");
 
             Assert.Equal("shapeScroll", heart.parent.name);
             Assert.Equal(home, heart.position);
+        }
+
+        [Fact]
+        public void TheShapeArrowsStopAtTheListsTwoPages()
+        {
+            StartGame();
+            Do(Start);
+            Do(Ingredients);
+            Do(Mixing);
+            Do(Rolls);
+            RectTransform list = Object("shapeScroll").GetComponent<RectTransform>();
+            Do("wait 1", "tap shapeDown", "wait 0.5");
+            Assert.Equal(150f, list.anchoredPosition.y);
+
+            Do("tap shapeUp", "wait 0.5", "tap shapeUp", "wait 0.5");
+            Assert.Equal(-150f, list.anchoredPosition.y);
         }
 
         [Fact]

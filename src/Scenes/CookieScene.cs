@@ -59,6 +59,8 @@ public static class CookieScene
         // them; the fish is sold with the decorations.
         view.shapePanel = Make("shapePanel", main);
         view.shapeScroll = Make("shapeScroll", view.shapePanel.transform).GetComponent<RectTransform>();
+        // The list's two pages sit at y 150 and -150, the arrows' limits; it opens on the first.
+        view.shapeScroll.anchoredPosition = new Vector2(0f, 150f);
         string[] shapes = { "Heart", "Butterfly", "Bell", "Duck", "Fish" };
         view.shapeButtons = new Button[shapes.Length];
         for (int i = 0; i < shapes.Length; i++)

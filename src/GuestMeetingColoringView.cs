@@ -76,7 +76,7 @@ public class GuestMeetingColoringView : MonoBehaviour
 
         // Message 801 hands every selectable item button to another component. It runs once in
         // Start, so items added later are not included.
-        MessageBroker.Default.Publish(MessageBase.Create(this, 801, buttons));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons));
     }
 
     void OnEnable()
@@ -137,7 +137,7 @@ public class GuestMeetingColoringView : MonoBehaviour
     {
         HideTips();
 
-        MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
         
         Button[] button_colors = objScrollColor.GetComponentsInChildren<Button>();
         foreach(Button button in button_colors){
@@ -238,7 +238,7 @@ public class GuestMeetingColoringView : MonoBehaviour
                 // The first frame pick while Done is hidden slides Save in from x = 370 back to
                 // its resting x.
                 if(!btnDone.gameObject.activeSelf){
-                    MessageBroker.Default.Publish(MessageBase.Create(this, 404, null));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_BUTTON_DONE, null));
                     Vector2 anchoredPosition = btnSave.GetComponent<RectTransform>().anchoredPosition;
                     btnSave.GetComponent<RectTransform>().anchoredPosition = new Vector2(370, anchoredPosition.y);
                     btnSave.gameObject.SetActive(true);
@@ -379,7 +379,7 @@ public class GuestMeetingColoringView : MonoBehaviour
         // Message 404 is published only while the Done button is still hidden, so it fires on each
         // colouring tap until Done appears.
         if(!btnDone.gameObject.activeSelf){
-            MessageBroker.Default.Publish(MessageBase.Create(this, 404, null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_BUTTON_DONE, null));
         }
         List <RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(data, results);
@@ -434,7 +434,7 @@ public class GuestMeetingColoringView : MonoBehaviour
         // The options panel's active state decides the direction. Sliding in starts each part 2500
         // units off to the left and eases back to its saved layout position.
         if(!objColorbookOptions.activeSelf){
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ItemIn"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             Vector2 anchoredPosition = objColorbookOptions.GetComponent<RectTransform>().anchoredPosition;
             objColorbookOptions.GetComponent<RectTransform>().anchoredPosition = new Vector2(-2500, anchoredPosition.y);
             objColorbookOptions.GetComponent<RectTransform>().DOAnchorPosX(anchoredPosition.x, 0.5f).SetEase(Ease.OutBack);
@@ -455,7 +455,7 @@ public class GuestMeetingColoringView : MonoBehaviour
             pnlColorbook.GetComponent<Image>().DOFade(1, 0);
             btnColorbook.gameObject.SetActive(true);
         }else{
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ItemOut"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
             Vector2 optionsPosition = objColorbookOptions.GetComponent<RectTransform>().anchoredPosition;
             Vector2 subOptionsPosition = objColorbookSubOptions.GetComponent<RectTransform>().anchoredPosition;
             Vector2 deletePosition = btnDelete.GetComponent<RectTransform>().anchoredPosition;
@@ -503,7 +503,7 @@ public class GuestMeetingColoringView : MonoBehaviour
         // Shares the active check with the copy above, so this branch runs in the same call as the
         // copy.
         if(!objFrame.activeSelf){
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ItemIn"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             Vector2 anchoredPosition = objFrameOptions.GetComponent<RectTransform>().anchoredPosition;
             objFrameOptions.GetComponent<RectTransform>().anchoredPosition = new Vector2(-2500, anchoredPosition.y);
             objFrameOptions.GetComponent<RectTransform>().DOAnchorPosX(anchoredPosition.x, 0.5f).SetEase(Ease.OutBack);
@@ -519,7 +519,7 @@ public class GuestMeetingColoringView : MonoBehaviour
             objFrameOptions.SetActive(true);
             objFrame.SetActive(true);
         }else{
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ItemOut"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
             objFrameOptions.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
             btnSave.GetComponent<RectTransform>().DOAnchorPosX(370, 0.5f).SetEase(Ease.InBack).OnComplete(()=>{
                 btnSave.gameObject.SetActive(false);

@@ -199,21 +199,21 @@ public class GuestMeetingColoringView : MonoBehaviour
                 btnColorbook.transform.Find("MaskSticker").gameObject.SetActive(true);
                 
                 //Add sticker
-                GameObject gameObject = new GameObject();
-    			gameObject.name = "imgSticker";
-				gameObject.AddComponent<RectTransform>();
-				gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(250, 250);
+                GameObject sticker = new GameObject();
+    			sticker.name = "imgSticker";
+				sticker.AddComponent<RectTransform>();
+				sticker.GetComponent<RectTransform>().sizeDelta = new Vector2(250, 250);
                 // Random position within ±610 by ±150 and random rotation, so several stickers
                 // added in a row don't stack exactly.
-                gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(UnityEngine.Random.Range(-610f, 610f), UnityEngine.Random.Range(150f, -150f));
-                gameObject.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(0f, 360f));
-				gameObject.AddComponent<Image>();
-				gameObject.GetComponent<Image>().sprite = button.GetComponent<Image>().sprite;
-				gameObject.GetComponent<Image>().preserveAspect = true;
-				gameObject.AddComponent<Button>();
+                sticker.GetComponent<RectTransform>().anchoredPosition = new Vector2(UnityEngine.Random.Range(-610f, 610f), UnityEngine.Random.Range(150f, -150f));
+                sticker.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(0f, 360f));
+				sticker.AddComponent<Image>();
+				sticker.GetComponent<Image>().sprite = button.GetComponent<Image>().sprite;
+				sticker.GetComponent<Image>().preserveAspect = true;
+				sticker.AddComponent<Button>();
 
-                Instantiate(gameObject, btnColorbook.transform.Find("MaskSticker"));
-                Destroy(gameObject);
+                Instantiate(sticker, btnColorbook.transform.Find("MaskSticker"));
+                Destroy(sticker);
                 // Drag subscriptions are attached after a delay by scanning all stickers. A
                 // sticker already carrying an ObservableDragTrigger is skipped, so it is not
                 // subscribed twice.
@@ -397,8 +397,7 @@ public class GuestMeetingColoringView : MonoBehaviour
             if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(result.gameObject.GetComponent<RectTransform>(), data.position, data.pressEventCamera, out localCursor))
                 return;
             RectTransform pixelRect = result.gameObject.GetComponent<RectTransform>();
-            Sprite mySprite = result.gameObject.GetComponent<Image>().sprite;
-            Texture2D myTexture2D = mySprite.texture;
+            Texture2D myTexture2D = result.gameObject.GetComponent<Image>().sprite.texture;
 
             // The local cursor is measured from the rect's pivot; adding half the width and height
             // moves the origin to the bottom-left corner, assuming a centred pivot, so x and y run
@@ -485,16 +484,16 @@ public class GuestMeetingColoringView : MonoBehaviour
         // showing. Clones get the "(Clone)" suffix that the lookups below rely on.
         if(!objFrame.activeSelf){
             //COPY colorbook to frame
-            Transform copied_object = objFrame.transform.Find("Sheet");
+            Transform sheet = objFrame.transform.Find("Sheet");
             foreach(Transform child in btnColorbook.transform){
                 if(child.gameObject.activeSelf){
-                    GameObject.Instantiate(child.gameObject, copied_object);
+                    GameObject.Instantiate(child.gameObject, sheet);
                 }
             }
-            if(copied_object.Find("MaskBrush(Clone)") != null){
+            if(sheet.Find("MaskBrush(Clone)") != null){
                 ResizeColorbookFrameElements("MaskBrush(Clone)");
             }
-            if(copied_object.Find("MaskSticker(Clone)") != null){
+            if(sheet.Find("MaskSticker(Clone)") != null){
                 ResizeColorbookFrameElements("MaskSticker(Clone)");
             }
         }
@@ -529,8 +528,8 @@ public class GuestMeetingColoringView : MonoBehaviour
     }
 
     void ResizeColorbookFrameElements(string parent_name){
-		Transform copied_object = objFrame.transform.Find("Sheet");
-		foreach (Transform child in copied_object.Find(parent_name)){
+		Transform sheet = objFrame.transform.Find("Sheet");
+		foreach (Transform child in sheet.Find(parent_name)){
             
             // Clone children keep the colorbook's pixel offsets and sizes, so they are divided by
             // the width ratio. Example: colorbook 1200 wide, clone parent 600 wide, ratio 2, so a

@@ -10,7 +10,7 @@ using System.Linq;
 /// <summary>
 /// Drives the whole guest-preparation scene. The flow runs ChairsPlacing, TableclothSpreading,
 /// ServingMainDishes, ServingPlates, ServingSpoons, ServingCups, Sparkling, then Coloring and
-/// Congratulation. Each stage ends by publishing ENDING_STAGE, and whoever listens moves the stage
+/// Congratulation. Each stage ends by publishing EVENT_STAGE_FINISHED, and whoever listens moves the stage
 /// on.
 /// </summary>
 public class GuestMeetingGameView : MonoBehaviour {
@@ -112,7 +112,7 @@ public class GuestMeetingGameView : MonoBehaviour {
     private Vector3 startPos = Vector3.zero;
 
     private List<bool> placedChairs = new List<bool>();
-    private List<Button> tableclothes = new List<Button>();
+    private List<Button> tablecloths = new List<Button>();
     private Button currentlyDragged;
     private Button placedObject;
 
@@ -153,14 +153,14 @@ public class GuestMeetingGameView : MonoBehaviour {
         // One flag per chair, all false, in the same order as chairs.
         placedChairs = Enumerable.Repeat(false, chairs.GetLength(0)).ToList();
         List<Button> buttons = new List<Button>();
-        buttons.AddRange(tableclothes);
+        buttons.AddRange(tablecloths);
         buttons.AddRange(cups);
         buttons.AddRange(objScrollBrush.GetComponentsInChildren<Button>(true));
         buttons.AddRange(objScrollColor.GetComponentsInChildren<Button>(true));
         buttons.AddRange(objScrollSticker.GetComponentsInChildren<Button>(true));
         buttons.AddRange(objScrollPattern.GetComponentsInChildren<Button>(true));
-        // OnEnable runs before Start, so tableclothes and cups are already filled when this list
-        // is built. The list goes to the CHANGE_COLOR_LISTENERS listeners.
+        // OnEnable runs before Start, so tablecloths and cups are already filled when this list
+        // is built. The list goes to the EVENT_ADD_DECORATIONS listeners.
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons));
     }
 
@@ -185,9 +185,9 @@ public class GuestMeetingGameView : MonoBehaviour {
         btnSpreadTablecloth.OnDragAsObservable().Subscribe(_ => { OnDrag(btnSpreadTablecloth.GetInstanceID()); }).AddTo (disposables);
         btnSpreadTablecloth.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(btnSpreadTablecloth.GetInstanceID()); }).AddTo (disposables);
         foreach (Button b in objTableclothScroll.GetComponentsInChildren<Button>(true)) {
-            tableclothes.Add(b);
+            tablecloths.Add(b);
         }
-        foreach (Button b in tableclothes) {
+        foreach (Button b in tablecloths) {
             b.OnClickAsObservable().Subscribe ( _ => { OnClick(b.GetInstanceID()); }).AddTo (disposables);
         }
         btnDeleteTablecloth.OnClickAsObservable().Subscribe(_=>{ OnClick(btnDeleteTablecloth.GetInstanceID()); }).AddTo(disposables);
@@ -446,7 +446,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                 MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                 MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_Prazdnik"));
 
-                startPos = (Vector2)btnTable.transform.parent.GetComponent<RectTransform>().anchoredPosition;
+                startPos = btnTable.transform.parent.GetComponent<RectTransform>().anchoredPosition;
                 // The table drops in from y = -1200 to its layout position. It is activated when
                 // the tween starts.
                 btnTable.transform.parent.GetComponent<RectTransform>().anchoredPosition = new Vector2(startPos.x, -1200);
@@ -553,7 +553,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                             // angle, then shrinks back to 0.
                             float x = UnityEngine.Random.Range(0.5f, 3f);
                             float z = UnityEngine.Random.Range(0f, 360f);
-                            float duration = UnityEngine.Random.Range(1f, 2f);
+                            float delay = UnityEngine.Random.Range(1f, 2f);
                             // Colour is a struct, so each DOColor keeps the alpha it was given.
                             // The result fades in at alpha 1 and then out at alpha 0.
                             col.a = 1;
@@ -566,7 +566,7 @@ public class GuestMeetingGameView : MonoBehaviour {
                             mySequence.Join(rt.GetComponent<Image>().DOColor(col, 0.5f));
                             // A random 1 to 2 s lead-in staggers the looping sparkles so they do
                             // not pulse together.
-                            mySequence.PrependInterval(duration);
+                            mySequence.PrependInterval(delay);
                             mySequence.SetLoops(-1).Play().OnPlay(()=>{particleBig.Play();objSparkling.SetActive(true);});
                         });
                     }
@@ -765,7 +765,7 @@ public class GuestMeetingGameView : MonoBehaviour {
 
     void OnClick(int instanceID) {
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
-        foreach (Button b in tableclothes) {
+        foreach (Button b in tablecloths) {
             if (instanceID == b.GetInstanceID()) {
                 if (b.transform.Find( "imgAd") != null && b.transform.Find( "imgAd").gameObject.activeSelf) {
                     return;
@@ -1132,19 +1132,19 @@ public class GuestMeetingGameView : MonoBehaviour {
         isDragging = true;
         // Any drag removes the current hint.
         HideTips();
-        // x is a 1-based index into chairs. It chooses the slide target and marks
-        // placedChairs[x-1].
-        int x = 0;
+        // chairNumber is a 1-based index into chairs. It chooses the slide target and marks
+        // placedChairs[chairNumber-1].
+        int chairNumber = 0;
         foreach (Button b in chairs) { 
-            x++;
+            chairNumber++;
             if (instanceID == b.GetInstanceID()) {
-                placedChairs[x-1] = true;
+                placedChairs[chairNumber-1] = true;
                 placedChairsNum++;
                 // Turning off raycasts stops a placed chair from being grabbed again.
                 b.GetComponent<Image>().raycastTarget = false;
                 // The slot targets are fixed. Chairs 1 and 3 move themselves, while chairs 2 and 4
                 // move their parent, so the shadow parent travels with them.
-                switch (x) {
+                switch (chairNumber) {
                     case 1:
                         b.GetComponent<RectTransform>().DOAnchorPosX(-670, 0.5f).OnComplete(()=>{
                             isDragging = false;

@@ -65,7 +65,7 @@ public class DecorationUI : MonoBehaviour
         bs.AddRange(sprinkleButtons);
         bs.AddRange(decorationButtons);
 
-        MessageBroker.Default.Publish(MessageBase.Create(this, 801, bs));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, bs));
     }
 
 

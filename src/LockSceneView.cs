@@ -86,7 +86,7 @@ public class LockSceneView : MonoBehaviour
     /// </summary>
     private void OnClick(int instanceID)
     {
-        MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
 
         if (instanceID == btnWatchAd.GetInstanceID())
         {
@@ -109,7 +109,7 @@ public class LockSceneView : MonoBehaviour
             productToBuy = StoreProduct.Everything;
         } else if (instanceID == btnClose.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 301, "Menu"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
         } else if (instanceID == btnOk.GetInstanceID())
         {
             CheckConfirmation();
@@ -164,7 +164,7 @@ public class LockSceneView : MonoBehaviour
 
         txtNoAd.gameObject.name = isFreeTryAvailable? "NoAdLeft" : "NoFreeTryLeft";
 
-        MessageBroker.Default.Publish(MessageBase.Create(this, 902, txtNoAd));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, txtNoAd));
     }
 
     public void SetBuyButton(bool isAvailable, string price = "")

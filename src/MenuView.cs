@@ -72,7 +72,7 @@ public class MenuView : MonoBehaviour
         SetMusic(PlayerPrefs.GetInt("IsMusicOn", 1));
         SetLevelsAccessibility();
         
-        MessageBroker.Default.Publish(MessageBase.Create(this, 302));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_GET_LOADED_SCENES_LIST));
     }
 
     void OnEnable()
@@ -140,28 +140,28 @@ public class MenuView : MonoBehaviour
             // Start stays non-interactable after this, which keeps repeated taps from queuing
             // several ShowMainMenu calls during the 0.8 s delay.
             btnStart.interactable = false;
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnStart);
             Invoke(nameof(ShowMainMenu), 0.8f);
         }
         else if (instanceID == btnMusic.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             SwitchMusic();
         }
         else if (instanceID == btnLang.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             Invoke(nameof(SwitchLang), 0.2f);
         }
         else if (instanceID == btnCloseRateUs.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             Invoke(nameof(SwitchRateUs), 0.2f);
         }
         else if (instanceID == btnRateUs.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             PlayerPrefs.SetInt("IsRated", 1);
             Invoke(nameof(SwitchRateUs), 0.2f);
             // 5 matches no other game number, so OpenLink falls through to this app's own store
@@ -170,61 +170,61 @@ public class MenuView : MonoBehaviour
         }
         else if (instanceID == btnStore.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             Invoke(nameof(SwitchStore), 0.2f);
         }
         else if (instanceID == btnMoreGames.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             Invoke(nameof(SwitchMoreGames), 0.2f);
         }
         else if (instanceID == btnGame1.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             OpenLink(1);
         }
         else if (instanceID == btnGame2.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             OpenLink(2);
         }
         else if (instanceID == btnGame3.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             OpenLink(3);
         }
         else if (instanceID == btnGame4.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
             OpenLink(4);
         }
         else if (instanceID == btnEN.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, 901, "en"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_SCENE, "en"));
             ChangeLangIcon("en");
         }
         else if (instanceID == btnDE.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, 901, "de"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_SCENE, "de"));
             ChangeLangIcon("de");
         }
         else if (instanceID == btnSP.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, 901, "sp"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_SCENE, "sp"));
             ChangeLangIcon("sp");
         }
         else if (instanceID == btnRU.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick"));
-            MessageBroker.Default.Publish(MessageBase.Create(this, 901, "ru"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_SCENE, "ru"));
             ChangeLangIcon("ru");
         }
         else if (instanceID == btnCleaning.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnCleaning);
             // CallGame reads game_name only when the Invoke fires. If a second level is tapped
             // within 0.8 s, the first pending call publishes the most recent name and the later
@@ -234,7 +234,7 @@ public class MenuView : MonoBehaviour
         }
         else if (instanceID == btnCookie.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnCookie);
             game_name = "Cookie";
             Invoke(nameof(CallGame), 0.8f);
@@ -242,7 +242,7 @@ public class MenuView : MonoBehaviour
         }
         else if (instanceID == btnGuestMeeting.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnGuestMeeting);
             game_name = "GuestMeeting";
             Invoke(nameof(CallGame), 0.8f);
@@ -250,7 +250,7 @@ public class MenuView : MonoBehaviour
         }
         else if (instanceID == btnPorridge.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnPorridge);
             game_name = "Porridge";
             Invoke(nameof(CallGame), 0.8f);
@@ -258,14 +258,14 @@ public class MenuView : MonoBehaviour
         }
         else if (instanceID == btnDishWashing.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnDishWashing);
             game_name = "DishWashing";
             Invoke(nameof(CallGame), 0.8f);
         }
         else if (instanceID == btnJam.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnJam);
             game_name = "Jam";
             Invoke(nameof(CallGame), 0.8f);
@@ -273,7 +273,7 @@ public class MenuView : MonoBehaviour
         }
         else if (instanceID == btnLollipops.GetInstanceID())
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
             ShowSparks(btnLollipops);
             game_name = "Lollipops";
             Invoke(nameof(CallGame), 0.8f);
@@ -287,7 +287,7 @@ public class MenuView : MonoBehaviour
             return;
         }
         // Message 301 carries the scene name chosen in OnClick.
-        MessageBroker.Default.Publish(MessageBase.Create(this, 301, game_name));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, game_name));
         game_name = String.Empty;
     }
 
@@ -344,12 +344,12 @@ public class MenuView : MonoBehaviour
         if (btnMusic.transform.GetChild(0).gameObject.activeSelf)
         {
             btnMusic.transform.GetChild(0).gameObject.SetActive(false);
-            MessageBroker.Default.Publish(MessageBase.Create(this, 201, false));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_MUSIC, false));
         }
         else
         {
             btnMusic.transform.GetChild(0).gameObject.SetActive(true);
-            MessageBroker.Default.Publish(MessageBase.Create(this, 201, true));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_MUSIC, true));
         }
     }
 
@@ -375,7 +375,7 @@ public class MenuView : MonoBehaviour
         else
         {
 
-            MessageBroker.Default.Publish(MessageBase.Create(this, 504));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_UPDATE_STORE));
             pnlStore.SetActive(true);
             AnimatePopupOpen(pnlStore);
         }

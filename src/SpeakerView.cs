@@ -42,7 +42,7 @@ public class SpeakerView : MonoBehaviour
     public void SetSpeaker(string bubbleName, GameObject speaker, string voice = "Voice_Aha")
     {
         txtSpeechBubble.gameObject.name = bubbleName;
-        MessageBroker.Default.Publish(MessageBase.Create(this, 902, txtSpeechBubble));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, txtSpeechBubble));
 
         speakerVoice = voice;
         objSpeaker = speaker;
@@ -84,7 +84,7 @@ public class SpeakerView : MonoBehaviour
 
     private void PlaySpeakerSound()
     {
-        MessageBroker.Default.Publish(MessageBase.Create(this, 202, speakerVoice));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, speakerVoice));
     }
 
     private void HideSpeaker(TrackEntry entry)
@@ -102,7 +102,7 @@ public class SpeakerView : MonoBehaviour
                     main_panels[i].GetComponent<CanvasGroup>().blocksRaycasts = true;
                 }
                 // Message 402 is published once the speaker is fully gone and input is open again.
-                MessageBroker.Default.Publish(MessageBase.Create(this, 402));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_MARIE_SPEECH_FINISHED));
             });
         });
     }

@@ -20,11 +20,11 @@ public class LollipopsGameController : MonoBehaviour
 
 		// Subscriptions are rebuilt on every enable and dropped on disable, so a disabled
 		// controller ignores stage messages.
-		MessageBroker.Default.Receive<MessageBase> ().Where ((MessageBase msg) => msg.id==401).Subscribe ((MessageBase msg) => {
+		MessageBroker.Default.Receive<MessageBase> ().Where ((MessageBase msg) => msg.id==MessageData.EVENT_SET_GAME_STAGES).Subscribe ((MessageBase msg) => {
 			OnMessage(msg);
 		}).AddTo(disposables);
 
-		MessageBroker.Default.Receive<MessageBase> ().Where ((MessageBase msg) => msg.id==405).Subscribe ((MessageBase msg) => {
+		MessageBroker.Default.Receive<MessageBase> ().Where ((MessageBase msg) => msg.id==MessageData.EVENT_STAGE_FINISHED).Subscribe ((MessageBase msg) => {
 			OnMessage(msg);
 		}).AddTo(disposables);
 
@@ -38,7 +38,7 @@ public class LollipopsGameController : MonoBehaviour
 
 	private void OnMessage(MessageBase msg)
 	{
-		if(msg.id==401)
+		if(msg.id==MessageData.EVENT_SET_GAME_STAGES)
 		{
 			// data2 is the stage to hide and data the stage to show; None in either slot skips
 			// that half, so the first and last messages only show or only hide.
@@ -53,7 +53,7 @@ public class LollipopsGameController : MonoBehaviour
 				LollipopsGameView.Instance.CallShowStage();
 			}
 		}
-		else if(msg.id==405)
+		else if(msg.id==MessageData.EVENT_STAGE_FINISHED)
 		{
 			// data names the stage that just finished, not the one to enter.
 			LollipopsGameManager.Instance.NextStage((LollipopsStage)msg.data);

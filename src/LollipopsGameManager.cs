@@ -31,7 +31,7 @@ public class LollipopsGameManager : MonoBehaviour
 		currentStage = LollipopsStage.MarieAppearance;
 		prevStage = LollipopsStage.None;
 		// Opens the level by showing the first stage with nothing to hide.
-		MessageBroker.Default.Publish (MessageBase.Create (this, 401, currentStage, prevStage));
+		MessageBroker.Default.Publish (MessageBase.Create (this, MessageData.EVENT_SET_GAME_STAGES, currentStage, prevStage));
 	}
 
 	private void OnEnable()
@@ -115,6 +115,6 @@ public class LollipopsGameManager : MonoBehaviour
 			break;
 		}
 
-		MessageBroker.Default.Publish (MessageBase.Create (this, 401, currentStage, prevStage));
+		MessageBroker.Default.Publish (MessageBase.Create (this, MessageData.EVENT_SET_GAME_STAGES, currentStage, prevStage));
 	}
 }

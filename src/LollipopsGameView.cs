@@ -101,8 +101,8 @@ public class LollipopsGameView : MonoBehaviour
     public GameObject fireStove;
 
     [Header("Spilling")] 
-    private int s;
-    private int x;
+    private int shapeIndex;
+    private int pourCount;
     public Slider[] circleSlider;
     public Slider[] chickenSlider;
     public Slider[] leavesSlider;
@@ -118,7 +118,7 @@ public class LollipopsGameView : MonoBehaviour
     /// <summary>
     /// Number of sticks placed so far (1–3).
     /// </summary>
-    private int a;
+    private int sticksPlaced;
 
     [Header("Freezing")]
     private bool fridgeDoorOpened;
@@ -169,7 +169,7 @@ public class LollipopsGameView : MonoBehaviour
 
     private void Start()
     {
-        // Sends the shape buttons out with the UpdateStage message when the scene starts.
+        // Sends the shape buttons out with the EVENT_ADD_DECORATIONS message when the scene starts.
         List<Button> buttons = new List<Button>();
         buttons.AddRange(lollipopButtons);
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons));
@@ -615,12 +615,12 @@ public class LollipopsGameView : MonoBehaviour
                     // the last child's sequence.
                     animSeq = DOTween.Sequence();
                     float scale = Random.Range(0.5f, 3f);
-                    // animDelay is used as the Z rotation angle, a random value from 0 to 360
+                    // angle is the Z rotation, a random value from 0 to 360
                     // degrees.
-                    float animDelay = Random.Range(0f, 360f);
+                    float angle = Random.Range(0f, 360f);
                     float spawnDelay = Random.Range(1f, 2f);
                     animSeq.Append(rt.DOScale(new Vector2(scale, scale), 0.5f));
-                    animSeq.Join(rt.DORotate(new Vector3(0, 0, animDelay), 0.5f, RotateMode.Fast));
+                    animSeq.Join(rt.DORotate(new Vector3(0, 0, angle), 0.5f, RotateMode.Fast));
                     animSeq.Join(rt.GetComponent<Image>().DOColor(new Color(1,1,1, 1), 0.5f));
                     animSeq.Append(rt.DOScale(new Vector2(0, 0), 0.5f));
                     animSeq.Join(rt.DORotate(new Vector3(0, 0, 0), 0.5f, RotateMode.Fast));
@@ -707,7 +707,7 @@ public class LollipopsGameView : MonoBehaviour
                     }
                 }
                 TipsOff();
-                StartCoroutine(LollipopDoubleTapped(l));
+                StartCoroutine(LollipopTapped(l));
             }
         }
 
@@ -1275,9 +1275,9 @@ public class LollipopsGameView : MonoBehaviour
         }
         else if (item.tag == "Pan")
         {
-            // x counts pours from the pan into the form, and its value selects the pan position
+            // pourCount counts pours from the pan into the form, and its value selects the pan position
             // and the cavity filled in PanCoroutine.
-            x++;
+            pourCount++;
             StartCoroutine(PanCoroutine());
         }
     }
@@ -1294,8 +1294,8 @@ public class LollipopsGameView : MonoBehaviour
             // The pan's collider is off while it flies back, so it cannot set off a pour on the
             // way.
             pan.GetComponent<BoxCollider2D>().enabled = false;
-            Tween moveKettle = pan.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return moveKettle.WaitForKill();
+            Tween moveBack = pan.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+            yield return moveBack.WaitForKill();
             pan.GetComponent<Image>().raycastTarget = true;
             panShadow.SetActive(true);
         }
@@ -1303,8 +1303,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             kettle.transform.DOScale(new Vector3(-1.7f, 1.7f, 1f), 0.5f);
             kettle.GetComponent<BoxCollider2D>().enabled = false;
-            Tween moveKettle = kettle.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return moveKettle.WaitForKill();
+            Tween moveBack = kettle.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+            yield return moveBack.WaitForKill();
             kettleShadow.SetActive(true);
             kettle.GetComponent<Image>().raycastTarget = true;
             NextTipHand();
@@ -1312,9 +1312,9 @@ public class LollipopsGameView : MonoBehaviour
         else if (instanceID == sugar.GetInstanceID() && !animating && currentGameObject == sugar)
         {
             sugarCube.GetComponent<BoxCollider2D>().enabled = false;
-            Tween moveKettle = sugarCube.transform.DOMove(startPos, 0.5f);
+            Tween moveBack = sugarCube.transform.DOMove(startPos, 0.5f);
             MusicManager.Instance.PlaySound("sugar");
-            yield return moveKettle.WaitForKill();
+            yield return moveBack.WaitForKill();
             // Only the cube returns, and it is hidden so the sugar button looks untouched.
             sugarCube.SetActive(false);
             NextTipHand();
@@ -1323,8 +1323,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             jam.transform.DOScale(new Vector3(1f, 1f, 1f), 0.5f);
             jam.GetComponent<BoxCollider2D>().enabled = false;
-            Tween moveKettle = jam.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return moveKettle.WaitForKill();
+            Tween moveBack = jam.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+            yield return moveBack.WaitForKill();
             jamShadow.SetActive(true);
             jam.GetComponent<Image>().raycastTarget = true;
             NextTipHand();
@@ -1342,16 +1342,16 @@ public class LollipopsGameView : MonoBehaviour
         }
         else if (instanceID == sticksButton.GetInstanceID() && !animating && currentGameObject == sticksButton)
         {
-            Tween moveKettle = stickInCup.transform.DOJump(startPos, 200, 1, 0.5f);
-            yield return moveKettle.WaitForKill();
+            Tween moveBack = stickInCup.transform.DOJump(startPos, 200, 1, 0.5f);
+            yield return moveBack.WaitForKill();
             stickInCup.SetActive(false);
             stickInCup.GetComponent<Image>().raycastTarget = true;
             tipHand[6].SetActive(true);
         }
         else if (instanceID == form.GetInstanceID() && !animating && currentGameObject == form)
         {
-            Tween moveKettle = form.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return moveKettle.WaitForKill();
+            Tween moveBack = form.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+            yield return moveBack.WaitForKill();
             form.GetComponent<Image>().raycastTarget = true;
             tipHand[7].SetActive(true);
         }
@@ -1359,9 +1359,9 @@ public class LollipopsGameView : MonoBehaviour
         {
             // The form flies back into the fridge, squashed to (0.4, 0.15) as when it was frozen,
             // then the fridge image shows again.
-            Tween moveKettle = form.transform.DOMove(startPos, 0.5f);
+            Tween moveBack = form.transform.DOMove(startPos, 0.5f);
             form.transform.DOScale(new Vector3(0.4f, 0.15f, 1f), 0.5f);
-            yield return moveKettle.WaitForKill();
+            yield return moveBack.WaitForKill();
             form.gameObject.SetActive(false);
             formInTheFridge.GetComponent<Image>().enabled = true;
             tipHand[8].SetActive(true);
@@ -1371,8 +1371,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             if (instanceID == c.GetInstanceID() && !animating && currentGameObject == c)
             {
-                Tween moveKettle = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-                yield return moveKettle.WaitForKill();
+                Tween moveBack = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+                yield return moveBack.WaitForKill();
                 c.GetComponent<Image>().raycastTarget = true;
             }
         }
@@ -1381,8 +1381,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             if (instanceID == c.GetInstanceID() && !animating && currentGameObject == c)
             {
-                Tween moveKettle = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-                yield return moveKettle.WaitForKill();
+                Tween moveBack = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+                yield return moveBack.WaitForKill();
                 c.GetComponent<Image>().raycastTarget = true;
             }
         }
@@ -1391,8 +1391,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             if (instanceID == c.GetInstanceID() && !animating && currentGameObject == c)
             {
-                Tween moveKettle = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-                yield return moveKettle.WaitForKill();
+                Tween moveBack = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+                yield return moveBack.WaitForKill();
                 c.GetComponent<Image>().raycastTarget = true;
             }
         }
@@ -1401,8 +1401,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             if (instanceID == c.GetInstanceID() && !animating && currentGameObject == c)
             {
-                Tween moveKettle = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-                yield return moveKettle.WaitForKill();
+                Tween moveBack = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+                yield return moveBack.WaitForKill();
                 c.GetComponent<Image>().raycastTarget = true;
             }
         }
@@ -1411,8 +1411,8 @@ public class LollipopsGameView : MonoBehaviour
         {
             if (instanceID == c.GetInstanceID() && !animating && currentGameObject == c)
             {
-                Tween moveKettle = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-                yield return moveKettle.WaitForKill();
+                Tween moveBack = c.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+                yield return moveBack.WaitForKill();
                 c.GetComponent<Image>().raycastTarget = true;
             }
         }
@@ -1421,9 +1421,9 @@ public class LollipopsGameView : MonoBehaviour
         {
             toothBrushPicked = false;
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
-            Tween moveKettle = toothBrushButton.transform.DOMove(startPos, 0.5f).SetEase(bounce);
+            Tween moveBack = toothBrushButton.transform.DOMove(startPos, 0.5f).SetEase(bounce);
             toothBrushButton.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.3f);
-            yield return moveKettle.WaitForKill();
+            yield return moveBack.WaitForKill();
             toothBrushButton.GetComponent<Image>().raycastTarget = true;
             // This second stop applies only in the dirty-spot stage. The stop above already runs
             // for every stage.
@@ -1506,7 +1506,7 @@ public class LollipopsGameView : MonoBehaviour
         Tween moveKettle = kettle.transform.DOMove(startPos, 0.5f);
         kettle.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.5f);
         yield return moveKettle.WaitForKill();        
-        kettle.transform.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
+        kettle.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
         animating = false;
@@ -1541,9 +1541,9 @@ public class LollipopsGameView : MonoBehaviour
         // pours.
         currentGameObject = null;
         jam.GetComponent<BoxCollider2D>().enabled = false;
-        Tween moveKettle = jam.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(666, 500), 0.5f);
+        Tween moveJam = jam.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(666, 500), 0.5f);
         jam.transform.DOLocalRotate(new Vector3(0, 0, -45), 0.5f);
-        yield return moveKettle.WaitForKill();    
+        yield return moveJam.WaitForKill();    
         MusicManager.Instance.PlaySound("jam");
         jam.transform.DOLocalRotate(new Vector3(0, 0, -90), 0.8f);
         // The jar's fill slider tweens to 0 over 0.8 s to show the jam running out. The seven
@@ -1575,7 +1575,7 @@ public class LollipopsGameView : MonoBehaviour
         jam.transform.DOMove(startPos, 0.5f);
         jam.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.5f);
         yield return new WaitForSeconds(0.5f);
-        jam.transform.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
+        jam.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
         Destroy(jam.gameObject);
@@ -1670,36 +1670,36 @@ public class LollipopsGameView : MonoBehaviour
         tipArrow.SetActive(false);
         l.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(2500, -1100), 100, 1, 0.5f);
         // The button's name maps to the shape index: "Lollipop" is 0 and "Lollipop1" to
-        // "Lollipop4" are 1 to 4. Any other name leaves s and the shapes unchanged.
+        // "Lollipop4" are 1 to 4. Any other name leaves shapeIndex and the shapes unchanged.
         if (l.gameObject.name == "Lollipop")
         {
             lollipopShapes[0].gameObject.SetActive(true);
             lollipopShapes[0].GetComponent<Image>().DOFade(1, 0.5f);
-            s = 0;
+            shapeIndex = 0;
         }
         else if (l.gameObject.name == "Lollipop1")
         {
             lollipopShapes[1].gameObject.SetActive(true);
             lollipopShapes[1].GetComponent<Image>().DOFade(1, 0.5f);
-            s = 1;
+            shapeIndex = 1;
         }
         else if (l.gameObject.name == "Lollipop2")
         {
             lollipopShapes[2].gameObject.SetActive(true);
             lollipopShapes[2].GetComponent<Image>().DOFade(1, 0.5f);
-            s = 2;
+            shapeIndex = 2;
         }
         else if (l.gameObject.name == "Lollipop3")
         {
             lollipopShapes[3].gameObject.SetActive(true);
             lollipopShapes[3].GetComponent<Image>().DOFade(1, 0.5f);
-            s = 3;
+            shapeIndex = 3;
         }
         else if (l.gameObject.name == "Lollipop4")
         {
             lollipopShapes[4].gameObject.SetActive(true);
             lollipopShapes[4].GetComponent<Image>().DOFade(1, 0.5f);
-            s = 4;
+            shapeIndex = 4;
         }
         bigParticle.Play();
         MusicManager.Instance.PlaySound("CleanSparkle");
@@ -1717,7 +1717,7 @@ public class LollipopsGameView : MonoBehaviour
     /// Click choice of a shape. Unlike the drag path, it neither sets animating nor moves the
     /// button.
     /// </summary>
-    private IEnumerator LollipopDoubleTapped(Button l)
+    private IEnumerator LollipopTapped(Button l)
     {
         shapeChosen = true;
         bigParticle.Play();
@@ -1727,31 +1727,31 @@ public class LollipopsGameView : MonoBehaviour
         {
             lollipopShapes[0].gameObject.SetActive(true);
             lollipopShapes[0].GetComponent<Image>().DOFade(1, 1f);
-            s = 0;
+            shapeIndex = 0;
         }
         else if (l.gameObject.name == "Lollipop1")
         {
             lollipopShapes[1].gameObject.SetActive(true);
             lollipopShapes[1].GetComponent<Image>().DOFade(1, 1f);
-            s = 1;
+            shapeIndex = 1;
         }
         else if (l.gameObject.name == "Lollipop2")
         {
             lollipopShapes[2].gameObject.SetActive(true);
             lollipopShapes[2].GetComponent<Image>().DOFade(1, 1f);
-            s = 2;
+            shapeIndex = 2;
         }
         else if (l.gameObject.name == "Lollipop3")
         {
             lollipopShapes[3].gameObject.SetActive(true);
             lollipopShapes[3].GetComponent<Image>().DOFade(1, 1f);
-            s = 3;
+            shapeIndex = 3;
         }
         else if (l.gameObject.name == "Lollipop4")
         {
             lollipopShapes[4].gameObject.SetActive(true);
             lollipopShapes[4].GetComponent<Image>().DOFade(1, 1f);
-            s = 4;
+            shapeIndex = 4;
         }
         lollipopPanel.transform.GetComponent<RectTransform>().DOAnchorPosX(-1700, 0.5f).SetEase(Ease.InBack, 0.8f, 1f);
         MusicManager.Instance.PlaySound("ItemOut");
@@ -1768,10 +1768,10 @@ public class LollipopsGameView : MonoBehaviour
         // does not run.
         currentGameObject = null;
         scoop.GetComponent<BoxCollider2D>().enabled = false;
-        Tween s1 = scoop.GetComponent<RectTransform>().DOAnchorPos(new Vector2(640, 200), 0.5f);
+        Tween moveScoop = scoop.GetComponent<RectTransform>().DOAnchorPos(new Vector2(640, 200), 0.5f);
         yield return new WaitForSeconds(0.35f);
         scoop.GetComponent<Image>().enabled = false;
-        yield return s1.WaitForKill();
+        yield return moveScoop.WaitForKill();
         scoop.transform.GetComponent<RectTransform>().DOLocalRotate(new Vector3(0, 0, 20), 0.6f);
         scoop.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(1000, 200), 20, 1, 0.6f).SetEase(Ease.Linear);
         
@@ -1830,8 +1830,8 @@ public class LollipopsGameView : MonoBehaviour
         panMixtureFrames[3].SetActive(false);
         yield return new WaitForSeconds(0.6f);
         scoop.GetComponent<Image>().enabled = true;
-        Tween moveKettle = scoop.transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack);
-        yield return moveKettle.WaitForKill();    
+        Tween moveBack = scoop.transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack);
+        yield return moveBack.WaitForKill();    
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, null));
         MusicManager.Instance.PlaySound("ItemOut");
         scoop.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f).SetEase(Ease.InBack);
@@ -1887,21 +1887,21 @@ public class LollipopsGameView : MonoBehaviour
         // alone moves it back.
         currentGameObject = null;
         pan.GetComponent<BoxCollider2D>().enabled = false;
-        // x is the pour number. Each pour moves the pan further left (-1640, -1960, then -2300)
+        // pourCount is the pour number. Each pour moves the pan further left (-1640, -1960, then -2300)
         // and shrinks the mixture left in it: Y scale 1.08, then 0.86, then 0.65.
-        if (x == 1)
+        if (pourCount == 1)
         {
             MusicManager.Instance.PlaySound("ItemJump");
             pan.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-1640, -50), 0.5f);
             panMixtureFrames[4].transform.DOScaleY(1.08f, 2f);
         }
-        else if(x == 2)
+        else if(pourCount == 2)
         {
             MusicManager.Instance.PlaySound("ItemJump");
             pan.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-1960, -50), 0.5f);
             panMixtureFrames[4].transform.DOScaleY(0.86f, 2f);
         }
-        else if (x == 3)
+        else if (pourCount == 3)
         {
             MusicManager.Instance.PlaySound("ItemJump");
             pan.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-2300, -50), 0.5f);
@@ -1910,25 +1910,25 @@ public class LollipopsGameView : MonoBehaviour
         pan.transform.DOLocalRotate(new Vector3(0, 0, 60), 0.5f);
         yield return new WaitForSeconds(0.5f);
         MusicManager.Instance.PlaySound("jam");
-        // s is the shape index set when a lollipop is chosen, and it also picks the matching entry
+        // shapeIndex is set when a lollipop is chosen, and it also picks the matching entry
         // of lollipopsColors for the poured stream. lollipopsColors needs at least five entries.
-        if (s == 0)
+        if (shapeIndex == 0)
         {
             SliderColor.color = lollipopsColors[0];
         }
-        else if (s == 1)
+        else if (shapeIndex == 1)
         {
             SliderColor.color = lollipopsColors[1];
         }
-        else if (s == 2)
+        else if (shapeIndex == 2)
         {
             SliderColor.color = lollipopsColors[2];
         }
-        else if (s == 3)
+        else if (shapeIndex == 3)
         {
             SliderColor.color = lollipopsColors[3];
         }
-        else if (s == 4)
+        else if (shapeIndex == 4)
         {
             SliderColor.color = lollipopsColors[4];
         }
@@ -1936,80 +1936,80 @@ public class LollipopsGameView : MonoBehaviour
         // counter field.
         DOTween.To(() => spillingSlider.value, x => spillingSlider.value = x, 1, 1f);
         yield return new WaitForSeconds(0.5f);
-        // s picks the shape's slider set, and x picks the cavity. Pour 1 fills index 2, pour 2
+        // shapeIndex picks the shape's slider set, and pourCount picks the cavity. Pour 1 fills index 2, pour 2
         // fills index 1, and pour 3 fills index 0, following the pan as it moves left.
-        if (s == 0)
+        if (shapeIndex == 0)
         {
-            if (x == 1)
+            if (pourCount == 1)
             {
                 DOTween.To(() => circleSlider[2].value, x => circleSlider[2].value = x, 1, 1f);
             }
-            else if (x == 2)
+            else if (pourCount == 2)
             {
                 DOTween.To(() => circleSlider[1].value, x => circleSlider[1].value = x, 1, 1f);
             }
-            else if (x == 3)
+            else if (pourCount == 3)
             {
                 DOTween.To(() => circleSlider[0].value, x => circleSlider[0].value = x, 1, 1f);
             }
         }
-        else if (s == 1)
+        else if (shapeIndex == 1)
         {
-            if (x == 1)
+            if (pourCount == 1)
             {
                 DOTween.To(() => chickenSlider[2].value, x => chickenSlider[2].value = x, 1, 1f);
             }
-            else if (x == 2)
+            else if (pourCount == 2)
             {
                 DOTween.To(() => chickenSlider[1].value, x => chickenSlider[1].value = x, 1, 1f);
             }
-            else if (x == 3)
+            else if (pourCount == 3)
             {
                 DOTween.To(() => chickenSlider[0].value, x => chickenSlider[0].value = x, 1, 1f);
             }
         }
-        else if (s == 2)
+        else if (shapeIndex == 2)
         {
-            if (x == 1)
+            if (pourCount == 1)
             {
                 DOTween.To(() => leavesSlider[2].value, x => leavesSlider[2].value = x, 1, 1f);
             }
-            else if (x == 2)
+            else if (pourCount == 2)
             {
                 DOTween.To(() => leavesSlider[1].value, x => leavesSlider[1].value = x, 1, 1f);
             }
-            else if (x == 3)
+            else if (pourCount == 3)
             {
                 DOTween.To(() => leavesSlider[0].value, x => leavesSlider[0].value = x, 1, 1f);
             }
         }
-        else if (s == 3)
+        else if (shapeIndex == 3)
         {
             SliderColor.color = lollipopsColors[3];
-            if (x == 1)
+            if (pourCount == 1)
             {
                 DOTween.To(() => heartSlider[2].value, x => heartSlider[2].value = x, 1, 1f);
             }
-            else if (x == 2)
+            else if (pourCount == 2)
             {
                 DOTween.To(() => heartSlider[1].value, x => heartSlider[1].value = x, 1, 1f);
             }
-            else if (x == 3)
+            else if (pourCount == 3)
             {
                 DOTween.To(() => heartSlider[0].value, x => heartSlider[0].value = x, 1, 1f);
             }
         }
-        else if (s == 4)
+        else if (shapeIndex == 4)
         {
-            if (x == 1)
+            if (pourCount == 1)
             {
                 DOTween.To(() => starSlider[2].value, x => starSlider[2].value = x, 1, 1f);
             }
-            else if (x == 2)
+            else if (pourCount == 2)
             {
                 DOTween.To(() => starSlider[1].value, x => starSlider[1].value = x, 1, 1f);
             }
-            else if (x == 3)
+            else if (pourCount == 3)
             {
                 DOTween.To(() => starSlider[0].value, x => starSlider[0].value = x, 1, 1f);
             }
@@ -2029,7 +2029,7 @@ public class LollipopsGameView : MonoBehaviour
         pan.GetComponent<Image>().raycastTarget = true;
         // After the third pour the pan and its shadow leave and are destroyed, and the spilling
         // stage is reported done.
-        if (x == 3)
+        if (pourCount == 3)
         {
             animating = true;
             MusicManager.Instance.PlaySound("ItemOut");
@@ -2062,10 +2062,10 @@ public class LollipopsGameView : MonoBehaviour
         {
             animating = true;
             currentGameObject = null;
-            // a counts sticks placed, up to three. They go into sticks[2], [1], [0] at x -978,
+            // sticksPlaced counts sticks placed, up to three. They go into sticks[2], [1], [0] at x -978,
             // -1304 and -1636, the same right-to-left order in which the cavities were filled.
-            a++;
-            if (a == 1)
+            sticksPlaced++;
+            if (sticksPlaced == 1)
             {
                 MusicManager.Instance.PlaySound("ItemJump");
                 Tween move = stickInCup.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-978, -328), 100, 1, 0.5f);
@@ -2074,7 +2074,7 @@ public class LollipopsGameView : MonoBehaviour
                 yield return move.WaitForKill();
                 sticks[2].SetActive(true);
             }
-            else if (a == 2)
+            else if (sticksPlaced == 2)
             {
                 MusicManager.Instance.PlaySound("ItemJump");
                 Tween move = stickInCup.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-1304, -328), 100, 1, 0.5f);
@@ -2083,7 +2083,7 @@ public class LollipopsGameView : MonoBehaviour
                 yield return move.WaitForKill();
                 sticks[1].SetActive(true);
             }
-            else if (a == 3)
+            else if (sticksPlaced == 3)
             {
                 MusicManager.Instance.PlaySound("ItemJump");
                 Tween move = stickInCup.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-1636, -323), 100, 1, 0.5f);
@@ -2201,7 +2201,7 @@ public class LollipopsGameView : MonoBehaviour
         objSparkling.SetActive(false);
         // Only the chosen shape's three buttons get drag handlers and are shown. The other arrays
         // stay inactive, so the trigger loops in OnEnable never match them.
-        if (s == 0)
+        if (shapeIndex == 0)
         {
             foreach (var c in circle)
             {
@@ -2219,7 +2219,7 @@ public class LollipopsGameView : MonoBehaviour
                 c.gameObject.SetActive(true);
             }
         }
-        else if (s == 1)
+        else if (shapeIndex == 1)
         {
             foreach (var ch in chicken)
             {
@@ -2237,7 +2237,7 @@ public class LollipopsGameView : MonoBehaviour
                 ch.gameObject.SetActive(true);
             }
         }
-        else if (s == 2)
+        else if (shapeIndex == 2)
         {
             foreach (var f in fir)
             {
@@ -2255,7 +2255,7 @@ public class LollipopsGameView : MonoBehaviour
                 f.gameObject.SetActive(true);
             }
         }
-        else if (s == 3)
+        else if (shapeIndex == 3)
         {
             foreach (var h in heart)
             {
@@ -2273,7 +2273,7 @@ public class LollipopsGameView : MonoBehaviour
                 h.gameObject.SetActive(true);
             }
         }
-        else if (s == 4)
+        else if (shapeIndex == 4)
         {
             foreach (var st in star)
             {

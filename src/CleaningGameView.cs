@@ -393,11 +393,11 @@ public class CleaningGameView : MonoBehaviour {
 
 	public void DoneClick() {
 		if (currentStage == CleaningStage.Greeting) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.Greeting));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.Greeting));
 		}		else if (currentStage == CleaningStage.Sorting) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.Sorting));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.Sorting));
 		}		else if (currentStage == CleaningStage.FridgeSorting) {
-			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.FridgeSorting));
+			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.FridgeSorting));
 		}		else if (currentStage == CleaningStage.Congratulation) {
 			MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOAD_SCENE, "Menu"));
 		}
@@ -600,7 +600,7 @@ public class CleaningGameView : MonoBehaviour {
 				// After the count reaches zero, any further pass over an active patch publishes
 				// the stage again.
 				if (dirtFloorAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.FloorCleaning));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.FloorCleaning));
 				}
 				return;
 			}
@@ -626,7 +626,7 @@ public class CleaningGameView : MonoBehaviour {
 				}
 
 				if (dirtWallAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.WallCleaning));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.WallCleaning));
 				}
 
 				return;
@@ -654,7 +654,7 @@ public class CleaningGameView : MonoBehaviour {
 				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemJump"));
 				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 				if(trashAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.GarbageSorting));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.GarbageSorting));
 				}
 				return;
 			}
@@ -674,7 +674,7 @@ public class CleaningGameView : MonoBehaviour {
 				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemJump"));
 				MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
 				if(trashAmount <= 0) {
-					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, (object)CleaningStage.GarbageSorting));
+					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CleaningStage.GarbageSorting));
 				}
 				return;
 			}

@@ -739,8 +739,8 @@ public class CleaningGameView : MonoBehaviour {
 					smallSparks.Play();
 					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
 					MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null));
-					// Uses >=, so extra placements cannot skip the finish. The scroll panel's
-					// grandparent is hidden after DoneClick publishes the stage.
+					// Uses >=, so extra placements cannot skip the finish. The scroll panel,
+					// objScrollProduct's grandparent, is hidden after DoneClick publishes the stage.
 					if(productAmount >= fridgeProducts.Count) {
 						DoneClick();
 						objScrollProduct.transform.parent.parent.gameObject.SetActive(false);

@@ -114,7 +114,7 @@ public class PorridgeGameView : MonoBehaviour
     /// and a value of 5 ends the feeding stage. Each animal's collider is disabled after feeding,
     /// so the count cannot pass 5.
     /// </summary>
-    private int a;
+    private int animalsFedCount;
     public GameObject porridgeInScoop;
     
     private bool dragging;
@@ -815,9 +815,9 @@ public class PorridgeGameView : MonoBehaviour
         itemButton.transform.DOLocalRotate(new Vector3(0, 0, 0), 1f);
         itemButton.transform.DOScale(new Vector2(scaleX, scaleY), 1f);
         yield return sequence.WaitForKill();
-        var fadeIn = itemButton.GetComponent<Image>().DOFade(0, 0.5f);
+        var fadeOut = itemButton.GetComponent<Image>().DOFade(0, 0.5f);
         item.GetComponent<Image>().DOFade(0, 0.5f);
-        yield return fadeIn.WaitForKill();
+        yield return fadeOut.WaitForKill();
         ButtonsInteractable();
         scrollTransform.GetComponent<HorizontalLayoutGroup>().enabled = true;
         Destroy(itemButton.gameObject);
@@ -888,9 +888,9 @@ public class PorridgeGameView : MonoBehaviour
         var sequence = itemButton.transform.DOLocalJump(new Vector2(item.transform.localPosition.x, item.transform.localPosition.y), 100, 1, 1f);
         itemButton.transform.DOScale(new Vector2(scaleX, scaleY), 1f);
         yield return sequence.WaitForKill();
-        var fadeIn = itemButton.GetComponent<Image>().DOFade(0, 0.5f);
+        var fadeOut = itemButton.GetComponent<Image>().DOFade(0, 0.5f);
         item.GetComponent<Image>().DOFade(0, 0.5f);
-        yield return fadeIn.WaitForKill();
+        yield return fadeOut.WaitForKill();
         maskGameObject.GetComponent<RectMask2D>().enabled = true;
         scrollTransform.GetComponent<HorizontalLayoutGroup>().enabled = true;
         scrollTransform.GetComponent<RectTransform>().DOAnchorPosX(0, 0.5f);
@@ -966,35 +966,35 @@ public class PorridgeGameView : MonoBehaviour
     /// Pins a slot to x = 150 + 270 × its sibling index. For example, index 3 gives 960 and index 6
     /// gives 1770. The tween has zero duration, so it applies at once.
     /// </summary>
-    void FindCoordinates(GameObject itemButton)
+    void FindCoordinates(GameObject item)
     {
-        if (itemButton.transform.GetSiblingIndex() == 0)
+        if (item.transform.GetSiblingIndex() == 0)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(150, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(150, 0f);
         }
-        else if (itemButton.transform.GetSiblingIndex() == 1)
+        else if (item.transform.GetSiblingIndex() == 1)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(420, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(420, 0f);
         }
-        else if (itemButton.transform.GetSiblingIndex() == 2)
+        else if (item.transform.GetSiblingIndex() == 2)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(690, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(690, 0f);
         }
-        else if (itemButton.transform.GetSiblingIndex() == 3)
+        else if (item.transform.GetSiblingIndex() == 3)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(960, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(960, 0f);
         }
-        else if (itemButton.transform.GetSiblingIndex() == 4)
+        else if (item.transform.GetSiblingIndex() == 4)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(1230, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(1230, 0f);
         }
-        else if (itemButton.transform.GetSiblingIndex() == 5)
+        else if (item.transform.GetSiblingIndex() == 5)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(1500, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(1500, 0f);
         }
-        else if (itemButton.transform.GetSiblingIndex() == 6)
+        else if (item.transform.GetSiblingIndex() == 6)
         {
-            itemButton.GetComponent<RectTransform>().DOAnchorPosX(1770, 0f);
+            item.GetComponent<RectTransform>().DOAnchorPosX(1770, 0f);
         }
     }
 
@@ -1145,7 +1145,7 @@ public class PorridgeGameView : MonoBehaviour
         }
         else if (item.tag == "Jam")
         {
-            StartCoroutine(JamCouroutine());
+            StartCoroutine(JamCoroutine());
         }
         else if (item.tag == "Hare")
         {
@@ -1153,7 +1153,7 @@ public class PorridgeGameView : MonoBehaviour
             {
                 hareFed = true;
                 hareFeed.SetActive(false);
-                a++;
+                animalsFedCount++;
                 StartCoroutine(AnimalsFeedingCoroutine(-1050, -775, hareSkeletonAnimation, "hare", 0.6f, "hare2_idle2", -1100, -600));
                 MusicManager.Instance.PlaySound("BearEating");
             }
@@ -1164,7 +1164,7 @@ public class PorridgeGameView : MonoBehaviour
             {
                 topWolfFed = true;
                 wolf1Feed.SetActive(false);
-                a++;
+                animalsFedCount++;
                 StartCoroutine(AnimalsFeedingCoroutine(-475, -320, wolf1SkeletonAnimation, "wolv_1", 0.4f, "wolv_1_idle2", -390, -135));
                 MusicManager.Instance.PlaySound("BearEating");
             }
@@ -1175,7 +1175,7 @@ public class PorridgeGameView : MonoBehaviour
             {
                 bottomWolfFed = true;
                 wolf2Feed.SetActive(false);
-                a++;
+                animalsFedCount++;
                 StartCoroutine(AnimalsFeedingCoroutine(-850, -600, wolf2SkeletonAnimation, "wolv_2", 0f, "wolv_2_idle2", -730, -333));
                 MusicManager.Instance.PlaySound("BearEating");
             }
@@ -1186,7 +1186,7 @@ public class PorridgeGameView : MonoBehaviour
             {
                 squirrelFed = true;
                 squirrelFeed.SetActive(false);
-                a++;
+                animalsFedCount++;
                 StartCoroutine(AnimalsFeedingCoroutine(600, 430, squirrelSkeletonAnimation, "sgurrel", 0.15f, "sgurrel2_idle2", 610, 660));
                 MusicManager.Instance.PlaySound("BearEating");
             }
@@ -1196,7 +1196,7 @@ public class PorridgeGameView : MonoBehaviour
             if (scooped)
             {
                 hedgehogFeed.SetActive(false);
-                a++;
+                animalsFedCount++;
                 StartCoroutine(HedgehogFeedingCoroutine());
                 MusicManager.Instance.PlaySound("BearEating");
             }
@@ -1433,7 +1433,7 @@ public class PorridgeGameView : MonoBehaviour
         NextTipHand();
     }
 
-    IEnumerator JamCouroutine()
+    IEnumerator JamCoroutine()
     {
         animating = true;
         currentGameObject = null;
@@ -1512,8 +1512,8 @@ public class PorridgeGameView : MonoBehaviour
 
     /// <summary>
     /// Loads the scoop and shrinks the porridge in the pan according to how many animals have been
-    /// fed. a is read before the next feeding, so a = 4 means the last scoop, and the pan layer is
-    /// then hidden.
+    /// fed. animalsFedCount is read before the next feeding, so animalsFedCount = 4 means the last
+    /// scoop, and the pan layer is then hidden.
     /// </summary>
     IEnumerator ScoopingCoroutine()
     {
@@ -1526,19 +1526,19 @@ public class PorridgeGameView : MonoBehaviour
         scoopForAnimals.transform.DOLocalRotate(new Vector3( 0, 0, -30), 1f);
         yield return new WaitForSeconds(0.5f);
         porridgeInScoop.GetComponent<Image>().DOFade(1, 0.5f);
-        if (a == 1)
+        if (animalsFedCount == 1)
         {
             statesInPan[0].transform.DOScaleY(0.4f, 0.5f);
         }
-        else if (a == 2)
+        else if (animalsFedCount == 2)
         {
             statesInPan[0].transform.DOScaleY(0.35f, 0.5f);
         }
-        else if (a == 3)
+        else if (animalsFedCount == 3)
         {
             statesInPan[0].transform.DOScaleY(0.3f, 0.5f);
         }
-        else if (a == 4)
+        else if (animalsFedCount == 4)
         {
             statesInPan[0].SetActive(false);
         }
@@ -1556,7 +1556,7 @@ public class PorridgeGameView : MonoBehaviour
     /// posY), tips, plays the eat animation, and fires particles at (particleX, particleY). After
     /// feedTime it switches to idleName, for example 0.6 s for the hare.
     /// </summary>
-    IEnumerator AnimalsFeedingCoroutine(float particleX, float particleY, SkeletonAnimation spineName, string nameOfAnimation,
+    IEnumerator AnimalsFeedingCoroutine(float particleX, float particleY, SkeletonAnimation animalSkeleton, string nameOfAnimation,
         float feedTime, string idleName, float posX, float posY)
     {
         animalsFeeding = true;
@@ -1567,7 +1567,7 @@ public class PorridgeGameView : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         scoopForAnimals.transform.DOLocalRotate(new Vector3( 0, 0, 30), 0.5f);
         porridgeInScoop.GetComponent<Image>().DOFade(0, 0.5f);
-        spineName.AnimationName = nameOfAnimation;
+        animalSkeleton.AnimationName = nameOfAnimation;
         yield return new WaitForSeconds(0.5f);
         bigParticleForAnimals.GetComponent<RectTransform>().DOAnchorPos(new Vector2(particleX, particleY), 0);
         bigParticleForAnimals.Play();
@@ -1576,10 +1576,10 @@ public class PorridgeGameView : MonoBehaviour
         yield return new WaitForSeconds(feedTime);
         animating = false;
         scooped = false;
-        spineName.AnimationName = idleName;
+        animalSkeleton.AnimationName = idleName;
         // After the fifth animal, animating and dragging are both left true. This blocks every
         // further drag and tip hand while the closing speech plays.
-        if (a == 5)
+        if (animalsFedCount == 5)
         {
             animating = true;
             dragging = true;
@@ -1618,7 +1618,7 @@ public class PorridgeGameView : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         animating = false;
         scooped = false;
-        if (a == 5)
+        if (animalsFedCount == 5)
         {
             animating = true;
             dragging = true;

@@ -1744,8 +1744,8 @@ public class PorridgeGameView : MonoBehaviour
     }
     
     /// <summary>
-    /// Every stage reports its own CLOSE so the next stage can be set; AnimalsFeeding then leaves
-    /// the scene.
+    /// Every stage reports its own EVENT_STAGE_FINISHED so the next stage can be set;
+    /// AnimalsFeeding then leaves the scene.
     /// </summary>
     public void DoneClick()
     {

@@ -733,8 +733,7 @@ public class PorridgeGameView : MonoBehaviour
             c_sugar.GetComponent<BoxCollider2D>().enabled = false;
             // The tween is awaited before the shadow and raycast are restored, so the item cannot
             // be grabbed again while it is flying back.
-            var sg = c_sugar.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return sg.WaitForKill();
+            yield return c_sugar.transform.DOMove(startPos, 0.5f).SetEase(bounce).WaitForKill();
             ingredientShadows[5].SetActive(true);
             c_sugar.GetComponent<Image>().raycastTarget = true;
             NextTipHand();
@@ -743,8 +742,7 @@ public class PorridgeGameView : MonoBehaviour
         {
             c_milk.transform.DOScale(new Vector3(1.35f, 1.35f, 1), 0.5f);
             c_milk.GetComponent<BoxCollider2D>().enabled = false;
-            var sm = c_milk.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return sm.WaitForKill();
+            yield return c_milk.transform.DOMove(startPos, 0.5f).SetEase(bounce).WaitForKill();
             ingredientShadows[2].SetActive(true);
             c_milk.GetComponent<Image>().raycastTarget = true;
             NextTipHand();
@@ -753,8 +751,7 @@ public class PorridgeGameView : MonoBehaviour
         {
             c_raspberry.transform.DOScale(new Vector3(2.43f, 2.43f, 1), 0.5f);
             c_raspberry.GetComponent<BoxCollider2D>().enabled = false;
-            var sr = c_raspberry.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return sr.WaitForKill();
+            yield return c_raspberry.transform.DOMove(startPos, 0.5f).SetEase(bounce).WaitForKill();
             ingredientShadows[3].SetActive(true);
             c_raspberry.GetComponent<Image>().raycastTarget = true;
             NextTipHand();
@@ -763,16 +760,14 @@ public class PorridgeGameView : MonoBehaviour
         {
             c_scoop.transform.DOScale(new Vector3(2.16f, 2.16f, 1), 0.5f);
             c_scoop.GetComponent<BoxCollider2D>().enabled = false;
-            var ss = c_scoop.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return ss.WaitForKill();
+            yield return c_scoop.transform.DOMove(startPos, 0.5f).SetEase(bounce).WaitForKill();
             c_scoop.GetComponent<Image>().raycastTarget = true;
         }
         else if (instanceID == c_porridge.GetInstanceID() && !animating && currentGameObject == c_porridge)
         {
             c_porridge.transform.DOScale(new Vector3(1.35f, 1.35f, 1), 0.5f);
             c_porridge.GetComponent<BoxCollider2D>().enabled = false;
-            var sp = c_porridge.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return sp.WaitForKill();
+            yield return c_porridge.transform.DOMove(startPos, 0.5f).SetEase(bounce).WaitForKill();
             ingredientShadows[0].SetActive(true);
             c_porridge.GetComponent<Image>().raycastTarget = true;
             NextTipHand();
@@ -781,8 +776,7 @@ public class PorridgeGameView : MonoBehaviour
         {
             c_jam.transform.DOScale(new Vector3(1.35f, 1.35f, 1), 0.5f);
             c_jam.GetComponent<BoxCollider2D>().enabled = false;
-            var sj = c_jam.transform.DOMove(startPos, 0.5f).SetEase(bounce);
-            yield return sj.WaitForKill();
+            yield return c_jam.transform.DOMove(startPos, 0.5f).SetEase(bounce).WaitForKill();
             ingredientShadows[4].SetActive(true);
             c_jam.GetComponent<Image>().raycastTarget = true;
             NextTipHand();

@@ -202,7 +202,7 @@ public class DishPlacingView : MonoBehaviour
                 {
                     particleSmall.transform.position = shape.transform.position;
                     particleSmall.Play();
-                    MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle"));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
                     shape.GetComponent<Image>().raycastTarget = false;
                     // Turning off the slot's raycasts and its enter trigger means a filled slot
                     // cannot take another dish.
@@ -216,8 +216,8 @@ public class DishPlacingView : MonoBehaviour
                     if (placed_dishes_num == dishes.Count)
                     {
                         ShowSparkling();
-                        MessageBroker.Default.Publish(MessageBase.Create(this, 202, "CleanSparkle"));
-                        MessageBroker.Default.Publish(MessageBase.Create(this, 405, DishWashingStage.DishPlacing));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, DishWashingStage.DishPlacing));
                     }
                     else
                     {
@@ -231,7 +231,7 @@ public class DishPlacingView : MonoBehaviour
     private void ShowDish()
     {
         Button dish = dishes[placed_dishes_num];
-        MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ItemIn"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
         // The dish starts at x 2500, off to the side, and slides in to the x of the first dish's
         // starting position.
         dish.GetComponent<RectTransform>().anchoredPosition = new Vector2(2500, posDish.y);

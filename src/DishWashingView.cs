@@ -280,7 +280,7 @@ public class DishWashingView : MonoBehaviour
             currentlyDragged = btnSponge;
             startPos = currentlyDragged.transform.position;
             currentlyDragged.GetComponent<CanvasGroup>().blocksRaycasts = false;
-            MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_CONT_SOUND, "Cleaning"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Cleaning"));
         }
         else if (instanceID == btnFairy.GetInstanceID())
         {
@@ -303,7 +303,7 @@ public class DishWashingView : MonoBehaviour
                     btnDispenserTip.GetComponent<RectTransform>().DOAnchorPosY(-470f, .25f);
                 }).SetLoops(-1, LoopType.Yoyo);
                 particleWater.Play();
-                MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
                 StartCoroutine("WaterPouring");
             }
             catch (Exception e)
@@ -357,7 +357,7 @@ public class DishWashingView : MonoBehaviour
         {
             btnSponge.transform.DOMove(startPos, .5f).SetEase(Ease.OutBack);
             btnSponge.GetComponent<CanvasGroup>().blocksRaycasts = true;
-            MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Cleaning"));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Cleaning"));
         }
         else if (instanceID == btnFairy.GetInstanceID() && btnFairy != placedObject)
         {
@@ -368,7 +368,7 @@ public class DishWashingView : MonoBehaviour
         {
             try
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Water"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Water"));
                 tweenDispenser.Kill();
                 particleWater.Stop();
                 StopCoroutine("WaterPouring");
@@ -424,7 +424,7 @@ public class DishWashingView : MonoBehaviour
                             .DOSizeDelta(new Vector2(565f, 390f), .5f).OnComplete(() =>
                         {
                             particleWater.Play();
-                            MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
+                            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
                             tweenDispenser = btnDispenserTip.GetComponent<RectTransform>().DOAnchorPosY(-400f, .25f).OnComplete(() =>
                             {
                                 btnDispenserTip.GetComponent<RectTransform>().DOAnchorPosY(-470f, .25f);
@@ -446,7 +446,7 @@ public class DishWashingView : MonoBehaviour
                     seq.Join(btnPlate.transform.Find("imgWater").GetComponent<Image>()
                         .DOFade(1f, 1f).OnComplete(() =>
                         {
-                            MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Water"));
+                            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Water"));
                             particleWater.Stop();
                             tweenDispenser.Kill();
                         }));
@@ -459,7 +459,7 @@ public class DishWashingView : MonoBehaviour
                     })).AppendInterval(.5f);
                     seq.Append(btnPlate.GetComponent<RectTransform>().DOAnchorPos(posDirtPlate, .3f).OnPlay(() =>
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemIn"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                     }));
                     seq.Join(btnPlate.GetComponent<RectTransform>().DOSizeDelta(new Vector2(1010f, 580f), .5f).OnComplete(() =>
                     {
@@ -468,7 +468,7 @@ public class DishWashingView : MonoBehaviour
                     })).AppendInterval(.5f);
                     seq.Append(btnSponge.GetComponent<RectTransform>().DOAnchorPos(posDirtPlate, .5f).SetEase(Ease.OutBack).OnPlay(() =>
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemIn"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
                     }).OnComplete(() =>
                     {
                         // Only raycasts come back here. The plate's drag triggers stay off until
@@ -490,7 +490,7 @@ public class DishWashingView : MonoBehaviour
                     seq.Append(btnPlate.GetComponent<RectTransform>().DOAnchorPos(Vector2.zero, .5f).OnComplete(() =>
                     {
                         particleWater.Play();
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
                         tweenDispenser = btnDispenserTip.GetComponent<RectTransform>().DOAnchorPosY(-400f, .25f)
                             .OnComplete(() =>
                             {
@@ -507,7 +507,7 @@ public class DishWashingView : MonoBehaviour
                                 btnPlate.GetComponent<RectTransform>().DORotate(new Vector3(0f, 0f, -10f), 1.5f)
                                     .OnComplete(() =>
                                     {
-                                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Water"));
+                                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Water"));
                                         particleWater.Stop();
                                         tweenDispenser.Kill();
                                         btnPlate.GetComponent<RectTransform>().DORotate(new Vector3(0f, 0f, 0f), 1f);
@@ -516,8 +516,8 @@ public class DishWashingView : MonoBehaviour
                     seq.Append(btnPlate.GetComponent<RectTransform>().DOAnchorPos(
                         new Vector2(posDirtPlate.x * -1, posDirtPlate.y), .5f).OnPlay(() =>
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemIn"));
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "Sparkle"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle"));
                     }).OnComplete(() =>
                     {
                         btnPlate.GetComponent<CanvasGroup>().blocksRaycasts = true;
@@ -561,7 +561,7 @@ public class DishWashingView : MonoBehaviour
             // still count as done.
             if (foamColor.a >= 1)
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Cleaning"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Cleaning"));
                 // Clearing the selection stops further sponge strokes from arriving through the
                 // plate's pointer-enter handler.
                 EventSystem.current.SetSelectedGameObject(null);
@@ -573,7 +573,7 @@ public class DishWashingView : MonoBehaviour
                 // Sliding to x -2500 takes the sponge off screen before it is deactivated.
                 seq.Append(btnSponge.GetComponent<RectTransform>().DOAnchorPosX(-2500f, .5f).SetEase(Ease.InBack).OnPlay(() =>
                 {
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemOut"));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
                 })).OnComplete(() =>
                 {
                     btnSponge.gameObject.SetActive(false);
@@ -623,7 +623,7 @@ public class DishWashingView : MonoBehaviour
                 btnCleanPlate.GetComponent<RectTransform>().DOAnchorPosX(2500, .5f).SetEase(Ease.InBack).OnPlay(() =>
                 {
                    
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemOut"));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
                 }).OnComplete(() =>
                 {
                     // Resets the clean stack to invisible and back to its slot before the next
@@ -644,7 +644,7 @@ public class DishWashingView : MonoBehaviour
                     }
                     else
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, DishWashingStage.DishWashing));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, DishWashingStage.DishWashing));
                     }
                 });
             });
@@ -693,7 +693,7 @@ public class DishWashingView : MonoBehaviour
         // Every new plate starts fully dirty. OnPointerEnter relies on alpha 1 to choose soaking
         // over rinsing.
         btnPlate.transform.Find("imgDirt").GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
-        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemIn"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             
         // Starts off screen at x -2500 and slides in. The button is activated only when the tween
         // begins playing.
@@ -713,7 +713,7 @@ public class DishWashingView : MonoBehaviour
 
     void ShowFairy()
     {
-        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemIn"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
         // Same off-screen slide-in as the plate. Tips here are not limited to the first plate
         // because the fairy appears only once.
         btnFairy.GetComponent<RectTransform>().anchoredPosition = new Vector2(-2500f, posFairy.y);
@@ -760,7 +760,7 @@ public class DishWashingView : MonoBehaviour
                 // Killing the move tween also skips its OnComplete, so a popped bubble is
                 // destroyed here once its pop effect has faded.
                 tweenBubbleMove.Kill();
-                MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "BubbleTap"));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "BubbleTap"));
                 new_bubble.GetComponent<Image>().enabled = false;
                 new_bubble.GetComponent<Button>().enabled = false;
                 // Child 0 is the pop effect. It is scaled up and faded out in place of the bubble
@@ -795,7 +795,7 @@ public class DishWashingView : MonoBehaviour
                     // player is still dragging.
                     if (t.GetSiblingIndex() == objWater.transform.childCount - 1)
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Water"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Water"));
                         tweenDispenser.Kill();
                         particleWater.Stop();
                         StopCoroutine("WaterPouring");
@@ -840,7 +840,7 @@ public class DishWashingView : MonoBehaviour
 
     IEnumerator FairyPouring()
     {
-        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "pouringWater"));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "pouringWater"));
         // Stepping through one fairy frame every 0.075 s makes a flip-book pour animation.
         var states_num = objFairyStates.transform.childCount;
         while (true)
@@ -866,12 +866,12 @@ public class DishWashingView : MonoBehaviour
                     seq.Append(btnFairy.GetComponent<RectTransform>().DORotate(new Vector3(0f, 0f, 0f), .5f));
                     seq.Append(btnFairy.GetComponent<RectTransform>().DOAnchorPosX(-2500f, .5f).SetEase(Ease.InBack).OnPlay(() =>
                     {
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_SOUND, "ItemOut"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemOut"));
                     }).OnComplete(() =>
                     {
                         btnFairy.gameObject.SetActive(false);
                         particleWater.Play();
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Water"));
                         // Bubbles spawn every 500 ms until the view is disabled, because the
                         // subscription lives in disposables.
                         Observable.RepeatSafe(Observable.Timer(TimeSpan.FromMilliseconds(500)))
@@ -891,7 +891,7 @@ public class DishWashingView : MonoBehaviour
                         .Join(objWater.transform.GetChild(objWater.transform.childCount - 1).GetComponent<Image>().DOFade(0f, 2f).OnComplete(() =>
                     {
                         
-                        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STOP_CONT_SOUND, "Water"));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Water"));
                         particleWater.Stop();
                         tweenDispenser.Kill();
                         // The first plate appears only once the foam has fully formed.

@@ -328,8 +328,8 @@ public class RobotFixingView : MonoBehaviour
             btnRobotHeart.GetComponent<Image>().raycastTarget = false;
             btnRobotHeart.GetComponent<ObservablePointerClickTrigger>().enabled = false;
 
-            MessageBroker.Default.Publish(MessageBase.Create(this, 405, DishWashingStage.RobotFixing, null));
-            MessageBroker.Default.Publish(MessageBase.Create(this, 204, "Electrisity", null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, DishWashingStage.RobotFixing, null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Electrisity", null));
         }
     }
 
@@ -338,7 +338,7 @@ public class RobotFixingView : MonoBehaviour
         isDragging = true;
 
         HideTips();
-        MessageBroker.Default.Publish(MessageBase.Create(this, 202, "ButtonClick", null));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ButtonClick", null));
         
         foreach (Button b in rob_parts)
         {
@@ -391,7 +391,7 @@ public class RobotFixingView : MonoBehaviour
                 particleWire.Simulate(0.005f, true);
                 particleWire.Play(true);
 
-                MessageBroker.Default.Publish(MessageBase.Create(this, 205, "Electrisity", null));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Electrisity", null));
                 break;
             }
         }
@@ -457,7 +457,7 @@ public class RobotFixingView : MonoBehaviour
             {
                 particleWire.Stop(true);
                 particleWire.Clear(true);
-                MessageBroker.Default.Publish(MessageBase.Create(this, 204, "Electrisity", null));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STOP_CONT_SOUND, "Electrisity", null));
                 break;
             }
         }
@@ -474,7 +474,7 @@ public class RobotFixingView : MonoBehaviour
         {
             if (instanceID == b.GetInstanceID() && currentlyDragged != null)
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, 206, null, null));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null, null));
 
                 placedObject = currentlyDragged;
                 currentlyDragged = null;
@@ -511,8 +511,8 @@ public class RobotFixingView : MonoBehaviour
                 // outline.
                 if (parts_num == rob_shapes.Count)
                 {
-                    MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Voice_ura", null));
-                    MessageBroker.Default.Publish(MessageBase.Create(this, 202, "CleanSparkle", null));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_ura", null));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle", null));
 
                     particleBig.Play();
                     imgRobotShadow.DOFade(1.0f, 0.5f);
@@ -528,8 +528,8 @@ public class RobotFixingView : MonoBehaviour
         {
             if (instanceID == w.GetInstanceID())
             {
-                MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Sparkle", null));
-                MessageBroker.Default.Publish(MessageBase.Create(this, 206, null, null));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Sparkle", null));
+                MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SUCCESS_SOUND, null, null));
                 w.GetComponent<ObservableBeginDragTrigger>().enabled = false;
                 w.GetComponent<ObservableDragTrigger>().enabled = false;
                 w.GetComponent<ObservableEndDragTrigger>().enabled = false;
@@ -557,7 +557,7 @@ public class RobotFixingView : MonoBehaviour
 
     void NextStage()
     {
-        MessageBroker.Default.Publish(MessageBase.Create(this, 404, null, null));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SWITCH_BUTTON_DONE, null, null));
     }
 
 
@@ -611,7 +611,7 @@ public class RobotFixingView : MonoBehaviour
         // This subscription is released when the bubble is destroyed.
         new_bubble.GetComponent<Button>().OnClickAsObservable().Subscribe(_ =>
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "BubbleTap", null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "BubbleTap", null));
 
             // Only the bubble's image and button are turned off. Its child pop image grows and
             // fades, and the object is kept until the move tween destroys it.
@@ -629,12 +629,12 @@ public class RobotFixingView : MonoBehaviour
     {
         if (curStage == DishWashingStage.RobotCongartulation)
         {
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Voice_ura", null));
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "CleanSparkle", null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_ura", null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "CleanSparkle", null));
             Invoke("PlayVoice", 2.0f);
             particleBig.Play();
             spineRobot.AnimationState.SetAnimation(0, "idle 4", false);
-            MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Robot2", null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Robot2", null));
         }
         else if (curStage == DishWashingStage.RobotFixing)
         {
@@ -648,7 +648,7 @@ public class RobotFixingView : MonoBehaviour
                     {
                         objRobotShapes.SetActive(false);
                         spineRobot.AnimationState.SetAnimation(0, "idle 2", false);
-                        MessageBroker.Default.Publish(MessageBase.Create(this, 202, "Robot", null));
+                        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Robot", null));
                     }
                 });
             }
@@ -691,7 +691,7 @@ public class RobotFixingView : MonoBehaviour
             .AddTo(disposables);
 
             spineRobot.AnimationState.SetAnimation(0, "idle", true);
-            MessageBroker.Default.Publish(MessageBase.Create(this, 205, "Electrisity", null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_CONT_SOUND, "Electrisity", null));
             ShowTips();
         }
         else if (spineRobot.AnimationState.ToString().Contains("idle 4"))
@@ -716,7 +716,7 @@ public class RobotFixingView : MonoBehaviour
                 clipName = "Voice_robot_hi";
                 break;
         }
-        MessageBroker.Default.Publish(MessageBase.Create(this, 202, clipName, null));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, clipName, null));
     }
 
     #region Tips

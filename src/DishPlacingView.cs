@@ -250,10 +250,10 @@ public class DishPlacingView : MonoBehaviour
                 rt.DOScale(new Vector2(0f, 0f), 0.2f).OnComplete(delegate
                 {
                     Sequence mySeq = DOTween.Sequence();
-                    float random = UnityEngine.Random.Range(0.5f, 3f);
+                    float randomScale = UnityEngine.Random.Range(0.5f, 3f);
                     float randomRotate = UnityEngine.Random.Range(0f, 360f);
                     float randomDelay = UnityEngine.Random.Range(1f, 2f);
-                    mySeq.Append(rt.DOScale(new Vector2(random, random), 0.5f));
+                    mySeq.Append(rt.DOScale(new Vector2(randomScale, randomScale), 0.5f));
                     mySeq.Join(rt.DORotate(new Vector3(0, 0, randomRotate), 0.5f));
                     mySeq.Join(rt.GetComponent<Image>().DOColor(new Color(1f, 1f, 1f, 1f), 0.5f));
                     mySeq.Append(rt.DOScale(new Vector2(0f, 0f), 0.5f));

@@ -62,7 +62,7 @@ public class DishWashingView : MonoBehaviour
     /// Counts plates shown so far, not plates finished. ShowPlate raises it before the plate is
     /// washed, so it is 1 for the whole first plate and the phase callbacks show tips only then.
     /// </summary>
-    private int washed_plates_num;
+    private int shown_plates_num;
 
     private void Start()
     {
@@ -431,8 +431,7 @@ public class DishWashingView : MonoBehaviour
                             }).SetLoops(-1, LoopType.Yoyo);
                         }));
                     
-                    Vector2 temp = new Vector2(-50f, 70f);
-                    seq.Append(btnPlate.GetComponent<RectTransform>().DOAnchorPos(temp, .5f));
+                    seq.Append(btnPlate.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-50f, 70f), .5f));
                     seq.Append(btnPlate.GetComponent<RectTransform>()
                         .DORotate(new Vector3(0f, 0f, 10f), 1f));
                     seq.Join(btnPlate.transform.Find("imgWater").GetComponent<Image>()
@@ -475,7 +474,7 @@ public class DishWashingView : MonoBehaviour
                         // the sponge finishes, so the plate stays put while being scrubbed.
                         btnPlate.GetComponent<CanvasGroup>().blocksRaycasts = true;
                         subStage = 3;
-                        if (washed_plates_num == 1)
+                        if (shown_plates_num == 1)
                         {
                             ShowTips();
                         }
@@ -529,7 +528,7 @@ public class DishWashingView : MonoBehaviour
                         btnPlate.GetComponent<ObservableEndDragTrigger>().enabled = true;
                         btnCleanPlate.gameObject.SetActive(true);
                         subStage = 5;
-                        if (washed_plates_num == 1)
+                        if (shown_plates_num == 1)
                         {
                             ShowTips();
                         }
@@ -581,7 +580,7 @@ public class DishWashingView : MonoBehaviour
                     btnPlate.GetComponent<ObservableDragTrigger>().enabled = true;
                     btnPlate.GetComponent<ObservableEndDragTrigger>().enabled = true;
                     subStage = 4;
-                    if (washed_plates_num == 1)
+                    if (shown_plates_num == 1)
                     {
                         ShowTips();
                     }
@@ -638,7 +637,7 @@ public class DishWashingView : MonoBehaviour
 
                     // Ends the stage once the count reaches the number of plate variants, since
                     // each plate shown used the next child.
-                    if (washed_plates_num < btnPlate.transform.Find("Plates").childCount)
+                    if (shown_plates_num < btnPlate.transform.Find("Plates").childCount)
                     {
                         Invoke("ShowPlate", 1f);
                     }
@@ -670,13 +669,13 @@ public class DishWashingView : MonoBehaviour
     {
         // Increments first so the n-th plate uses child n-1. With 3 variants the plates are
         // children 0, 1 and 2.
-        washed_plates_num++;
+        shown_plates_num++;
         foreach (Transform child in btnPlate.transform.Find("Plates"))
         {
             child.gameObject.SetActive(false);
         }
 
-        btnPlate.transform.Find("Plates").GetChild(washed_plates_num-1).gameObject.SetActive(true);
+        btnPlate.transform.Find("Plates").GetChild(shown_plates_num-1).gameObject.SetActive(true);
         
         // Resets every flag the previous plate turned off, so each plate starts from the same
         // state.
@@ -704,7 +703,7 @@ public class DishWashingView : MonoBehaviour
         }).OnComplete(() =>
         {
             subStage = 2;
-            if (washed_plates_num == 1)
+            if (shown_plates_num == 1)
             {
                 ShowTips();
             }
@@ -842,7 +841,6 @@ public class DishWashingView : MonoBehaviour
     {
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "pouringWater"));
         // Stepping through one fairy frame every 0.075 s makes a flip-book pour animation.
-        var states_num = objFairyStates.transform.childCount;
         while (true)
         {
             
@@ -954,43 +952,43 @@ public class DishWashingView : MonoBehaviour
         HideTips();
         isHelpTurnedOn = true;
         animSeqTip = DOTween.Sequence();
-        Vector2 targetObject1 = Vector2.zero;
-        Vector2 targetObject2 = Vector2.zero;
+        Vector2 posFrom = Vector2.zero;
+        Vector2 posTo = Vector2.zero;
 
         if (subStage == 0)
         {
-            targetObject1 = btnDispenserTip.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 0);
+            posFrom = btnDispenserTip.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 0);
             // The y is mirrored so the hand appears at a point reflected from the dispenser's
             // anchored y.
-            targetObject1.y =  -btnDispenserTip.GetComponent<RectTransform>().anchoredPosition.y;
+            posFrom.y =  -btnDispenserTip.GetComponent<RectTransform>().anchoredPosition.y;
             
             rtHand.gameObject.SetActive(true);
             rtHand.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, 0));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, 0));
             animSeqTip.Append(rtHand.GetComponent<Image>().DOFade(1, .5f)).AppendInterval(.5f);
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1 + new Vector2(0, 100), .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1 + new Vector2(0, 100), .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1 + new Vector2(0, 100), .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, .5f)).AppendInterval(.5f);
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom + new Vector2(0, 100), .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom + new Vector2(0, 100), .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom + new Vector2(0, 100), .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, .5f)).AppendInterval(.5f);
             animSeqTip.Append(rtHand.GetComponent<Image>().DOFade(0, .5f)).AppendInterval(2);
             animSeqTip.Play().SetLoops(-1);
         }
         else if (subStage == 3)
         {
-            targetObject1 = btnSponge.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 0);
+            posFrom = btnSponge.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 0);
 
             rtHand.gameObject.SetActive(true);
             rtHand.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, 0));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, 0));
             animSeqTip.Append(rtHand.GetComponent<Image>().DOFade(1, .5f)).AppendInterval(.5f);
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1 + new Vector2(0, 100), .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1 + new Vector2(0, 100), .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1 + new Vector2(0, 100), .5f));
-            animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, .5f)).AppendInterval(.5f);
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom + new Vector2(0, 100), .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom + new Vector2(0, 100), .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom + new Vector2(0, 100), .5f));
+            animSeqTip.Append(rtHand.DOAnchorPos(posFrom, .5f)).AppendInterval(.5f);
             animSeqTip.Append(rtHand.GetComponent<Image>().DOFade(0, .5f)).AppendInterval(2);
             animSeqTip.Play().SetLoops(-1);
         }
@@ -998,18 +996,18 @@ public class DishWashingView : MonoBehaviour
         {
             if (subStage == 1)
             {
-                targetObject1 = btnFairy.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
-                targetObject2 = btnBasin.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
+                posFrom = btnFairy.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
+                posTo = btnBasin.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
             }
             else if (subStage == 2 || subStage == 4)
             {
-                targetObject1 = btnPlate.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
-                targetObject2 = btnBasin.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
+                posFrom = btnPlate.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
+                posTo = btnBasin.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
             }
             else if (subStage == 5)
             {
-                targetObject1 = btnPlate.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
-                targetObject2 = btnCleanPlate.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
+                posFrom = btnPlate.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
+                posTo = btnCleanPlate.GetComponent<RectTransform>().anchoredPosition + new Vector2(100, 100);
             }
 
             // Phases without a defined target leave both points at zero.
@@ -1017,9 +1015,9 @@ public class DishWashingView : MonoBehaviour
             {
                 rtHand.gameObject.SetActive(true);
                 rtHand.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-                animSeqTip.Append(rtHand.DOAnchorPos(targetObject1, 0));
+                animSeqTip.Append(rtHand.DOAnchorPos(posFrom, 0));
                 animSeqTip.Append(rtHand.GetComponent<Image>().DOFade(1, .5f)).AppendInterval(.5f);
-                animSeqTip.Append(rtHand.DOAnchorPos(targetObject2, 1)).AppendInterval(.5f);
+                animSeqTip.Append(rtHand.DOAnchorPos(posTo, 1)).AppendInterval(.5f);
                 animSeqTip.Append(rtHand.GetComponent<Image>().DOFade(0, .5f)).AppendInterval(.5f);
                 animSeqTip.Play().SetLoops(-1);
             }

@@ -741,30 +741,30 @@ public class RobotFixingView : MonoBehaviour
         {
             if (parts_num != rob_shapes.Count)
             {
-                Vector2 rob_shapes_pos = Vector2.zero;
-                Vector2 rob_parts_pos = Vector2.zero;
+                Vector2 rob_part_pos = Vector2.zero;
+                Vector2 rob_shape_pos = Vector2.zero;
 
                 Button currentRobShape = null;
 
                 // The target is the first outline whose child is still inactive, which means that
                 // part is not placed yet. Parts are matched by name to the slot the hand starts
                 // from. The (100,100) offset sets the hand beside the point.
-                foreach (Button fix_part in rob_shapes)
+                foreach (Button rob_shape in rob_shapes)
                 {
-                    if (!fix_part.transform.GetChild(0).gameObject.activeSelf)
+                    if (!rob_shape.transform.GetChild(0).gameObject.activeSelf)
                     {
-                        rob_parts_pos = fix_part.GetComponent<RectTransform>().anchoredPosition + new Vector2(100f, 100f);
-                        currentRobShape = fix_part;
+                        rob_shape_pos = rob_shape.GetComponent<RectTransform>().anchoredPosition + new Vector2(100f, 100f);
+                        currentRobShape = rob_shape;
 
                         break;
                     }
                 }
 
-                foreach (Button fix_shape in rob_parts)
+                foreach (Button rob_part in rob_parts)
                 {
-                    if (fix_shape.gameObject.name == currentRobShape.gameObject.name)
+                    if (rob_part.gameObject.name == currentRobShape.gameObject.name)
                     {
-                        rob_shapes_pos = fix_shape.transform.parent.GetComponent<RectTransform>().anchoredPosition + new Vector2(100f, 100f);
+                        rob_part_pos = rob_part.transform.parent.GetComponent<RectTransform>().anchoredPosition + new Vector2(100f, 100f);
                         break;
                     }
                 }
@@ -772,10 +772,10 @@ public class RobotFixingView : MonoBehaviour
                 rtHand.gameObject.SetActive(true);
                 rtHand.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 
-                animSeqTip.Append(rtHand.DOAnchorPos(rob_shapes_pos, 0.0f))
+                animSeqTip.Append(rtHand.DOAnchorPos(rob_part_pos, 0.0f))
                 .Append(rtHand.GetComponent<Image>().DOFade(1.0f, 0.5f))
                 .AppendInterval(0.5f)
-                .Append(rtHand.DOAnchorPos(rob_parts_pos, 1.0f))
+                .Append(rtHand.DOAnchorPos(rob_shape_pos, 1.0f))
                 .AppendInterval(0.5f)
                 .Append(rtHand.GetComponent<Image>().DOFade(0.0f, 0.5f))
                 .AppendInterval(0.5f)

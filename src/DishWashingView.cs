@@ -777,7 +777,7 @@ public class DishWashingView : MonoBehaviour
         while (true)
         {
             
-            // Total fill time is 4 seconds spread over the water layers. With 8 layers, time is
+            // time is 4 seconds divided among the water layers. With 8 layers, time is
             // 0.5 and layer i fades in over 0.5*(i+1)/2 seconds.
             var time = (float)4 / objWater.transform.childCount;
             

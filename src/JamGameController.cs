@@ -16,17 +16,17 @@ public class JamGameController : MonoBehaviour {
 		// These subscriptions live only while enabled; OnDisable disposes them, so disabled
 		// controllers handle no messages.
 		MessageBroker.Default.Receive<MessageBase>()
-		.Where(msg => msg.id == 401).Subscribe(msg =>{
+		.Where(msg => msg.id == MessageData.EVENT_SET_GAME_STAGES).Subscribe(msg =>{
 			OnMessage(msg);	
 		}).AddTo(disposables);
 		
 		MessageBroker.Default.Receive<MessageBase>()
-		.Where(msg => msg.id == 405).Subscribe(msg =>{
+		.Where(msg => msg.id == MessageData.EVENT_STAGE_FINISHED).Subscribe(msg =>{
 			OnMessage(msg);	
 		}).AddTo(disposables);
 		
 		MessageBroker.Default.Receive<MessageBase>()
-		.Where(msg => msg.id == 402).Subscribe(msg =>{
+		.Where(msg => msg.id == MessageData.EVENT_MARIE_SPEECH_FINISHED).Subscribe(msg =>{
 			OnMessage(msg);	
 		}).AddTo(disposables);
 
@@ -37,7 +37,7 @@ public class JamGameController : MonoBehaviour {
 	}
 	
 	private void OnMessage(MessageBase msg){
-		if (msg.id == 401) {
+		if (msg.id == MessageData.EVENT_SET_GAME_STAGES) {
 			// Message 401 carries the stage to show in data and the stage to hide in data2; either
 			// may be None, and then that half is skipped.
 			if ((JamStage)msg.data2 != JamStage.None) {
@@ -50,11 +50,11 @@ public class JamGameController : MonoBehaviour {
 				JamGameView.Instance.SetCurrentStage ((JamStage)msg.data);
 				JamGameView.Instance.CallShowStage ();
 			}
-		} else if (msg.id == 405) {
+		} else if (msg.id == MessageData.EVENT_STAGE_FINISHED) {
 			// Message 405 names the stage that just finished; the manager works out which stage
 			// follows.
 			JamGameManager.Instance.NextStage ((JamStage)msg.data);
-		} else if (msg.id == 402) {
+		} else if (msg.id == MessageData.EVENT_MARIE_SPEECH_FINISHED) {
 			JamGameView.Instance.CheckStage ();
 		}
 	}

@@ -29,7 +29,7 @@ public class JamGameManager : MonoBehaviour {
 
 		// Argument order is current then previous, matching data and data2 as the controller reads
 		// them; swapping them would show the wrong stage.
-		MessageBroker.Default.Publish (MessageBase.Create (this, 401, currentStage, prevStage));
+		MessageBroker.Default.Publish (MessageBase.Create (this, MessageData.EVENT_SET_GAME_STAGES, currentStage, prevStage));
 	}
 	
 	void OnEnable()
@@ -132,6 +132,6 @@ public class JamGameManager : MonoBehaviour {
 			break;
 		}
 
-		MessageBroker.Default.Publish (MessageBase.Create (this, 401, currentStage, prevStage));
+		MessageBroker.Default.Publish (MessageBase.Create (this, MessageData.EVENT_SET_GAME_STAGES, currentStage, prevStage));
 	}
 }

@@ -465,9 +465,7 @@ public class JamGameView : MonoBehaviour
         yield return new WaitForSeconds(1);
         // The host slides in only after the 1 s pause. WaitForKill holds the fade until the slide
         // finishes.
-        var dotweener = Marie.GetComponent<RectTransform>().DOAnchorPosX(-1000, 1f);
-
-        yield return dotweener.SetEase(Ease.OutBack, 0.8f, 1f).WaitForKill();
+        yield return Marie.GetComponent<RectTransform>().DOAnchorPosX(-1000, 1f).SetEase(Ease.OutBack, 0.8f, 1f).WaitForKill();
 
         Marie.GetComponent<SkeletonGraphic>().freeze = false;
 
@@ -475,15 +473,13 @@ public class JamGameView : MonoBehaviour
         var color = speechImage.color;
         color.a = 0f;
         speechImage.color = color;
-        var dotweenerSpeechImage = MarieSpeech.GetComponent<Image>().DOFade(1f, 0.5f);
-
-        yield return dotweenerSpeechImage.WaitForKill();
+        yield return MarieSpeech.GetComponent<Image>().DOFade(1f, 0.5f).WaitForKill();
         ingredientSymbol[selectedIngredient].SetActive(true);
         var speechText = MarieSpeechText.GetComponent<Text>();
         color = speechText.color;
         color.a = 0f;
         speechText.color = color;
-        var dotweenerSpeechText = MarieSpeechText.GetComponent<Text>().DOFade(1f, 0.3f);
+        MarieSpeechText.GetComponent<Text>().DOFade(1f, 0.3f);
 
         // Keeps the bubble on screen for 3.6 s after the text fade starts, then runs HideMarie.
         yield return new WaitForSeconds(3.6f);
@@ -505,8 +501,8 @@ public class JamGameView : MonoBehaviour
         }
 
         Marie.GetComponent<SkeletonGraphic>().freeze = true;
-        var dotweenerSpeechText = MarieSpeechText.GetComponent<Text>().DOFade(0f, 0.3f);
-        var dotweenerIngredient = ingredientSymbol[selectedIngredient].GetComponent<Image>().DOFade(0f, 0.3f);
+        MarieSpeechText.GetComponent<Text>().DOFade(0f, 0.3f);
+        ingredientSymbol[selectedIngredient].GetComponent<Image>().DOFade(0f, 0.3f);
         MarieSpeech.GetComponent<Image>().DOFade(0f, 0.5f).OnComplete(() =>
         {
             Marie.GetComponent<RectTransform>().DOAnchorPosX(1500, 0.5f).SetEase(Ease.InBack, 0.8f, 2f).OnComplete(() =>
@@ -995,8 +991,7 @@ public class JamGameView : MonoBehaviour
         {
             kettle.transform.DOScale(new Vector3(1.7f, 1.7f, 1f), 0.5f);
             kettle.GetComponent<BoxCollider2D>().enabled = false;
-            var dotweener1 = kettle.transform.DOMove(startPos, 0.5f);
-            yield return dotweener1.WaitForKill();
+            yield return kettle.transform.DOMove(startPos, 0.5f).WaitForKill();
             kettleShadow.SetActive(true);
             kettle.GetComponent<Image>().raycastTarget = true;
             // The hint after a missed kettle drop goes to the basket while it exists, otherwise to
@@ -1010,8 +1005,7 @@ public class JamGameView : MonoBehaviour
         {
             sugar.transform.DOScale(new Vector3(0.8f, 0.8f, 1f), 0.5f);
             sugar.GetComponent<BoxCollider2D>().enabled = false;
-            var dotweener1 = sugar.transform.DOMove(startPos, 0.5f);
-            yield return dotweener1.WaitForKill();
+            yield return sugar.transform.DOMove(startPos, 0.5f).WaitForKill();
             sugarShadow.SetActive(true);
             sugar.GetComponent<Image>().raycastTarget = true;
             if (basket) { tipHand[0].SetActive(true); }
@@ -1033,32 +1027,28 @@ public class JamGameView : MonoBehaviour
                 if (collectedIngredientAmount == 1)
                 {
                     ingredientCherry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientCherry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientCherry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientCherry.SetActive(false);
                     cherryInBasket[0].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 3)
                 {
                     ingredientCherry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientCherry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientCherry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientCherry.SetActive(false);
                     cherryInBasket[1].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 5)
                 {
                     ingredientCherry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientCherry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientCherry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientCherry.SetActive(false);
                     cherryInBasket[2].SetActive(true);
                 }
                 else
                 {
                     ingredientCherry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientCherry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientCherry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientCherry.SetActive(false);
                 }
             }
@@ -1067,32 +1057,28 @@ public class JamGameView : MonoBehaviour
                 if (collectedIngredientAmount == 1)
                 {
                     ingredientApple.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientApple.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientApple.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientApple.SetActive(false);
                     appleInBasket[0].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 3)
                 {
                     ingredientApple.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientApple.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientApple.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientApple.SetActive(false);
                     appleInBasket[1].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 5)
                 {
                     ingredientApple.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientApple.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientApple.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientApple.SetActive(false);
                     appleInBasket[2].SetActive(true);
                 }
                 else
                 {
                     ingredientApple.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientApple.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientApple.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientApple.SetActive(false);
                 }
             }
@@ -1101,32 +1087,28 @@ public class JamGameView : MonoBehaviour
                 if (collectedIngredientAmount == 1)
                 {
                     ingredientRaspberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientRaspberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientRaspberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientRaspberry.SetActive(false);
                     raspberryInBasket[0].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 3)
                 {
                     ingredientRaspberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientRaspberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientRaspberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientRaspberry.SetActive(false);
                     raspberryInBasket[1].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 5)
                 {
                     ingredientRaspberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientRaspberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientRaspberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientRaspberry.SetActive(false);
                     raspberryInBasket[2].SetActive(true);
                 }
                 else
                 {
                     ingredientRaspberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientRaspberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientRaspberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientRaspberry.SetActive(false);
                 }
             }
@@ -1135,32 +1117,28 @@ public class JamGameView : MonoBehaviour
                 if (collectedIngredientAmount == 1)
                 {
                     ingredientStrawberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientStrawberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientStrawberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientStrawberry.SetActive(false);
                     strawberryInBasket[0].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 3)
                 {
                     ingredientStrawberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientStrawberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientStrawberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientStrawberry.SetActive(false);
                     strawberryInBasket[1].SetActive(true);
                 }
                 else if (collectedIngredientAmount == 5)
                 {
                     ingredientStrawberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientStrawberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientStrawberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientStrawberry.SetActive(false);
                     strawberryInBasket[2].SetActive(true);
                 }
                 else
                 {
                     ingredientStrawberry.GetComponent<BoxCollider2D>().enabled = false;
-                    var dotweener1 = ingredientStrawberry.transform.DOMove(startPos, 0.5f);
-                    yield return dotweener1.WaitForKill();
+                    yield return ingredientStrawberry.transform.DOMove(startPos, 0.5f).WaitForKill();
                     ingredientStrawberry.SetActive(false);
                 }
             }
@@ -1169,16 +1147,14 @@ public class JamGameView : MonoBehaviour
         else if (instanceID == pan.GetComponent<Button>().GetInstanceID() && !animating && currentGameObject == pan.GetComponent<Button>())
         {
             panTrigger.GetComponent<BoxCollider2D>().enabled = false;
-            var dotweener1 = pan.transform.DOMove(startPos, 0.5f);
-            yield return dotweener1.WaitForKill();
+            yield return pan.transform.DOMove(startPos, 0.5f).WaitForKill();
             panShadow.SetActive(true);
             tipHand[4].SetActive(true);
         }
         else if (instanceID == cap.GetInstanceID() && !animating && currentGameObject == cap)
         {
             cap.GetComponent<BoxCollider2D>().enabled = false;
-            var dotweener1 = cap.transform.DOMove(startPos, 0.5f);
-            yield return dotweener1.WaitForKill();
+            yield return cap.transform.DOMove(startPos, 0.5f).WaitForKill();
             MusicManager.Instance.PlaySound("CapPlacing");
             cap.GetComponent<Image>().raycastTarget = true;
             tipHand[5].SetActive(true);
@@ -1404,15 +1380,13 @@ public class JamGameView : MonoBehaviour
         var dotweener1 = number.DOFade(1f, 0.5f);
         number.transform.DOScale(new Vector2(2f, 2f), 1f);
         yield return dotweener1.WaitForKill();
-        var dotweener2 = number.DOFade(0f, 0.5f);
-        yield return dotweener2.WaitForKill();
+        yield return number.DOFade(0f, 0.5f).WaitForKill();
         number.transform.DOScale(new Vector2(1f, 1f), 0f);
         number.text = "2";
         var dotweener3 = number.DOFade(1f, 0.5f);
         number.transform.DOScale(new Vector2(2f, 2f), 1f);
         yield return dotweener3.WaitForKill();
-        var dotweener4 = number.DOFade(0f, 0.5f);
-        yield return dotweener4.WaitForKill();
+        yield return number.DOFade(0f, 0.5f).WaitForKill();
         number.transform.DOScale(new Vector2(1f, 1f), 0f);
         number.text = "1";
         var dotweener5 = number.DOFade(1f, 0.5f);
@@ -1436,13 +1410,11 @@ public class JamGameView : MonoBehaviour
         new_ingredient.GetComponent<Image>().sprite = otherIngredients[num].GetComponent<Image>().sprite;
         new_ingredient.AddComponent<BoxCollider2D>();
         new_ingredient.GetComponent<BoxCollider2D>().isTrigger = true;
-        BoxCollider2D collider = new_ingredient.GetComponent<BoxCollider2D>();
-        collider.size = new Vector2(150f, 150f);
+        new_ingredient.GetComponent<BoxCollider2D>().size = new Vector2(150f, 150f);
         new_ingredient.tag = "OtherIngredients";
         new_ingredient.transform.SetParent(gamePanel.transform);
         new_ingredient.transform.localScale = otherIngredients[num].transform.localScale;
-        RectTransform rect = new_ingredient.GetComponent<RectTransform>();
-        rect.sizeDelta = new Vector2(otherIngredients[num].GetComponent<RectTransform>().rect.width, otherIngredients[num].GetComponent<RectTransform>().rect.height);
+        new_ingredient.GetComponent<RectTransform>().sizeDelta = new Vector2(otherIngredients[num].GetComponent<RectTransform>().rect.width, otherIngredients[num].GetComponent<RectTransform>().rect.height);
         // The horizontal spawn range of ±1000 matches the basket clamp in BasketControl, so every
         // drop can be reached.
         var posX = UnityEngine.Random.Range(-1000f, 1000f);
@@ -1475,13 +1447,11 @@ public class JamGameView : MonoBehaviour
         new_ingredient.GetComponent<Image>().sprite = otherIngredients[selectedIngredient].GetComponent<Image>().sprite;
         new_ingredient.AddComponent<BoxCollider2D>();
         new_ingredient.GetComponent<BoxCollider2D>().isTrigger = true;
-        BoxCollider2D collider = new_ingredient.GetComponent<BoxCollider2D>();
-        collider.size = new Vector2(150f, 150f);
+        new_ingredient.GetComponent<BoxCollider2D>().size = new Vector2(150f, 150f);
         new_ingredient.tag = "CollectingIngredients";
         new_ingredient.transform.SetParent(gamePanel.transform);
         new_ingredient.transform.localScale = otherIngredients[selectedIngredient].transform.localScale;
-        RectTransform rect = new_ingredient.GetComponent<RectTransform>();
-        rect.sizeDelta = new Vector2(otherIngredients[selectedIngredient].GetComponent<RectTransform>().rect.width, otherIngredients[selectedIngredient].GetComponent<RectTransform>().rect.height);
+        new_ingredient.GetComponent<RectTransform>().sizeDelta = new Vector2(otherIngredients[selectedIngredient].GetComponent<RectTransform>().rect.width, otherIngredients[selectedIngredient].GetComponent<RectTransform>().rect.height);
         var posX = UnityEngine.Random.Range(-1000f, 1000f);
         var startPosY = 1500f;
         new_ingredient.GetComponent<RectTransform>().anchoredPosition = new Vector2(posX, startPosY);
@@ -1561,16 +1531,16 @@ public class JamGameView : MonoBehaviour
         // The kitchen items come in one after another, each waiting for the previous slide. Their
         // shadows are moved to matching offsets alongside them.
         var dotweenerKettle = kettle.GetComponent<RectTransform>().DOAnchorPosX(-940, 0.5f).SetEase(Ease.OutBack, 0.5f);
-        var dotweenerKettleShadow = kettleShadow.GetComponent<RectTransform>().DOAnchorPosX(-875, 0.5f).SetEase(Ease.OutBack, 0.5f);
+        kettleShadow.GetComponent<RectTransform>().DOAnchorPosX(-875, 0.5f).SetEase(Ease.OutBack, 0.5f);
         MusicManager.Instance.PlaySound("ItemIn");
         yield return dotweenerKettle.WaitForKill();
         var dotweenerSugar = sugar.GetComponent<RectTransform>().DOAnchorPosX(-390, 0.5f).SetEase(Ease.OutBack, 0.5f);
-        var dotweenerSugarShadow = sugarShadow.GetComponent<RectTransform>().DOAnchorPosX(-340, 0.5f).SetEase(Ease.OutBack, 0.5f);
+        sugarShadow.GetComponent<RectTransform>().DOAnchorPosX(-340, 0.5f).SetEase(Ease.OutBack, 0.5f);
         MusicManager.Instance.PlaySound("ItemIn");
         yield return dotweenerSugar.WaitForKill();
-        var dotweenerPan = pan.GetComponent<RectTransform>().DOAnchorPosX(185, 0.5f).SetEase(Ease.OutBack, 0.5f);
-        var dotweenerPanShadow = panShadow.GetComponent<RectTransform>().DOAnchorPosX(180, 0.5f).SetEase(Ease.OutBack, 0.5f);
-        var dotweenerPanFront = panFront.GetComponent<RectTransform>().DOAnchorPosX(199, 0.5f).SetEase(Ease.OutBack, 0.5f);
+        pan.GetComponent<RectTransform>().DOAnchorPosX(185, 0.5f).SetEase(Ease.OutBack, 0.5f);
+        panShadow.GetComponent<RectTransform>().DOAnchorPosX(180, 0.5f).SetEase(Ease.OutBack, 0.5f);
+        panFront.GetComponent<RectTransform>().DOAnchorPosX(199, 0.5f).SetEase(Ease.OutBack, 0.5f);
         MusicManager.Instance.PlaySound("ItemIn");
         yield return new WaitForSeconds(3f);
         // ingredientsInBasket > 0 keeps the first hint from showing if the basket has already been
@@ -1613,7 +1583,7 @@ public class JamGameView : MonoBehaviour
         kettle.transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.5f);
 
         yield return kettle2.WaitForKill();
-        var kettle3 = kettle.transform.GetComponent<RectTransform>().DOAnchorPosX(2000f, 0.5f).SetEase(Ease.InBack);
+        kettle.transform.GetComponent<RectTransform>().DOAnchorPosX(2000f, 0.5f).SetEase(Ease.InBack);
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
         // The kettle is destroyed, not hidden. Hint checks elsewhere read the destroyed reference
@@ -1627,7 +1597,7 @@ public class JamGameView : MonoBehaviour
         ingredientsAmount--;
         if (ingredientsAmount <= 0)
         {
-            var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
+            scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
             MusicManager.Instance.PlaySound("ItemIn");
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamCooking));
             yield return new WaitForSeconds(3f);
@@ -1647,10 +1617,9 @@ public class JamGameView : MonoBehaviour
         animating = true;
         tipArrow.SetActive(false);
         currentGameObject = null;
-        RectTransform rect = sugar.transform.GetComponent<RectTransform>();
         // The sugar makes a single jump over the pan before tipping. The particle and the 2 s tilt
         // make up the pour.
-        var tween = rect.DOJumpAnchorPos(new Vector2(-60f, 15f), 100f, 1, .5f);
+        var tween = sugar.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-60f, 15f), 100f, 1, .5f);
         sugar.transform.DOLocalRotate(new Vector3(0f, 0f, -20f), 0.5f);
         yield return tween.WaitForKill();
         bluePanFront.sortingOrder = 4;
@@ -1662,7 +1631,7 @@ public class JamGameView : MonoBehaviour
         sugar.transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.5f);
         bluePanFront.sortingOrder = -11;
         yield return sugar2.WaitForKill();
-        var sugar3 = sugar.transform.GetComponent<RectTransform>().DOAnchorPosX(2000f, 0.5f).SetEase(Ease.InBack);
+        sugar.transform.GetComponent<RectTransform>().DOAnchorPosX(2000f, 0.5f).SetEase(Ease.InBack);
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
         // The sugar is destroyed like the kettle, and its destroyed reference marks the sugar step
@@ -1673,7 +1642,7 @@ public class JamGameView : MonoBehaviour
         ingredientsAmount--;
         if (ingredientsAmount <= 0)
         {
-            var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
+            scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
             MusicManager.Instance.PlaySound("ItemIn");
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamCooking));
             yield return new WaitForSeconds(3f);
@@ -1696,22 +1665,22 @@ public class JamGameView : MonoBehaviour
         if (selectedIngredient == 0)
         {
             ingredientCherry.GetComponent<BoxCollider2D>().enabled = false;
-            var t = ingredientCherry.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
+            ingredientCherry.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
         }
         else if (selectedIngredient == 1)
         {
             ingredientApple.GetComponent<BoxCollider2D>().enabled = false;
-            var t = ingredientApple.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
+            ingredientApple.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
         }
         else if (selectedIngredient == 2)
         {
             ingredientRaspberry.GetComponent<BoxCollider2D>().enabled = false;
-            var t = ingredientRaspberry.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
+            ingredientRaspberry.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
         }
         else if (selectedIngredient == 3)
         {
             ingredientStrawberry.GetComponent<BoxCollider2D>().enabled = false;
-            var t = ingredientStrawberry.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
+            ingredientStrawberry.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(175f, -650f), 400f, 1, .5f);
         }
         MusicManager.Instance.PlaySound("ItemJump");
         yield return new WaitForSeconds(0.5f);
@@ -1839,7 +1808,7 @@ public class JamGameView : MonoBehaviour
             // remains.
             if (!basket && !kettle && !sugar)
             {
-                var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
+                scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-755, 0.5f).SetEase(Ease.OutBack);
                 MusicManager.Instance.PlaySound("ItemIn");
                 MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamCooking));
                 yield return new WaitForSeconds(3f);
@@ -1859,8 +1828,7 @@ public class JamGameView : MonoBehaviour
         animating = true;
         tipArrow.SetActive(false);
         // scoopOnPan is set first so the mixing hint is not shown during or after mixing.
-        var scoop1 = scoop.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(290f, -190f), 0.5f);
-        yield return scoop1.WaitForKill();
+        yield return scoop.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(290f, -190f), 0.5f).WaitForKill();
         MusicManager.Instance.PlaySound("PanMixing");
         // The pan's Spine animation carries the mixing visual. The scoop image is hidden for the
         // 2.63 s it runs and shown again afterwards.
@@ -1906,7 +1874,7 @@ public class JamGameView : MonoBehaviour
         scoop.transform.DOMove(startPos, 0.5f);
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.JamMixing));
         yield return new WaitForSeconds(0.5f);
-        var scoop2 = scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500f, 0.5f).SetEase(Ease.InBack);
+        scoop.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500f, 0.5f).SetEase(Ease.InBack);
         // The tip arrow is moved to point at the next target. It is repositioned at each step.
         tipArrowPosition.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-790f, -200f);
         pan.GetComponent<Image>().raycastTarget = true;
@@ -1917,7 +1885,7 @@ public class JamGameView : MonoBehaviour
         // The stove collider stays off while the stove slides in, and the pan's drag handlers are
         // subscribed only after that. The pan can't reach the stove before it has arrived.
         stove.GetComponent<BoxCollider2D>().enabled = false;
-        var stove1 = stove.GetComponent<RectTransform>().DOAnchorPosX(-870f, 0.5f).SetEase(Ease.OutBack, 0.7f);
+        stove.GetComponent<RectTransform>().DOAnchorPosX(-870f, 0.5f).SetEase(Ease.OutBack, 0.7f);
         yield return new WaitForSeconds(0.5f);
         // The pan becomes draggable only from this stage on. These subscriptions join disposables,
         // so OnDisable releases them with the rest.
@@ -1955,11 +1923,11 @@ public class JamGameView : MonoBehaviour
         // This local startPos is the pan's place on the stove. It hides the field, so the field
         // still holds the drag origin.
         Vector2 startPos = new Vector2(-860f, -170f);
-        var pan1 = rect.DOJumpAnchorPos(startPos, 100f, 1, .5f);
+        rect.DOJumpAnchorPos(startPos, 100f, 1, .5f);
         MusicManager.Instance.PlaySound("PanPlacing");
         yield return new WaitForSeconds(0.5f);
         tipArrowPosition.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-840f, 350f);
-        var cap1 = cap.GetComponent<RectTransform>().DOAnchorPosX(860f, 0.5f).SetEase(Ease.OutBack);
+        cap.GetComponent<RectTransform>().DOAnchorPosX(860f, 0.5f).SetEase(Ease.OutBack);
         // Once the pan sits on the stove, its drag triggers are turned off so it stays there.
         pan.GetComponent<ObservableDragTrigger>().enabled = false;
         pan.GetComponent<ObservableBeginDragTrigger>().enabled = false;
@@ -1982,7 +1950,7 @@ public class JamGameView : MonoBehaviour
         cap.GetComponent<BoxCollider2D>().enabled = false;
         RectTransform rect = cap.GetComponent<RectTransform>();
         Vector2 startPos = new Vector2(-870f, 140f);
-        var tween = rect.DOJumpAnchorPos(startPos, 100f, 1, .5f);
+        rect.DOJumpAnchorPos(startPos, 100f, 1, .5f);
         MusicManager.Instance.PlaySound("CapPlacing");
         cap.transform.DOPunchRotation(new Vector3(0f, 0f, 10), 0.5f, 1, 1f);
         yield return new WaitForSeconds(0.5f);
@@ -2033,8 +2001,7 @@ public class JamGameView : MonoBehaviour
         bluePanFront.sortingOrder = 2;
         // Scooping jumps to the pan in a 200 px arc. The scoop's slider is set to full instantly
         // to show jam in it.
-        var secondScoop1 = secondScoop.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-840f, 160f), 200f, 1, .5f);
-        yield return secondScoop1.WaitForKill();
+        yield return secondScoop.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-840f, 160f), 200f, 1, .5f).WaitForKill();
         DOTween.To(() => { return jamInSecondScoop.value; }, x => { jamInSecondScoop.value = x; }, 1f, 0f);
         // The third scoop switches the pan's skeleton to its emptied animation, which matches the
         // three jar steps below.
@@ -2332,7 +2299,7 @@ public class JamGameView : MonoBehaviour
             Vector2 vector2 = doneButton.GetComponent<RectTransform>().anchoredPosition;
             doneButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(370f, vector2.y);
             doneButton.gameObject.SetActive(true);
-            var dotweener = doneButton.GetComponent<RectTransform>().DOAnchorPosX(vector2.x, 0.5f).SetEase(Ease.OutBack);
+            doneButton.GetComponent<RectTransform>().DOAnchorPosX(vector2.x, 0.5f).SetEase(Ease.OutBack);
         }
         else
         {
@@ -2341,7 +2308,7 @@ public class JamGameView : MonoBehaviour
             doneButton.GetComponent<Image>().raycastTarget = false;
             Vector2 startPos = doneButton.GetComponent<RectTransform>().anchoredPosition;
             // The original position is kept so the button reappears in the same place next time.
-            var dotweener = doneButton.GetComponent<RectTransform>().DOAnchorPosX(370f, 0.5f).SetEase(Ease.InBack).OnComplete(()
+            doneButton.GetComponent<RectTransform>().DOAnchorPosX(370f, 0.5f).SetEase(Ease.InBack).OnComplete(()
                 => { doneButton.GetComponent<RectTransform>().anchoredPosition = startPos; doneButton.gameObject.SetActive(false); DoneClick(); });
         }
     }

@@ -1377,23 +1377,23 @@ public class JamGameView : MonoBehaviour
         yield return new WaitForSeconds(1f);
         number.gameObject.SetActive(true);
         number.text = "3";
-        var dotweener1 = number.DOFade(1f, 0.5f);
+        var fadeInThree = number.DOFade(1f, 0.5f);
         number.transform.DOScale(new Vector2(2f, 2f), 1f);
-        yield return dotweener1.WaitForKill();
+        yield return fadeInThree.WaitForKill();
         yield return number.DOFade(0f, 0.5f).WaitForKill();
         number.transform.DOScale(new Vector2(1f, 1f), 0f);
         number.text = "2";
-        var dotweener3 = number.DOFade(1f, 0.5f);
+        var fadeInTwo = number.DOFade(1f, 0.5f);
         number.transform.DOScale(new Vector2(2f, 2f), 1f);
-        yield return dotweener3.WaitForKill();
+        yield return fadeInTwo.WaitForKill();
         yield return number.DOFade(0f, 0.5f).WaitForKill();
         number.transform.DOScale(new Vector2(1f, 1f), 0f);
         number.text = "1";
-        var dotweener5 = number.DOFade(1f, 0.5f);
+        var fadeInOne = number.DOFade(1f, 0.5f);
         // This overload of DOScale scales uniformly to 2 over 2 seconds, unlike the Vector2 form
         // used for 3 and 2.
         number.transform.DOScale(2f, 2f);
-        yield return dotweener5.WaitForKill();
+        yield return fadeInOne.WaitForKill();
         number.DOFade(0f, 0.5f);
         yield return new WaitForSeconds(1f);
         MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.NumberCount));
@@ -1556,10 +1556,10 @@ public class JamGameView : MonoBehaviour
         animating = true;
         tipArrow.SetActive(false);
         kettle.GetComponent<BoxCollider2D>().enabled = false;
-        var kettle1 = kettle.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(650f, 205f), 0.5f);
+        var kettleToPan = kettle.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(650f, 205f), 0.5f);
         kettle.transform.DOLocalRotate(new Vector3(0f, 0f, 25f), 0.5f);
 
-        yield return kettle1.WaitForKill();
+        yield return kettleToPan.WaitForKill();
         MusicManager.Instance.PlaySound("pouringWater");
         // The water pour uses the same frame flip: five frames 0.1 s apart, with the pan contents
         // rising alongside.
@@ -1579,10 +1579,10 @@ public class JamGameView : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
         waterFrames[3].SetActive(false);
         waterFrames[4].SetActive(false);
-        var kettle2 = kettle.transform.DOMove(startPos, 0.5f);
+        var kettleBack = kettle.transform.DOMove(startPos, 0.5f);
         kettle.transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.5f);
 
-        yield return kettle2.WaitForKill();
+        yield return kettleBack.WaitForKill();
         kettle.transform.GetComponent<RectTransform>().DOAnchorPosX(2000f, 0.5f).SetEase(Ease.InBack);
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
@@ -1627,10 +1627,10 @@ public class JamGameView : MonoBehaviour
         sugar.transform.DOLocalRotate(new Vector3(0f, 0f, -40f), 2f);
         MusicManager.Instance.PlaySound("SugarMany");
         yield return new WaitForSeconds(2f);
-        var sugar2 = sugar.transform.DOMove(startPos, 0.5f);
+        var sugarBack = sugar.transform.DOMove(startPos, 0.5f);
         sugar.transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.5f);
         bluePanFront.sortingOrder = -11;
-        yield return sugar2.WaitForKill();
+        yield return sugarBack.WaitForKill();
         sugar.transform.GetComponent<RectTransform>().DOAnchorPosX(2000f, 0.5f).SetEase(Ease.InBack);
         MusicManager.Instance.PlaySound("ItemOut");
         yield return new WaitForSeconds(0.5f);
@@ -1797,9 +1797,9 @@ public class JamGameView : MonoBehaviour
         {
             basketTouch.GetComponent<Image>().raycastTarget = false;
             basket.GetComponent<Image>().raycastTarget = false;
-            var basket2 = basket.GetComponent<RectTransform>().DOAnchorPosX(2500f, 0.5f).SetEase(Ease.InBack, 0.7f);
+            var basketOut = basket.GetComponent<RectTransform>().DOAnchorPosX(2500f, 0.5f).SetEase(Ease.InBack, 0.7f);
             MusicManager.Instance.PlaySound("ItemOut");
-            yield return basket2.WaitForKill();
+            yield return basketOut.WaitForKill();
             Destroy(basket.gameObject);
             tipHand[0].SetActive(false);
             yield return new WaitForSeconds(0.5f);
@@ -1920,10 +1920,10 @@ public class JamGameView : MonoBehaviour
         tipArrow.SetActive(false);
         panTrigger.GetComponent<BoxCollider2D>().enabled = false;
         RectTransform rect = pan.GetComponent<RectTransform>();
-        // This local startPos is the pan's place on the stove. It hides the field, so the field
-        // still holds the drag origin.
-        Vector2 startPos = new Vector2(-860f, -170f);
-        rect.DOJumpAnchorPos(startPos, 100f, 1, .5f);
+        // onStovePos is the pan's place on the stove. The startPos field still holds the drag
+        // origin.
+        Vector2 onStovePos = new Vector2(-860f, -170f);
+        rect.DOJumpAnchorPos(onStovePos, 100f, 1, .5f);
         MusicManager.Instance.PlaySound("PanPlacing");
         yield return new WaitForSeconds(0.5f);
         tipArrowPosition.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(-840f, 350f);
@@ -1949,8 +1949,8 @@ public class JamGameView : MonoBehaviour
         tipArrow.SetActive(false);
         cap.GetComponent<BoxCollider2D>().enabled = false;
         RectTransform rect = cap.GetComponent<RectTransform>();
-        Vector2 startPos = new Vector2(-870f, 140f);
-        rect.DOJumpAnchorPos(startPos, 100f, 1, .5f);
+        Vector2 onPanPos = new Vector2(-870f, 140f);
+        rect.DOJumpAnchorPos(onPanPos, 100f, 1, .5f);
         MusicManager.Instance.PlaySound("CapPlacing");
         cap.transform.DOPunchRotation(new Vector3(0f, 0f, 10), 0.5f, 1, 1f);
         yield return new WaitForSeconds(0.5f);
@@ -2296,10 +2296,10 @@ public class JamGameView : MonoBehaviour
         {
             MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "ItemIn"));
             doneButton.GetComponent<Image>().raycastTarget = true;
-            Vector2 vector2 = doneButton.GetComponent<RectTransform>().anchoredPosition;
-            doneButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(370f, vector2.y);
+            Vector2 shownPos = doneButton.GetComponent<RectTransform>().anchoredPosition;
+            doneButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(370f, shownPos.y);
             doneButton.gameObject.SetActive(true);
-            doneButton.GetComponent<RectTransform>().DOAnchorPosX(vector2.x, 0.5f).SetEase(Ease.OutBack);
+            doneButton.GetComponent<RectTransform>().DOAnchorPosX(shownPos.x, 0.5f).SetEase(Ease.OutBack);
         }
         else
         {

@@ -110,7 +110,7 @@ public class JamGameView : MonoBehaviour
 
     private JamStage currentStage = JamStage.None;
     private JamStage prevStage = JamStage.None;
-    private bool firstTimeAppearance;
+    private bool tutorialReopened;
     private float animationDelay = 0.1f;
     private int ingredientsAmount = 8;
     private int ingredientsInBasket = 6;
@@ -569,7 +569,7 @@ public class JamGameView : MonoBehaviour
         else if (instanceID == tutorialDoneButton.GetInstanceID())
         {
             tutorialDoneButton.gameObject.SetActive(false);
-            if (!firstTimeAppearance)
+            if (!tutorialReopened)
             {
                 MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, JamStage.MarieAppearance));
             }
@@ -597,7 +597,7 @@ public class JamGameView : MonoBehaviour
                     break;
                 case JamStage.CollectIngredients:
                     {
-                        firstTimeAppearance = true;
+                        tutorialReopened = true;
                         tutorialDoneButton.gameObject.SetActive(true);
                         // Setting timeScale to 0 freezes the spawn loop and all scaled tweens
                         // while the tutorial is shown. The tutorial button restores it to 1.

@@ -151,9 +151,9 @@ public class JamGameView : MonoBehaviour
         basketTouch.OnDragAsObservable().Subscribe(_ => OnDrag(basketTouch.GetInstanceID())).AddTo(disposables);
         basketTouch.OnEndDragAsObservable().Subscribe(_ => OnEndDrag(basketTouch.GetInstanceID())).AddTo(disposables);
 
-        cap.GetComponent<Button>().OnBeginDragAsObservable().Subscribe(_ => OnBeginDrag(cap.GetComponent<Button>().GetInstanceID())).AddTo(disposables);
-        cap.GetComponent<Button>().OnDragAsObservable().Subscribe(_ => OnDrag(cap.GetComponent<Button>().GetInstanceID())).AddTo(disposables);
-        cap.GetComponent<Button>().OnEndDragAsObservable().Subscribe(_ => OnEndDrag(cap.GetComponent<Button>().GetInstanceID())).AddTo(disposables);
+        cap.OnBeginDragAsObservable().Subscribe(_ => OnBeginDrag(cap.GetInstanceID())).AddTo(disposables);
+        cap.OnDragAsObservable().Subscribe(_ => OnDrag(cap.GetInstanceID())).AddTo(disposables);
+        cap.OnEndDragAsObservable().Subscribe(_ => OnEndDrag(cap.GetInstanceID())).AddTo(disposables);
 
         secondScoop.OnBeginDragAsObservable().Subscribe(_ => OnBeginDrag(secondScoop.GetInstanceID())).AddTo(disposables);
         secondScoop.OnDragAsObservable().Subscribe(_ => OnDrag(secondScoop.GetInstanceID())).AddTo(disposables);
@@ -1574,7 +1574,7 @@ public class JamGameView : MonoBehaviour
         waterFrames[3].SetActive(true);
         waterFrames[2].SetActive(false);
         waterFrames[4].SetActive(true);
-        ingredientsInPan[0].gameObject.SetActive(true);
+        ingredientsInPan[0].SetActive(true);
         ingredientsInPan[0].transform.GetComponent<RectTransform>().DOAnchorPosY(-390f, 0.5f);
         yield return new WaitForSeconds(0.5f);
         waterFrames[3].SetActive(false);
@@ -1687,7 +1687,7 @@ public class JamGameView : MonoBehaviour
         bluePanFront.sortingOrder = -11;
         if (selectedIngredient == 0)
         {
-            ingredientCherry.gameObject.SetActive(false);
+            ingredientCherry.SetActive(false);
             // Cherry and raspberry show a pan piece only on drops 1, 3 and 5, while apple and
             // strawberry show one on every drop 1 to 5. The in-pan arrays must have the matching
             // lengths (3 or 5).
@@ -1706,7 +1706,7 @@ public class JamGameView : MonoBehaviour
         }
         else if (selectedIngredient == 1)
         {
-            ingredientApple.gameObject.SetActive(false);
+            ingredientApple.SetActive(false);
             if (collectedIngredientAmount == 1)
             {
                 appleInpan[0].SetActive(true);
@@ -1730,7 +1730,7 @@ public class JamGameView : MonoBehaviour
         }
         else if (selectedIngredient == 2)
         {
-            ingredientRaspberry.gameObject.SetActive(false);
+            ingredientRaspberry.SetActive(false);
             if (collectedIngredientAmount == 1)
             {
                 raspberryInpan[0].SetActive(true);
@@ -1746,7 +1746,7 @@ public class JamGameView : MonoBehaviour
         }
         else if (selectedIngredient == 3)
         {
-            ingredientStrawberry.gameObject.SetActive(false);
+            ingredientStrawberry.SetActive(false);
             if (collectedIngredientAmount == 1)
             {
                 strawberryInpan[0].SetActive(true);

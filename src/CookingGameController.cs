@@ -11,10 +11,10 @@ public class CookingGameController : MonoBehaviour
     void OnEnable()
     {
         disposables = new CompositeDisposable();
-        // Message 401 carries (current stage, previous stage); message 405 asks the manager to
+        // EVENT_SET_GAME_STAGES carries (current stage, previous stage); EVENT_STAGE_FINISHED asks the manager to
         // advance from the given stage.
-        MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == 401).Subscribe(msg => OnMessage(msg)).AddTo(disposables);
-        MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == 405).Subscribe(msg => OnMessage(msg)).AddTo(disposables);
+        MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_SET_GAME_STAGES).Subscribe(msg => OnMessage(msg)).AddTo(disposables);
+        MessageBroker.Default.Receive<MessageBase>().Where(msg => msg.id == MessageData.EVENT_STAGE_FINISHED).Subscribe(msg => OnMessage(msg)).AddTo(disposables);
     }
 
     void OnDisable()
@@ -24,7 +24,7 @@ public class CookingGameController : MonoBehaviour
 
     void OnMessage(MessageBase msg)
     {
-        if (msg.id == 401)
+        if (msg.id == MessageData.EVENT_SET_GAME_STAGES)
         {
             // Hiding the previous stage comes before showing the new one; either step is skipped
             // when its stage is None, so the first message only shows and the last only hides.
@@ -38,7 +38,7 @@ public class CookingGameController : MonoBehaviour
                 viewCooking.SetCurrentStage((CookingStage)msg.data);
                 viewCooking.CallShowStage();
             }
-        } else if (msg.id == 405)
+        } else if (msg.id == MessageData.EVENT_STAGE_FINISHED)
         {
             CookingGameManager.Instance.NextStage((CookingStage)msg.data);
         }

@@ -23,10 +23,10 @@ public class CookingGameManager : MonoBehaviour {
 	void Start ()
     {
         GameAnalytics.NewDesignEvent("Level:Cookie:Started", 1f);
-        // The first 401 message has prevStage None, so nothing is hidden at the start.
+        // The first EVENT_SET_GAME_STAGES message has prevStage None, so nothing is hidden at the start.
         currentStage = CookingStage.MarieAppearance;
         prevStage = CookingStage.None;
-        MessageBroker.Default.Publish(MessageBase.Create(this, 401, currentStage, prevStage));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SET_GAME_STAGES, currentStage, prevStage));
     }
 
     void OnEnable()
@@ -105,6 +105,6 @@ public class CookingGameManager : MonoBehaviour {
             default:
                 break;
         }
-        MessageBroker.Default.Publish(MessageBase.Create(this, 401, currentStage, prevStage));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_SET_GAME_STAGES, currentStage, prevStage));
     }
 }

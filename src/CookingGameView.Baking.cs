@@ -107,7 +107,7 @@ public partial class CookingGameView : MonoBehaviour
                     yield return new WaitForSeconds(1);
                     // MessageBroker.Default.Publish runs subscribers synchronously, so they react
                     // while this coroutine is still running.
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
                 }
             }
         }
@@ -190,7 +190,7 @@ public partial class CookingGameView : MonoBehaviour
 					item.gameObject.SetActive(false);
 					animating = false;
                     yield return new WaitForSeconds(1);
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
                 }
             }
         }
@@ -273,7 +273,7 @@ public partial class CookingGameView : MonoBehaviour
 					item.gameObject.SetActive(false);
 					animating = false;
                     yield return new WaitForSeconds(1);
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
                 }
             }
         }
@@ -356,7 +356,7 @@ public partial class CookingGameView : MonoBehaviour
 					item.gameObject.SetActive(false);
 					animating = false;
                     yield return new WaitForSeconds(1);
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
                 }
             }
         }
@@ -439,7 +439,7 @@ public partial class CookingGameView : MonoBehaviour
 					item.gameObject.SetActive(false);
 					animating = false;
                     yield return new WaitForSeconds(1);
-                    MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeToPan));
                 }
             }
         }
@@ -495,7 +495,7 @@ public partial class CookingGameView : MonoBehaviour
         // animating is cleared before the event is published and before the hint check below, so
         // listeners and the hint see the stove step as finished.
         animating = false;
-        MessageBroker.Default.Publish(MessageBase.Create(this, (int)MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeCooking));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.ShapeCooking));
         yield return new WaitForSeconds(1);
         // The hint appears only if, during the one-second wait, nothing set animating again and no
         // drag began.

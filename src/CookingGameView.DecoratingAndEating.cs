@@ -183,7 +183,7 @@ public partial class CookingGameView : MonoBehaviour
                 if (cookieAmount <= 0)
                 {
                     HideTips();
-                    MessageBroker.Default.Publish(MessageBase.Create(this, 405, CookingStage.MarieEating));
+                    MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.MarieEating));
                     StartCoroutine(MarieCongratulations());
                 }
 
@@ -209,7 +209,7 @@ public partial class CookingGameView : MonoBehaviour
         // The object name is set before publishing because the message carries the text component
         // and the name is part of what it receives.
         MarieEatingSpeechText.gameObject.name = "Perfect";
-        MessageBroker.Default.Publish(MessageBase.Create(this, 902, MarieEatingSpeechText));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_LOCALIZE_TEXT, MarieEatingSpeechText));
         MarieEatingSpeechText.DOFade(1f, .3f);
         yield return new WaitForSeconds(4f);
         doneButton.gameObject.SetActive(true);

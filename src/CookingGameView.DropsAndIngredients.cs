@@ -97,12 +97,12 @@ public partial class CookingGameView : MonoBehaviour
             else if (i == 10)
             {
                 // On the tenth contact the last dough frame shows, the pin is sent away, and stage
-                // Dough is published with code 405 to whatever listens on the default broker.
+                // Dough is published as EVENT_STAGE_FINISHED to whatever listens on the default broker.
                 doughFrames[4].gameObject.SetActive(true);
                 doughFrames[3].gameObject.SetActive(false);
                 pinAnimating = true;
                 StartCoroutine(PinEscape());
-                MessageBroker.Default.Publish<MessageBase>(MessageBase.Create(this, 405, CookingStage.Dough, null));
+                MessageBroker.Default.Publish<MessageBase>(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.Dough, null));
             }
         }
 

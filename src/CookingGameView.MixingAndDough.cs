@@ -69,7 +69,7 @@ public partial class CookingGameView : MonoBehaviour
         // Cleared before the stage message is published, so the idle-hint check below can see any
         // animation that starts in response.
         animating = false;
-        MessageBroker.Default.Publish(MessageBase.Create(this, 405, CookingStage.Mixing, null));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.Mixing, null));
         // The 2 s delay outlasts the 0.5 s exit slide, so the whisk is off screen before it is
         // destroyed.
         Destroy(whisk.gameObject, 2f);
@@ -99,7 +99,7 @@ public partial class CookingGameView : MonoBehaviour
         yield return pTween.WaitForKill();
         shadows[4].SetActive(false);
         MessageBroker.Default.Publish(
-            MessageBase.Create(this, 202, "Voice_Zaleplu", null));
+            MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_Zaleplu", null));
         pin.gameObject.SetActive(true);
         pinAnimating = true;
         // The pin cannot be grabbed while it slides in; input is restored once the tween finishes.

@@ -188,9 +188,9 @@ public partial class CookingGameView : MonoBehaviour
             yield return new WaitForSeconds(1);
             shapeGameObject.SetActive(false);
 
-            // Announces that the shaping stage is done; 405 is the message id other listeners
+            // Announces that the shaping stage is done; EVENT_STAGE_FINISHED is the message id other listeners
             // match on.
-            MessageBroker.Default.Publish(MessageBase.Create(this, 405, CookingStage.Shaping, null));
+            MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_STAGE_FINISHED, CookingStage.Shaping, null));
             doughFrames[4].gameObject.SetActive(false);
             animating = false;
 

@@ -247,6 +247,6 @@ public partial class CookingGameView : MonoBehaviour
         buttons.AddRange(shapeButtons);
         // Publishes this screen's colour and shape buttons so other parts of the game can use the
         // same buttons.
-        MessageBroker.Default.Publish(MessageBase.Create(this, 801, buttons, null));
+        MessageBroker.Default.Publish(MessageBase.Create(this, MessageData.EVENT_ADD_DECORATIONS, buttons, null));
     }
 }

@@ -9,7 +9,7 @@ using DG.Tweening.Plugins.Options;
 
 public partial class CookingGameView : MonoBehaviour
 {
-    IEnumerator PlacingCokies(int instanceID)
+    IEnumerator PlacingCookies(int instanceID)
     {
         // s picks which shape list is searched, and c picks the landing spot. An s outside 0 to 4,
         // or an instanceID that is in no list, ends the coroutine without any effect.
@@ -447,7 +447,7 @@ public partial class CookingGameView : MonoBehaviour
 
     IEnumerator CookiesOnGas()
     {
-        // animating stays true for the whole bake, so the !animating guards in PlacingCokies block
+        // animating stays true for the whole bake, so the !animating guards in PlacingCookies block
         // every jump until the plate has arrived.
         animating = true;
         yield return new WaitForSeconds(1);

@@ -10,7 +10,7 @@ using UniRx.Triggers;
 public partial class CookingGameView : MonoBehaviour
 {
     /// <summary>
-    /// Panels leave in the reverse order of DecorationPanelApperance: item panel first, then the
+    /// Panels leave in the reverse order of DecorationPanelAppearance: item panel first, then the
     /// two choosing panels 0.1 s later, so each slide overlaps the previous one.
     /// </summary>
     private IEnumerator EndScene() 
@@ -61,7 +61,7 @@ public partial class CookingGameView : MonoBehaviour
         // before the eating scene.
         StartCoroutine(AfterCookiesReady());
     }
-    private IEnumerator DecorationPanelApperance()
+    private IEnumerator DecorationPanelAppearance()
     {
         // Hides the main canvas before the panels slide in to 350 and 780, the positions EndScene
         // later pushes them away from.

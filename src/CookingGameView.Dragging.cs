@@ -566,12 +566,12 @@ public partial class CookingGameView : MonoBehaviour
                 // Each OnDrag call with a brush selected adds a new brush copy under the glaze's
                 // first child, so a stroke leaves one object per drag event. The glaze button must
                 // have at least one child or GetChild fails.
-                GameObject test = Instantiate(brush, heartGlaze.transform.GetChild(0));
+                GameObject dab = Instantiate(brush, heartGlaze.transform.GetChild(0));
                 
-                test. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                dab. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
                 // The colour is set on each dab as it is made, so changing previewColor only
                 // affects later dabs.
-                test.GetComponent<Image>().color = previewColor;
+                dab.GetComponent<Image>().color = previewColor;
 
             }
             
@@ -581,10 +581,10 @@ public partial class CookingGameView : MonoBehaviour
             {
                 Vector3 mousePos1 = Input.mousePosition;
                 mousePos1.z = 9;
-                GameObject test = Instantiate(brush, butterflyGlaze.transform.GetChild(0));
+                GameObject dab = Instantiate(brush, butterflyGlaze.transform.GetChild(0));
                 
-                test. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
-                test.GetComponent<Image>().color = previewColor;
+                dab. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                dab.GetComponent<Image>().color = previewColor;
 
 
             }
@@ -595,10 +595,10 @@ public partial class CookingGameView : MonoBehaviour
             {
                 Vector3 mousePos1 = Input.mousePosition;
                 mousePos1.z = 9;
-                GameObject test = Instantiate(brush, bellGlaze.transform.GetChild(0));
+                GameObject dab = Instantiate(brush, bellGlaze.transform.GetChild(0));
                 
-                test. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
-                test.GetComponent<Image>().color = previewColor;
+                dab. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                dab.GetComponent<Image>().color = previewColor;
 
             }
             
@@ -608,10 +608,10 @@ public partial class CookingGameView : MonoBehaviour
             {
                 Vector3 mousePos1 = Input.mousePosition;
                 mousePos1.z = 9;
-                GameObject test = Instantiate(brush, duckGlaze.transform.GetChild(0));
+                GameObject dab = Instantiate(brush, duckGlaze.transform.GetChild(0));
                 
-                test. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
-                test.GetComponent<Image>().color = previewColor;
+                dab. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                dab.GetComponent<Image>().color = previewColor;
 
             }
             
@@ -621,10 +621,10 @@ public partial class CookingGameView : MonoBehaviour
             {
                 Vector3 mousePos1 = Input.mousePosition;
                 mousePos1.z = 9;
-                GameObject test = Instantiate(brush, fishGlaze.transform.GetChild(0));
+                GameObject dab = Instantiate(brush, fishGlaze.transform.GetChild(0));
                 
-                test. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
-                test.GetComponent<Image>().color = previewColor;
+                dab. transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                dab.GetComponent<Image>().color = previewColor;
 
             }
             

@@ -361,7 +361,7 @@ public partial class CookingGameView : MonoBehaviour
             tipArrow.SetActive(false);
             c++;
 
-            StartCoroutine(PlacingCokies(instanceID));
+            StartCoroutine(PlacingCookies(instanceID));
             StartCoroutine(MarieEatingCoroutine(instanceID));
         }
     }

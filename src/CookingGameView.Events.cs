@@ -321,7 +321,7 @@ public partial class CookingGameView : MonoBehaviour
                 break;
             case CookingStage.Decorating:
                 ItemShapeInFinalDecoration();
-                StartCoroutine(DecorationPanelApperance());
+                StartCoroutine(DecorationPanelAppearance());
                 break;
             case CookingStage.MarieEating:
                 StartCoroutine(EndScene());

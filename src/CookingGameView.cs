@@ -191,7 +191,7 @@ public partial class CookingGameView : MonoBehaviour
         MusicManager.Instance.PlaySound("ItemIn");
         // OutBack with overshoot 0.8 makes each item land slightly past its target and settle
         // back.
-        Tween flourAnimation = pan.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-670, -335), 0.5f)
+        Tween panAnimation = pan.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-670, -335), 0.5f)
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
         pan1.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-645, -380), 0.5f)
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
@@ -199,7 +199,7 @@ public partial class CookingGameView : MonoBehaviour
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
         // Only the lead tween is awaited. The pan1 and shadow tweens share its 0.5 s duration, so
         // they finish together, and the next item starts only after this group lands.
-        yield return flourAnimation.WaitForKill();
+        yield return panAnimation.WaitForKill();
         MusicManager.Instance.PlaySound("ItemIn");
         Tween eggAnimation = egg.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-110, -640), 0.5f)
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
@@ -207,11 +207,11 @@ public partial class CookingGameView : MonoBehaviour
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
         yield return eggAnimation.WaitForKill();
         MusicManager.Instance.PlaySound("ItemIn");
-        Tween flour1Animation = flour.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(80, -165), 0.5f)
+        Tween flourAnimation = flour.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(80, -165), 0.5f)
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
         shadows[0].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(75, -425), 0.5f)
             .SetEase(Ease.OutBack, 0.8f, 0.5f);
-        yield return flour1Animation.WaitForKill();
+        yield return flourAnimation.WaitForKill();
         MusicManager.Instance.PlaySound("ItemIn");
         Tween sugarAnimation = sugar.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(540, -610), 0.5f)
             .SetEase(Ease.OutBack, 0.8f, 0.5f);

@@ -453,7 +453,7 @@ public partial class CookingGameView : MonoBehaviour
         yield return new WaitForSeconds(1);
         // Slide-in and stove fade-in run together over 1 s. OutBack overshoots past x 3000 before
         // settling.
-        timerSkeletonAnimation.GetComponent<RectTransform>().DOAnchorPosX(3000, 1f, false).SetEase(Ease.OutBack); ;
+        timerSkeletonAnimation.GetComponent<RectTransform>().DOAnchorPosX(3000, 1f, false).SetEase(Ease.OutBack);
         fireStove.GetComponent<Image>().DOFade(1f, 1);
         yield return new WaitForSeconds(1f);
         // The Spine animation is started only after the timer has finished sliding in.

@@ -156,8 +156,7 @@ public partial class CookingGameView : MonoBehaviour
             {
                 dragging = false;
                 animating = true;
-                Tween jumpToMarie = cookie.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-250, 335), 30f, 1, 1);
-                yield return jumpToMarie.WaitForKill();
+                yield return cookie.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-250, 335), 30f, 1, 1).WaitForKill();
                 cookie.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(0, 250), .5f);
                 cookie.transform.DOScale(new Vector2(0, 0), 1);
 
@@ -204,8 +203,7 @@ public partial class CookingGameView : MonoBehaviour
         Color col = MarieEatingSpeech.GetComponent<Image>().color;
         col.a = 0f;
         MarieEatingSpeech.GetComponent<Image>().color = col;
-        Tween fadeOut = MarieEatingSpeech.GetComponent<Image>().DOFade(1f, .5f);
-        yield return fadeOut.WaitForKill();
+        yield return MarieEatingSpeech.GetComponent<Image>().DOFade(1f, .5f).WaitForKill();
         // The object name is set before publishing because the message carries the text component
         // and the name is part of what it receives.
         MarieEatingSpeechText.gameObject.name = "Perfect";

@@ -22,11 +22,9 @@ public partial class CookingGameView : MonoBehaviour
 			// The collider stays off while the object flies back, so it cannot trigger a drop
 			// target on the way; this method does not turn it back on.
 			flour.GetComponent<BoxCollider2D> ().enabled = false;
-			var s = flour.transform.DOMove (startPos, 0.5f).SetEase (bounce);
-
 			// Shadow, raycast and hint wait for the tween to finish, so they appear only once the
 			// flour sits at its start spot.
-			yield return s.WaitForKill();
+			yield return flour.transform.DOMove (startPos, 0.5f).SetEase (bounce).WaitForKill();
 			shadows [0].SetActive(true);
 
 			flour.GetComponent<Image> ().raycastTarget = true;
@@ -41,9 +39,7 @@ public partial class CookingGameView : MonoBehaviour
 		else if (instanceID == sugar.GetInstanceID() && !animating && currentGameObject == sugar)
 		{	
 			sugarCube.GetComponent<BoxCollider2D> ().enabled = false;
-			Tween sg = sugarCube.transform.DOMove (startPos, 0.5f);
-
-			yield return sg.WaitForKill ();
+			yield return sugarCube.transform.DOMove (startPos, 0.5f).WaitForKill ();
 			MusicManager.Instance.PlaySound ("sugar");
 			sugarCube.gameObject.SetActive (false);
 			sugar.GetComponent<Image> ().raycastTarget = true;
@@ -69,9 +65,7 @@ public partial class CookingGameView : MonoBehaviour
 		{
 			egg.transform.DOScale(new Vector3(1, 1, 1), 0.5f);
 			egg.GetComponent<CapsuleCollider2D> ().enabled = false;
-			var e = egg.transform.DOMove (startPos, 0.5f).SetEase (bounce);
-
-			yield return e.WaitForKill ();
+			yield return egg.transform.DOMove (startPos, 0.5f).SetEase (bounce).WaitForKill ();
 			shadows [1].SetActive(true);
 
 			egg.GetComponent<Image> ().raycastTarget = true;
@@ -98,9 +92,7 @@ public partial class CookingGameView : MonoBehaviour
 		{
 			kettle.transform.DOScale(new Vector3(1.5f, 1.5f, 1), 0.5f);
 			kettle.GetComponent<BoxCollider2D> ().enabled = false;
-			var k = kettle.transform.DOMove (startPos, 0.5f).SetEase (bounce);
-
-			yield return k.WaitForKill ();
+			yield return kettle.transform.DOMove (startPos, 0.5f).SetEase (bounce).WaitForKill ();
 			shadows [2].SetActive(true);
 
 			kettle.GetComponent<Image> ().raycastTarget = true;
@@ -152,9 +144,7 @@ public partial class CookingGameView : MonoBehaviour
 		{
 			pin.transform.DOScale(new Vector3(1.5f, 1.5f, 1), 0.5f);
 			pin.GetComponent<BoxCollider2D> ().enabled = false;
-			var p = pin.transform.DOMove (startPos, 0.5f).SetEase (bounce);
-
-			yield return p.WaitForKill ();
+			yield return pin.transform.DOMove (startPos, 0.5f).SetEase (bounce).WaitForKill ();
 			shadows [5].SetActive (true);
 
 			pin.GetComponent<Image> ().raycastTarget = true;
@@ -174,8 +164,7 @@ public partial class CookingGameView : MonoBehaviour
 				b.GetComponent<BoxCollider2D> ().enabled = false;
 				// OutBack with overshoot 0.8 and period 2 gives a small spring past startPos
 				// instead of the bounce ease used for tools.
-				var ss = b.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f);
-				yield return ss.WaitForKill ();
+				yield return b.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f).WaitForKill ();
 
 				// Unlike the cut shapes below, this hint does not re-check animating or dragging
 				// after the yield.
@@ -191,9 +180,7 @@ public partial class CookingGameView : MonoBehaviour
 			{	
 				// Cut shapes shrink to half scale over 0.3 s while they fly back over 0.5 s.
 				heart.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
-				var h = heart.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f);
-
-				yield return h.WaitForKill ();
+				yield return heart.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f).WaitForKill ();
 				if (!animating && !dragging) {
 					tipHand [8].SetActive (true);
 				}
@@ -206,9 +193,7 @@ public partial class CookingGameView : MonoBehaviour
 			if (instanceID == fir.GetInstanceID() && !animating)
 			{
 				fir.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
-				var f = fir.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f);
-
-				yield return f.WaitForKill ();
+				yield return fir.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f).WaitForKill ();
 				if (!animating && !dragging) {
 					tipHand [8].SetActive (true);
 				}
@@ -222,8 +207,7 @@ public partial class CookingGameView : MonoBehaviour
 			if (instanceID == bell.GetInstanceID() && !animating)
 			{
 				bell.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
-				var b = bell.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f);
-				yield return b.WaitForKill ();
+				yield return bell.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f).WaitForKill ();
 
 				if (!animating && !dragging) {
 					tipHand [8].SetActive (true);
@@ -238,9 +222,7 @@ public partial class CookingGameView : MonoBehaviour
 			if (instanceID == squirrel.GetInstanceID() && !animating)
 			{
 				squirrel.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
-				var s = squirrel.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f);
-
-				yield return s.WaitForKill ();
+				yield return squirrel.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f).WaitForKill ();
 				if (!animating && !dragging) {
 					tipHand [8].SetActive (true);
 				}
@@ -254,9 +236,7 @@ public partial class CookingGameView : MonoBehaviour
 			if (instanceID == fish.GetInstanceID() && !animating)
 			{
 				fish.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.3f);
-				var fishTween = fish.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f);
-
-				yield return fishTween.WaitForKill ();
+				yield return fish.transform.DOMove (startPos, 0.5f).SetEase (Ease.OutBack, 0.8f, 2f).WaitForKill ();
 				if (!animating && !dragging) {
 					tipHand [8].SetActive (true);
 				}
@@ -275,9 +255,7 @@ public partial class CookingGameView : MonoBehaviour
 				// c the cooked shape is only hidden, and no tray slot shows.
 				if (c == 6)
 				{					
-					var rt = cookedHeartShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();
+					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
 					// The cooked shape is hidden only after the move ends, so it is seen reaching
 					// its spot before the tray cookie takes its place.
@@ -287,18 +265,14 @@ public partial class CookingGameView : MonoBehaviour
 
 				else if (c == 8)
 				{
-					var rt = cookedHeartShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedHeartShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
 				else if (c == 9)
 				{
-					var rt = cookedHeartShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedHeartShapes[0].SetActive (false);
 					readyCookies [2].SetActive (true);
 
@@ -306,8 +280,7 @@ public partial class CookingGameView : MonoBehaviour
 
 				else
 				{
-					var rt = cookedHeartShapes[0].transform.DOMove (startPos, 0.5f);
-					yield return rt.WaitForKill ();
+					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 					cookedHeartShapes[0].SetActive (false);
 				}
 					
@@ -317,9 +290,7 @@ public partial class CookingGameView : MonoBehaviour
 			{
 				if (c == 6)
 				{
-					var rt = cookedFirShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();
+					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
 					cookedFirShapes[0].SetActive (false);
 					readyCookies [0].SetActive (true);
@@ -327,18 +298,14 @@ public partial class CookingGameView : MonoBehaviour
 
 				else if (c == 8)
 				{
-					var rt = cookedFirShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFirShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
 				else if (c == 9)
 				{
-					var rt = cookedFirShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFirShapes[0].SetActive (false);
 					readyCookies [2].SetActive (true);
 
@@ -346,8 +313,7 @@ public partial class CookingGameView : MonoBehaviour
 
 				else
 				{
-					var rt = cookedFirShapes[0].transform.DOMove (startPos, 0.5f);
-					yield return rt.WaitForKill ();
+					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 					cookedFirShapes[0].SetActive (false);
 				}
 			}
@@ -356,9 +322,7 @@ public partial class CookingGameView : MonoBehaviour
 			{
 				if (c == 6)
 				{
-					var rt = cookedBellShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();
+					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
 					cookedBellShapes[0].SetActive (false);
 					readyCookies [0].SetActive (true);
@@ -366,18 +330,14 @@ public partial class CookingGameView : MonoBehaviour
 
 				else if (c == 8)
 				{
-					var rt = cookedBellShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedBellShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
 				else if (c == 9)
 				{
-					var rt = cookedBellShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedBellShapes[0].SetActive (false);
 					readyCookies [2].SetActive (true);
 
@@ -385,8 +345,7 @@ public partial class CookingGameView : MonoBehaviour
 
 				else
 				{
-					var rt = cookedBellShapes[0].transform.DOMove (startPos, 0.5f);
-					yield return rt.WaitForKill ();
+					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 					cookedBellShapes[0].SetActive (false);
 				}
 			}
@@ -395,9 +354,7 @@ public partial class CookingGameView : MonoBehaviour
 			{
 				if (c == 6)
 				{
-					var rt = cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();
+					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
 					cookedSquirrelShapes[0].SetActive (false);
 					readyCookies [0].SetActive (true);
@@ -405,18 +362,14 @@ public partial class CookingGameView : MonoBehaviour
 
 				else if (c == 8)
 				{
-					var rt = cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedSquirrelShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
 				else if (c == 9)
 				{
-					var rt = cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedSquirrelShapes[0].SetActive (false);
 					readyCookies [2].SetActive (true);
 
@@ -424,8 +377,7 @@ public partial class CookingGameView : MonoBehaviour
 
 				else
 				{
-					var rt = cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f);
-					yield return rt.WaitForKill ();
+					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 					cookedSquirrelShapes[0].SetActive (false);
 				}
 			}
@@ -434,9 +386,7 @@ public partial class CookingGameView : MonoBehaviour
 			{
 				if (c == 6)
 				{
-					var rt = cookedFishShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();
+					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
 					cookedFishShapes[0].SetActive (false);
 					readyCookies [0].SetActive (true);
@@ -444,18 +394,14 @@ public partial class CookingGameView : MonoBehaviour
 
 				else if (c == 8)
 				{
-					var rt = cookedFishShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFishShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
 				else if (c == 9)
 				{
-					var rt = cookedFishShapes[0].transform.DOMove (startPos, 0.5f);
-
-					yield return rt.WaitForKill ();					
+					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFishShapes[0].SetActive (false);
 					readyCookies [2].SetActive (true);
 
@@ -463,8 +409,7 @@ public partial class CookingGameView : MonoBehaviour
 
 				else
 				{
-					var rt = cookedFishShapes[0].transform.DOMove (startPos, 0.5f);
-					yield return rt.WaitForKill ();
+					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 					cookedFishShapes[0].SetActive (false);
 				}
 			}

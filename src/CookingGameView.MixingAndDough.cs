@@ -59,8 +59,7 @@ public partial class CookingGameView : MonoBehaviour
         panMixtureFrames[2].GetComponent<Image>().DOFade(0f, 0.5f);
         yield return new WaitForSeconds(0.3f);
         whiskHalf.gameObject.SetActive(true);
-        var wgTween = whisk.transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1);
-        yield return wgTween.WaitForKill();
+        yield return whisk.transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1).WaitForKill();
         panMixtureFrames[2].SetActive(false);
         MusicManager.Instance.PlaySound("ItemOut");
         whisk.transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(2500, 0), 0.5f).SetEase(Ease.InBack, 0.8f, 0.5f);
@@ -85,9 +84,8 @@ public partial class CookingGameView : MonoBehaviour
 
     IEnumerator ReadyToPin()
     {
-        var dTween = dough.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(530, -470), 150, 1,
-            0.5f);
-        yield return dTween.WaitForKill();
+        yield return dough.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(530, -470), 150, 1,
+            0.5f).WaitForKill();
         var pTween = pan.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f)
             .SetEase(Ease.InBack, 0.8f, 0.5f);
         pan1.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f)

@@ -29,8 +29,7 @@ public partial class CookingGameView : MonoBehaviour {
                 // A single 50-unit jump of 0.5 s to the first tray slot; the coroutine waits until
                 // DOTween kills the tween, which happens on completion unless autoKill was turned
                 // off.
-                Tween a = cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -400), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -400), 50, 1, 0.5f).WaitForKill();
                 // The placed cookie is a separate object shown in the slot; element 0 is hidden
                 // and then sent back, so the same object serves every slot.
                 cookedHeartShapes[1].gameObject.SetActive(true);
@@ -55,8 +54,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 7)
             {
-                Tween a = cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-342, -400), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-342, -400), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[2].gameObject.SetActive(true);
                 cookedHeartShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -71,8 +69,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 8)
             {
-                Tween a = cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -625), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -625), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[3].gameObject.SetActive(true);
                 cookedHeartShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -87,8 +84,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 9)
             {
-                Tween a = cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -625), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -625), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[4].gameObject.SetActive(true);
                 cookedHeartShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -104,8 +100,7 @@ public partial class CookingGameView : MonoBehaviour {
             {
                 // Last slot: element 0 is not reset and its collider stays as it is, so no further
                 // cookie can be placed.
-                Tween a = cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -625), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -625), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[5].gameObject.SetActive(true);
                 cookedHeartShapes[0].gameObject.SetActive(false);
                 animating = false;
@@ -124,13 +119,11 @@ public partial class CookingGameView : MonoBehaviour {
             currentGameObject = null;
             if (c == 6)
             {
-                Tween a = cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[1].gameObject.SetActive(true);
                 cookedFirShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                // The doubled .transform resolves to the same Transform and changes nothing.
-                cookedFirShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedFirShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 // Here the collider is enabled before animating is cleared, the reverse of the
                 // heart branch; no yield falls between them, so both are set within the same
                 // frame.
@@ -144,12 +137,11 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 7)
             {
-                Tween a = cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[2].gameObject.SetActive(true);
                 cookedFirShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                cookedFirShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedFirShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 cookedFirShapes[0].GetComponent<BoxCollider2D>().enabled = true;
                 animating = false;
                 if (!animating && !dragging)
@@ -160,12 +152,11 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 8)
             {
-                Tween a = cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[3].gameObject.SetActive(true);
                 cookedFirShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                cookedFirShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedFirShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 cookedFirShapes[0].GetComponent<BoxCollider2D>().enabled = true;
                 animating = false;
                 if (!animating && !dragging)
@@ -176,8 +167,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 9)
             {
-                Tween a = cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[4].gameObject.SetActive(true);
                 cookedFirShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -191,8 +181,7 @@ public partial class CookingGameView : MonoBehaviour {
             }
             else if (c == 10)
             {
-                Tween a = cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[5].gameObject.SetActive(true);
                 cookedFirShapes[0].gameObject.SetActive(false);
                 animating = false;
@@ -207,12 +196,11 @@ public partial class CookingGameView : MonoBehaviour {
             currentGameObject = null;
             if (c == 6)
             {
-                Tween a = cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[1].gameObject.SetActive(true);
                 cookedBellShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                cookedBellShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedBellShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 cookedBellShapes[0].GetComponent<BoxCollider2D>().enabled = true;
                 animating = false;
                 if (!animating && !dragging)
@@ -223,12 +211,11 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 7)
             {
-                Tween a = cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[2].gameObject.SetActive(true);
                 cookedBellShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                cookedBellShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedBellShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 cookedBellShapes[0].GetComponent<BoxCollider2D>().enabled = true;
                 animating = false;
                 if (!animating && !dragging)
@@ -239,12 +226,11 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 8)
             {
-                Tween a = cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[3].gameObject.SetActive(true);
                 cookedBellShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                cookedBellShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedBellShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 cookedBellShapes[0].GetComponent<BoxCollider2D>().enabled = true;
                 animating = false;
                 if (!animating && !dragging)
@@ -255,12 +241,11 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 9)
             {
-                Tween a = cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[4].gameObject.SetActive(true);
                 cookedBellShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
-                cookedBellShapes[0].transform.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
+                cookedBellShapes[0].transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(680, 30);
                 cookedBellShapes[0].GetComponent<BoxCollider2D>().enabled = true;
                 animating = false;
                 if (!animating && !dragging)
@@ -270,8 +255,7 @@ public partial class CookingGameView : MonoBehaviour {
             }
             else if (c == 10)
             {
-                Tween a = cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[5].gameObject.SetActive(true);
                 cookedBellShapes[0].gameObject.SetActive(false);
                 animating = false;
@@ -286,8 +270,7 @@ public partial class CookingGameView : MonoBehaviour {
             currentGameObject = null;
             if (c == 6)
             {
-                Tween a = cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -387), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -387), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[1].gameObject.SetActive(true);
                 cookedSquirrelShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -302,8 +285,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 7)
             {
-                Tween a = cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -387), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -387), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[2].gameObject.SetActive(true);
                 cookedSquirrelShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -318,8 +300,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 8)
             {
-                Tween a = cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -612), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -612), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[3].gameObject.SetActive(true);
                 cookedSquirrelShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -334,8 +315,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 9)
             {
-                Tween a = cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -612), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -612), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[4].gameObject.SetActive(true);
                 cookedSquirrelShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -349,8 +329,7 @@ public partial class CookingGameView : MonoBehaviour {
             }
             else if (c == 10)
             {
-                Tween a = cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -612), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -612), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[5].gameObject.SetActive(true);
                 cookedSquirrelShapes[0].gameObject.SetActive(false);
                 animating = false;
@@ -365,8 +344,7 @@ public partial class CookingGameView : MonoBehaviour {
             currentGameObject = null;
             if (c == 6)
             {
-                Tween a = cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[1].gameObject.SetActive(true);
                 cookedFishShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -381,8 +359,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 7)
             {
-                Tween a = cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[2].gameObject.SetActive(true);
                 cookedFishShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -397,8 +374,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 8)
             {
-                Tween a = cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[3].gameObject.SetActive(true);
                 cookedFishShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -413,8 +389,7 @@ public partial class CookingGameView : MonoBehaviour {
             
             else if (c == 9)
             {
-                Tween a = cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[4].gameObject.SetActive(true);
                 cookedFishShapes[0].gameObject.SetActive(false);
                 yield return new WaitForSeconds(0.1f);
@@ -428,8 +403,7 @@ public partial class CookingGameView : MonoBehaviour {
             }
             else if (c == 10)
             {
-                Tween a = cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f);
-                yield return a.WaitForKill();
+                yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[5].gameObject.SetActive(true);
                 cookedFishShapes[0].gameObject.SetActive(false);
                 animating = false;

@@ -125,10 +125,9 @@ public class CookingScrollDrag : ScrollRect
     }
     private IEnumerator DragEndCoroutine()
     {
-        Tween moveInTransit = transform.DOMove(startPos, 0.5f).SetEase(CookingGameView.Instance.bounce);
         // The item is reparented only after the return tween finishes, so it does not jump into
         // the layout while it is still moving.
-        yield return moveInTransit.WaitForKill();
+        yield return transform.DOMove(startPos, 0.5f).SetEase(CookingGameView.Instance.bounce).WaitForKill();
         CookingGameView.Instance.tipHand[10].SetActive(true);
         GetComponent<Image>().raycastTarget = true;
         transform.SetParent(cParent);

@@ -11,28 +11,28 @@ public partial class CookingGameView : MonoBehaviour
 {
     IEnumerator PlacingCookies(int instanceID)
     {
-        // s picks which shape list is searched, and c picks the landing spot. An s outside 0 to 4,
+        // selectedShape picks which shape list is searched, and cookiesPlaced picks the landing spot. A selectedShape outside 0 to 4,
         // or an instanceID that is in no list, ends the coroutine without any effect.
-        if (s == 0) //из этой разрезалась сердечка
+        if (selectedShape == 0) //из этой разрезалась сердечка
         {
             foreach (var item in heartShapes)
             {
 				// The !animating term drops any tap that arrives while a jump is in flight, so
 				// only one shape moves at a time. Instance IDs are unique per object, so at most
 				// one item in the list matches.
-				if (instanceID == item.GetInstanceID() && !animating && c==1)
+				if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced==1)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
 					animating = true;
-					// c 1 lands at x 950, c 2 and 3 at 1020, and c 4 and 5 at 1090, y -110. Three
+					// cookiesPlaced 1 lands at x 950, 2 and 3 at 1020, and 4 and 5 at 1090, y -110. Three
 					// landing spots match the three tray cookies.
 					var t1 = item.transform.DOLocalJump(new Vector2(950, -100), 50f, 1, .5f);
 					item.transform.DOScale(new Vector2(0.2f, 0.2f), 1f);
 					// WaitForKill waits only for the 0.5 s jump, so the 1 s scale tween is about
 					// halfway when the shape is deactivated below. The same holds in every branch.
 					yield return t1.WaitForKill();
-					// Only the odd c values (1, 3, 5) reveal a tray cookie (cookies[0], [1], [2]).
+					// Only the odd cookiesPlaced values (1, 3, 5) reveal a tray cookie (cookies[0], [1], [2]).
 					// The even values land at the same x as the next odd one and only hide the
 					// shape.
 					cookies[0].gameObject.SetActive(true);
@@ -45,7 +45,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 2)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 2)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -60,7 +60,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 3)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 3)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -76,7 +76,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 4)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 4)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -91,7 +91,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 5)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 5)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -112,11 +112,11 @@ public partial class CookingGameView : MonoBehaviour
             }
         }
 
-        else if (s == 1) //из этой разрезаласб елочка
+        else if (selectedShape == 1) //из этой разрезаласб елочка
         {
             foreach (var item in firShapes)
             {
-				if (instanceID == item.GetInstanceID() && !animating && c == 1)
+				if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 1)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -132,7 +132,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 2)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 2)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -147,7 +147,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 3)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 3)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -163,7 +163,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 4)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 4)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -178,7 +178,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 5)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 5)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -195,11 +195,11 @@ public partial class CookingGameView : MonoBehaviour
             }
         }
 
-        else if (s == 2) //из этой разрезался колокольчик
+        else if (selectedShape == 2) //из этой разрезался колокольчик
         {
             foreach (var item in bellShapes)
             {
-				if (instanceID == item.GetInstanceID() && !animating && c == 1)
+				if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 1)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -215,7 +215,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 2)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 2)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -230,7 +230,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 3)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 3)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -246,7 +246,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 4)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 4)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -261,7 +261,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 5)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 5)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -278,11 +278,11 @@ public partial class CookingGameView : MonoBehaviour
             }
         }
 
-        else if (s == 3) //из этой разрезался брка
+        else if (selectedShape == 3) //из этой разрезался брка
         {
             foreach (var item in squirrelShapes)
             {
-				if (instanceID == item.GetInstanceID() && !animating && c == 1)
+				if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 1)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -298,7 +298,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 2)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 2)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -313,7 +313,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 3)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 3)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -329,7 +329,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 4)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 4)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -344,7 +344,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 5)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 5)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -361,11 +361,11 @@ public partial class CookingGameView : MonoBehaviour
             }
         }
 
-        else if (s == 4)//из этой разрезалась рыбка
+        else if (selectedShape == 4)//из этой разрезалась рыбка
         {
             foreach (var item in fishShapes)
             {
-				if (instanceID == item.GetInstanceID() && !animating && c == 1)
+				if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 1)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -381,7 +381,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 2)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 2)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -396,7 +396,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 3)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 3)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -412,7 +412,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 4)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 4)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;
@@ -427,7 +427,7 @@ public partial class CookingGameView : MonoBehaviour
 						tipHand[8].SetActive(true);
 					}
 				}
-				else if (instanceID == item.GetInstanceID() && !animating && c == 5)
+				else if (instanceID == item.GetInstanceID() && !animating && cookiesPlaced == 5)
 				{
 					MusicManager.Instance.PlaySound("ItemJump");
 					dragging = false;

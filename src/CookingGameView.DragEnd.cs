@@ -247,13 +247,13 @@ public partial class CookingGameView : MonoBehaviour
 
 		if (instanceID == cookieTouch.GetInstanceID() && !animating && currentGameObject == cookieTouch)
 		{
-			// s picks the shape family: 0 heart, 1 fir, 2 bell, 3 squirrel, 4 fish. Only element 0
+			// selectedShape picks the shape family: 0 heart, 1 fir, 2 bell, 3 squirrel, 4 fish. Only element 0
 			// of each cooked array moves here.
-			if (CookingGameView.s == 0)
+			if (CookingGameView.selectedShape == 0)
 			{
-				// A c of 6, 8 or 9 places the cookie in readyCookies slot 0, 1 or 2. For any other
-				// c the cooked shape is only hidden, and no tray slot shows.
-				if (c == 6)
+				// A cookiesPlaced of 6, 8 or 9 places the cookie in readyCookies slot 0, 1 or 2. For any other
+				// cookiesPlaced the cooked shape is only hidden, and no tray slot shows.
+				if (cookiesPlaced == 6)
 				{					
 					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
@@ -263,14 +263,14 @@ public partial class CookingGameView : MonoBehaviour
 					readyCookies [0].SetActive (true);
 				}
 
-				else if (c == 8)
+				else if (cookiesPlaced == 8)
 				{
 					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedHeartShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
-				else if (c == 9)
+				else if (cookiesPlaced == 9)
 				{
 					yield return cookedHeartShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedHeartShapes[0].SetActive (false);
@@ -286,9 +286,9 @@ public partial class CookingGameView : MonoBehaviour
 					
 			}
 
-			else if (CookingGameView.s == 1)
+			else if (CookingGameView.selectedShape == 1)
 			{
-				if (c == 6)
+				if (cookiesPlaced == 6)
 				{
 					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
@@ -296,14 +296,14 @@ public partial class CookingGameView : MonoBehaviour
 					readyCookies [0].SetActive (true);
 				}
 
-				else if (c == 8)
+				else if (cookiesPlaced == 8)
 				{
 					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFirShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
-				else if (c == 9)
+				else if (cookiesPlaced == 9)
 				{
 					yield return cookedFirShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFirShapes[0].SetActive (false);
@@ -318,9 +318,9 @@ public partial class CookingGameView : MonoBehaviour
 				}
 			}
 
-			else if (CookingGameView.s == 2)
+			else if (CookingGameView.selectedShape == 2)
 			{
-				if (c == 6)
+				if (cookiesPlaced == 6)
 				{
 					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
@@ -328,14 +328,14 @@ public partial class CookingGameView : MonoBehaviour
 					readyCookies [0].SetActive (true);
 				}
 
-				else if (c == 8)
+				else if (cookiesPlaced == 8)
 				{
 					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedBellShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
-				else if (c == 9)
+				else if (cookiesPlaced == 9)
 				{
 					yield return cookedBellShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedBellShapes[0].SetActive (false);
@@ -350,9 +350,9 @@ public partial class CookingGameView : MonoBehaviour
 				}
 			}
 
-			else if (CookingGameView.s == 3)
+			else if (CookingGameView.selectedShape == 3)
 			{
-				if (c == 6)
+				if (cookiesPlaced == 6)
 				{
 					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
@@ -360,14 +360,14 @@ public partial class CookingGameView : MonoBehaviour
 					readyCookies [0].SetActive (true);
 				}
 
-				else if (c == 8)
+				else if (cookiesPlaced == 8)
 				{
 					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedSquirrelShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
-				else if (c == 9)
+				else if (cookiesPlaced == 9)
 				{
 					yield return cookedSquirrelShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedSquirrelShapes[0].SetActive (false);
@@ -382,9 +382,9 @@ public partial class CookingGameView : MonoBehaviour
 				}
 			}
 
-			else if (CookingGameView.s == 4)
+			else if (CookingGameView.selectedShape == 4)
 			{
-				if (c == 6)
+				if (cookiesPlaced == 6)
 				{
 					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();
 
@@ -392,14 +392,14 @@ public partial class CookingGameView : MonoBehaviour
 					readyCookies [0].SetActive (true);
 				}
 
-				else if (c == 8)
+				else if (cookiesPlaced == 8)
 				{
 					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFishShapes[0].SetActive (false);
 					readyCookies [1].SetActive (true);
 				}
 
-				else if (c == 9)
+				else if (cookiesPlaced == 9)
 				{
 					yield return cookedFishShapes[0].transform.DOMove (startPos, 0.5f).WaitForKill ();					
 					cookedFishShapes[0].SetActive (false);

@@ -187,21 +187,21 @@ public partial class CookingGameView : MonoBehaviour
 
         if (instanceID == cookieTouch.GetInstanceID() && !animating)
         {
-            // s chooses the cooked shape type: 0 heart, 1 fir, 2 bell, 3 squirrel, 4 fish. Any
+            // selectedShape chooses the cooked shape type: 0 heart, 1 fir, 2 bell, 3 squirrel, 4 fish. Any
             // other value does nothing and leaves currentGameObject unchanged, so OnDrag will not
             // move anything for this touch.
-            if (s == 0)
+            if (selectedShape == 0)
             {
                 tipArrow.SetActive(true);
-                // c picks which readyCookies entry is hidden as the cooked cookie appears: 6 hides
+                // cookiesPlaced picks which readyCookies entry is hidden as the cooked cookie appears: 6 hides
                 // entry 0, 8 hides entry 1 and 9 hides entry 2. Any other value hides none.
-                if (c == 6)
+                if (cookiesPlaced == 6)
                 {
                     cookedHeartShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
                     startPos = cookedHeartShapes[0].transform.position;
                     currentGameObject = cookieTouch;
-                } else if (c == 8)
+                } else if (cookiesPlaced == 8)
                 {
                     cookedHeartShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
@@ -209,7 +209,7 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
 
-                else if (c == 9)
+                else if (cookiesPlaced == 9)
                 {
                     cookedHeartShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
@@ -224,16 +224,16 @@ public partial class CookingGameView : MonoBehaviour
                 }
                 
             }
-            else if (s == 1)
+            else if (selectedShape == 1)
             {
                 tipArrow.SetActive(true);
-                if (c == 6)
+                if (cookiesPlaced == 6)
                 {
                     cookedFirShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
                     startPos = cookedFirShapes[0].transform.position;
                     currentGameObject = cookieTouch;
-                } else if (c == 8)
+                } else if (cookiesPlaced == 8)
                 {
                     cookedFirShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
@@ -241,7 +241,7 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
 
-                else if (c == 9)
+                else if (cookiesPlaced == 9)
                 {
                     cookedFirShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
@@ -255,16 +255,16 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
             }
-            else if (s == 2)
+            else if (selectedShape == 2)
             {
                 tipArrow.SetActive(true);
-                if (c == 6)
+                if (cookiesPlaced == 6)
                 {
                     cookedBellShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
                     startPos = cookedBellShapes[0].transform.position;
                     currentGameObject = cookieTouch;
-                } else if (c == 8)
+                } else if (cookiesPlaced == 8)
                 {
                     cookedBellShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
@@ -272,7 +272,7 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
 
-                else if (c == 9)
+                else if (cookiesPlaced == 9)
                 {
                     cookedBellShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
@@ -286,16 +286,16 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
             }
-            else if (s == 3)
+            else if (selectedShape == 3)
             {
                 tipArrow.SetActive(true);
-                if (c == 6)
+                if (cookiesPlaced == 6)
                 {
                     cookedSquirrelShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
                     startPos = cookedSquirrelShapes[0].transform.position;
                     currentGameObject = cookieTouch;
-                } else if (c == 8)
+                } else if (cookiesPlaced == 8)
                 {
                     cookedSquirrelShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
@@ -303,7 +303,7 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
 
-                else if (c == 9)
+                else if (cookiesPlaced == 9)
                 {
                     cookedSquirrelShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
@@ -317,16 +317,16 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
             }
-            else if (s == 4)
+            else if (selectedShape == 4)
             {
                 tipArrow.SetActive(true);
-                if (c == 6)
+                if (cookiesPlaced == 6)
                 {
                     cookedFishShapes[0].SetActive(true);
                     readyCookies[0].SetActive(false);
                     startPos = cookedFishShapes[0].transform.position;
                     currentGameObject = cookieTouch;
-                } else if (c == 8)
+                } else if (cookiesPlaced == 8)
                 {
                     cookedFishShapes[0].SetActive(true);
                     readyCookies[1].SetActive(false);
@@ -334,7 +334,7 @@ public partial class CookingGameView : MonoBehaviour
                     currentGameObject = cookieTouch;
                 }
 
-                else if (c == 9)
+                else if (cookiesPlaced == 9)
                 {
                     cookedFishShapes[0].SetActive(true);
                     readyCookies[2].SetActive(false);
@@ -497,9 +497,9 @@ public partial class CookingGameView : MonoBehaviour
 
         if (instanceID == cookieTouch.GetInstanceID() && !animating && currentGameObject == cookieTouch)
         {
-            // The touched button stays in place. The first cooked object of the shape chosen by s
+            // The touched button stays in place. The first cooked object of the shape chosen by selectedShape
             // follows the pointer instead.
-            if (s == 0)
+            if (selectedShape == 0)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75,
                     Input.mousePosition.z);
@@ -507,7 +507,7 @@ public partial class CookingGameView : MonoBehaviour
                 cookedHeartShapes[0].transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
                 
             }
-            else if (s == 1)
+            else if (selectedShape == 1)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75,
                     Input.mousePosition.z);
@@ -516,7 +516,7 @@ public partial class CookingGameView : MonoBehaviour
               
 
             }
-            else if (s == 2)
+            else if (selectedShape == 2)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75,
                     Input.mousePosition.z);
@@ -524,7 +524,7 @@ public partial class CookingGameView : MonoBehaviour
                 cookedBellShapes[0].transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
                 
             }
-            else if (s == 3)
+            else if (selectedShape == 3)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75,
                     Input.mousePosition.z);
@@ -532,7 +532,7 @@ public partial class CookingGameView : MonoBehaviour
                 cookedSquirrelShapes[0].transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
                
             }
-            else if (s == 4)
+            else if (selectedShape == 4)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75,
                     Input.mousePosition.z);

@@ -68,8 +68,8 @@ public partial class CookingGameView : MonoBehaviour
             // The pin has to pass over the trigger repeatedly. Only even counts change the dough,
             // so every second contact advances one frame, and the fifth frame is reached on the
             // tenth contact.
-            i++;
-            if (i == 2)
+            pinPasses++;
+            if (pinPasses == 2)
             {
                 // The first rolling frame clears animating, which the dough step set. Later frames
                 // leave it as it is, so the pin can keep rolling.
@@ -77,24 +77,24 @@ public partial class CookingGameView : MonoBehaviour
                 animating = false;
                 MusicManager.Instance.PlaySound("Cooking_Dough_Pinning");
             }
-            else if (i == 4)
+            else if (pinPasses == 4)
             {
                 doughFrames[1].gameObject.SetActive(true);
                 doughFrames[0].gameObject.SetActive(false);
             }
-            else if (i == 6)
+            else if (pinPasses == 6)
             {
                 doughFrames[2].gameObject.SetActive(true);
                 doughFrames[1].gameObject.SetActive(false);
                 MusicManager.Instance.PlaySound("Cooking_Dough_Pinning");
             }
-            else if (i == 8)
+            else if (pinPasses == 8)
             {
                 doughFrames[3].gameObject.SetActive(true);
                 doughFrames[2].gameObject.SetActive(false);
                 MusicManager.Instance.PlaySound("Cooking_Dough_Pinning");
             }
-            else if (i == 10)
+            else if (pinPasses == 10)
             {
                 // On the tenth contact the last dough frame shows, the pin is sent away, and stage
                 // Dough is published as EVENT_STAGE_FINISHED to whatever listens on the default broker.
@@ -112,33 +112,33 @@ public partial class CookingGameView : MonoBehaviour
             animating = true;
             // Only the Heart cutter clears currentGameObject. The other cutters leave it as it is.
             currentGameObject = null;
-            // One shared counter j picks the next shape slot for every cutter tag. It is never
+            // One shared counter cutCount picks the next shape slot for every cutter tag. It is never
             // reset here, so the slots fill in order across cutters, and after the fifth cut no
             // new shape appears even though Shaping still starts.
-            j++;
-            if (j == 1)
+            cutCount++;
+            if (cutCount == 1)
             {
                 heartShapes[0].gameObject.SetActive(true);
                 // The shape is switched on first and then faded in over three seconds. This
                 // assumes its Image starts transparent.
                 heartShapes[0].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 2)
+            else if (cutCount == 2)
             {
                 heartShapes[1].gameObject.SetActive(true);
                 heartShapes[1].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 3)
+            else if (cutCount == 3)
             {
                 heartShapes[2].gameObject.SetActive(true);
                 heartShapes[2].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 4)
+            else if (cutCount == 4)
             {
                 heartShapes[3].gameObject.SetActive(true);
                 heartShapes[3].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 5)
+            else if (cutCount == 5)
             {
                 heartShapes[4].gameObject.SetActive(true);
                 heartShapes[4].GetComponent<Image>().DOFade(1, 3f);
@@ -150,28 +150,28 @@ public partial class CookingGameView : MonoBehaviour
         {
             tipArrow.SetActive(false);
             animating = true;
-            j++;
-            if (j == 1)
+            cutCount++;
+            if (cutCount == 1)
             {
                 firShapes[0].gameObject.SetActive(true);
                 firShapes[0].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 2)
+            else if (cutCount == 2)
             {
                 firShapes[1].gameObject.SetActive(true);
                 firShapes[1].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 3)
+            else if (cutCount == 3)
             {
                 firShapes[2].gameObject.SetActive(true);
                 firShapes[2].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 4)
+            else if (cutCount == 4)
             {
                 firShapes[3].gameObject.SetActive(true);
                 firShapes[3].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 5)
+            else if (cutCount == 5)
             {
                 firShapes[4].gameObject.SetActive(true);
                 firShapes[4].GetComponent<Image>().DOFade(1, 3f);
@@ -183,28 +183,28 @@ public partial class CookingGameView : MonoBehaviour
         {
             tipArrow.SetActive(false);
             animating = true;
-            j++;
-            if (j == 1)
+            cutCount++;
+            if (cutCount == 1)
             {
                 bellShapes[0].gameObject.SetActive(true);
                 bellShapes[0].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 2)
+            else if (cutCount == 2)
             {
                 bellShapes[1].gameObject.SetActive(true);
                 bellShapes[1].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 3)
+            else if (cutCount == 3)
             {
                 bellShapes[2].gameObject.SetActive(true);
                 bellShapes[2].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 4)
+            else if (cutCount == 4)
             {
                 bellShapes[3].gameObject.SetActive(true);
                 bellShapes[3].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 5)
+            else if (cutCount == 5)
             {
                 bellShapes[4].gameObject.SetActive(true);
                 bellShapes[4].GetComponent<Image>().DOFade(1, 3f);
@@ -216,28 +216,28 @@ public partial class CookingGameView : MonoBehaviour
         {
             tipArrow.SetActive(false);
             animating = true;
-            j++;
-            if (j == 1)
+            cutCount++;
+            if (cutCount == 1)
             {
                 squirrelShapes[0].gameObject.SetActive(true);
                 squirrelShapes[0].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 2)
+            else if (cutCount == 2)
             {
                 squirrelShapes[1].gameObject.SetActive(true);
                 squirrelShapes[1].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 3)
+            else if (cutCount == 3)
             {
                 squirrelShapes[2].gameObject.SetActive(true);
                 squirrelShapes[2].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 4)
+            else if (cutCount == 4)
             {
                 squirrelShapes[3].gameObject.SetActive(true);
                 squirrelShapes[3].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 5)
+            else if (cutCount == 5)
             {
                 squirrelShapes[4].gameObject.SetActive(true);
                 squirrelShapes[4].GetComponent<Image>().DOFade(1, 3f);
@@ -249,28 +249,28 @@ public partial class CookingGameView : MonoBehaviour
         {
             tipArrow.SetActive(false);
             animating = true;
-            j++;
-            if (j == 1)
+            cutCount++;
+            if (cutCount == 1)
             {
                 fishShapes[0].gameObject.SetActive(true);
                 fishShapes[0].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 2)
+            else if (cutCount == 2)
             {
                 fishShapes[1].gameObject.SetActive(true);
                 fishShapes[1].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 3)
+            else if (cutCount == 3)
             {
                 fishShapes[2].gameObject.SetActive(true);
                 fishShapes[2].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 4)
+            else if (cutCount == 4)
             {
                 fishShapes[3].gameObject.SetActive(true);
                 fishShapes[3].GetComponent<Image>().DOFade(1, 3f);
             }
-            else if (j == 5)
+            else if (cutCount == 5)
             {
                 fishShapes[4].gameObject.SetActive(true);
                 fishShapes[4].GetComponent<Image>().DOFade(1, 3f);
@@ -281,10 +281,10 @@ public partial class CookingGameView : MonoBehaviour
         if (item.tag == "CookedHeart")
         {
             tipArrow.SetActive(false);
-            // c counts baked cookies served, both from these drops and from pointer drops in
+            // cookiesPlaced counts baked cookies served, both from these drops and from pointer drops in
             // OnPointerEnter. Only the first entry of each cooked array has its collider turned
             // off.
-            c++;
+            cookiesPlaced++;
             animating = true;
             cookedHeartShapes[0].GetComponent<BoxCollider2D>().enabled = false;
             MusicManager.Instance.PlaySound("ItemJump");
@@ -294,7 +294,7 @@ public partial class CookingGameView : MonoBehaviour
         if (item.tag == "CookedFir")
         {
             tipArrow.SetActive(false);
-            c++;
+            cookiesPlaced++;
             animating = true;
             cookedFirShapes[0].GetComponent<BoxCollider2D>().enabled = false;
             MusicManager.Instance.PlaySound("ItemJump");
@@ -304,7 +304,7 @@ public partial class CookingGameView : MonoBehaviour
         if (item.tag == "CookedBell")
         {
             tipArrow.SetActive(false);
-            c++;
+            cookiesPlaced++;
             animating = true;
             cookedBellShapes[0].GetComponent<BoxCollider2D>().enabled = false;
             MusicManager.Instance.PlaySound("ItemJump");
@@ -314,7 +314,7 @@ public partial class CookingGameView : MonoBehaviour
         if (item.tag == "CookedSquirrel")
         {
             tipArrow.SetActive(false);
-            c++;
+            cookiesPlaced++;
             animating = true;
             cookedSquirrelShapes[0].GetComponent<BoxCollider2D>().enabled = false;
             MusicManager.Instance.PlaySound("ItemJump");
@@ -324,7 +324,7 @@ public partial class CookingGameView : MonoBehaviour
         if (item.tag == "CookedFish")
         {
             tipArrow.SetActive(false);
-            c++;
+            cookiesPlaced++;
             animating = true;
             cookedFishShapes[0].GetComponent<BoxCollider2D>().enabled = false;
             MusicManager.Instance.PlaySound("ItemJump");
@@ -355,11 +355,11 @@ public partial class CookingGameView : MonoBehaviour
         }
 
         // Placing and eating run as two separate coroutines that share the same instance id. Both
-        // start on every pointer entry while dragging is set, and each entry also raises c.
+        // start on every pointer entry while dragging is set, and each entry also raises cookiesPlaced.
         if (dragging)
         {
             tipArrow.SetActive(false);
-            c++;
+            cookiesPlaced++;
 
             StartCoroutine(PlacingCookies(instanceID));
             StartCoroutine(MarieEatingCoroutine(instanceID));

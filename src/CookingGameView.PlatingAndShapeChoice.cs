@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public partial class CookingGameView : MonoBehaviour {
     
     /// <summary>
-    /// Places the cooked cookie of shape s into tray slot c. Slots 6 to 9 reuse element 0 of the
+    /// Places the cooked cookie of shape selectedShape into tray slot cookiesPlaced. Slots 6 to 9 reuse element 0 of the
     /// shape's array as the draggable cookie; slot 10 is the last and publishes ShapeToPlate
     /// instead of re-arming the cookie.
     /// </summary>
@@ -19,12 +19,12 @@ public partial class CookingGameView : MonoBehaviour {
         // Each shape branch repeats the same five slots with its own array, so a new slot or
         // timing change has to be made in all five branches. Slot targets differ per shape only in
         // Y (heart -400/-625, squirrel -387/-612, the rest -412/-637).
-        if (s == 0)
+        if (selectedShape == 0)
         {
             // Cleared before the jump so nothing keeps pointing at the cookie while it animates
             // and is then reset.
             currentGameObject = null;
-            if (c == 6)
+            if (cookiesPlaced == 6)
             {
                 // A single 50-unit jump of 0.5 s to the first tray slot; the coroutine waits until
                 // DOTween kills the tween, which happens on completion unless autoKill was turned
@@ -52,7 +52,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 7)
+            else if (cookiesPlaced == 7)
             {
                 yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-342, -400), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[2].gameObject.SetActive(true);
@@ -67,7 +67,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 8)
+            else if (cookiesPlaced == 8)
             {
                 yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -625), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[3].gameObject.SetActive(true);
@@ -82,7 +82,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 9)
+            else if (cookiesPlaced == 9)
             {
                 yield return cookedHeartShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -625), 50, 1, 0.5f).WaitForKill();
                 cookedHeartShapes[4].gameObject.SetActive(true);
@@ -96,7 +96,7 @@ public partial class CookingGameView : MonoBehaviour {
                     tipHand[9].SetActive(true);
                 }
             }
-            else if (c == 10)
+            else if (cookiesPlaced == 10)
             {
                 // Last slot: element 0 is not reset and its collider stays as it is, so no further
                 // cookie can be placed.
@@ -112,12 +112,12 @@ public partial class CookingGameView : MonoBehaviour {
             }
         }
         
-        // Uses if rather than else-if, but s holds one value, so only one shape branch runs per
+        // Uses if rather than else-if, but selectedShape holds one value, so only one shape branch runs per
         // call.
-        if (s == 1)
+        if (selectedShape == 1)
         {
             currentGameObject = null;
-            if (c == 6)
+            if (cookiesPlaced == 6)
             {
                 yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[1].gameObject.SetActive(true);
@@ -135,7 +135,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 7)
+            else if (cookiesPlaced == 7)
             {
                 yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[2].gameObject.SetActive(true);
@@ -150,7 +150,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 8)
+            else if (cookiesPlaced == 8)
             {
                 yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[3].gameObject.SetActive(true);
@@ -165,7 +165,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 9)
+            else if (cookiesPlaced == 9)
             {
                 yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[4].gameObject.SetActive(true);
@@ -179,7 +179,7 @@ public partial class CookingGameView : MonoBehaviour {
                     tipHand[9].SetActive(true);
                 }
             }
-            else if (c == 10)
+            else if (cookiesPlaced == 10)
             {
                 yield return cookedFirShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFirShapes[5].gameObject.SetActive(true);
@@ -191,10 +191,10 @@ public partial class CookingGameView : MonoBehaviour {
             }
         }
         
-        if (s == 2)
+        if (selectedShape == 2)
         {
             currentGameObject = null;
-            if (c == 6)
+            if (cookiesPlaced == 6)
             {
                 yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[1].gameObject.SetActive(true);
@@ -209,7 +209,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 7)
+            else if (cookiesPlaced == 7)
             {
                 yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[2].gameObject.SetActive(true);
@@ -224,7 +224,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 8)
+            else if (cookiesPlaced == 8)
             {
                 yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[3].gameObject.SetActive(true);
@@ -239,7 +239,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 9)
+            else if (cookiesPlaced == 9)
             {
                 yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[4].gameObject.SetActive(true);
@@ -253,7 +253,7 @@ public partial class CookingGameView : MonoBehaviour {
                     tipHand[9].SetActive(true);
                 }
             }
-            else if (c == 10)
+            else if (cookiesPlaced == 10)
             {
                 yield return cookedBellShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f).WaitForKill();
                 cookedBellShapes[5].gameObject.SetActive(true);
@@ -265,10 +265,10 @@ public partial class CookingGameView : MonoBehaviour {
             }
         }
         
-        if (s == 3)
+        if (selectedShape == 3)
         {
             currentGameObject = null;
-            if (c == 6)
+            if (cookiesPlaced == 6)
             {
                 yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -387), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[1].gameObject.SetActive(true);
@@ -283,7 +283,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 7)
+            else if (cookiesPlaced == 7)
             {
                 yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -387), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[2].gameObject.SetActive(true);
@@ -298,7 +298,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 8)
+            else if (cookiesPlaced == 8)
             {
                 yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -612), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[3].gameObject.SetActive(true);
@@ -313,7 +313,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 9)
+            else if (cookiesPlaced == 9)
             {
                 yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -612), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[4].gameObject.SetActive(true);
@@ -327,7 +327,7 @@ public partial class CookingGameView : MonoBehaviour {
                     tipHand[9].SetActive(true);
                 }
             }
-            else if (c == 10)
+            else if (cookiesPlaced == 10)
             {
                 yield return cookedSquirrelShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -612), 50, 1, 0.5f).WaitForKill();
                 cookedSquirrelShapes[5].gameObject.SetActive(true);
@@ -339,10 +339,10 @@ public partial class CookingGameView : MonoBehaviour {
             }
         }
         
-        if (s == 4)
+        if (selectedShape == 4)
         {
             currentGameObject = null;
-            if (c == 6)
+            if (cookiesPlaced == 6)
             {
                 yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-717, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[1].gameObject.SetActive(true);
@@ -357,7 +357,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 7)
+            else if (cookiesPlaced == 7)
             {
                 yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-343, -412), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[2].gameObject.SetActive(true);
@@ -372,7 +372,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 8)
+            else if (cookiesPlaced == 8)
             {
                 yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-880, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[3].gameObject.SetActive(true);
@@ -387,7 +387,7 @@ public partial class CookingGameView : MonoBehaviour {
                 }
             }
             
-            else if (c == 9)
+            else if (cookiesPlaced == 9)
             {
                 yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-530, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[4].gameObject.SetActive(true);
@@ -401,7 +401,7 @@ public partial class CookingGameView : MonoBehaviour {
                     tipHand[9].SetActive(true);
                 }
             }
-            else if (c == 10)
+            else if (cookiesPlaced == 10)
             {
                 yield return cookedFishShapes[0].transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-180, -637), 50, 1, 0.5f).WaitForKill();
                 cookedFishShapes[5].gameObject.SetActive(true);
@@ -415,35 +415,35 @@ public partial class CookingGameView : MonoBehaviour {
     }
 
     /// <summary>
-    /// Shows the decoration-stage shape matching s; any s outside 0 to 4 shows nothing.
+    /// Shows the decoration-stage shape matching selectedShape; any selectedShape outside 0 to 4 shows nothing.
     /// </summary>
     void ItemShapeInFinalDecoration()
     {
-        if (s == 0)
+        if (selectedShape == 0)
         {
-            // itemShape indices follow the same s numbering that ShapeNavigated sets.
+            // itemShape indices follow the same selectedShape numbering that ShapeNavigated sets.
             itemShape[0].SetActive(true);
         }
-        else if (s == 1)
+        else if (selectedShape == 1)
         {
             itemShape[1].SetActive(true);
         }
-        else if (s == 2)
+        else if (selectedShape == 2)
         {
             itemShape[2].SetActive(true);
         }
-        else if (s == 3)
+        else if (selectedShape == 3)
         {
             itemShape[3].SetActive(true);
         }
-        else if (s == 4)
+        else if (selectedShape == 4)
         {
             itemShape[4].SetActive(true);
         }
     }
 
     /// <summary>
-    /// Handles the shape button press: fixes s from the button's GameObject name, slides the panel
+    /// Handles the shape button press: fixes selectedShape from the button's GameObject name, slides the panel
     /// away, then brings in the chosen shape.
     /// </summary>
     IEnumerator ShapeNavigated(Button sb)
@@ -462,33 +462,33 @@ public partial class CookingGameView : MonoBehaviour {
         // finishes. A hidden item gets no end of drag, so its hold ends here.
         sb.gameObject.SetActive(false);
         CookingScrollDrag.itemHeld = false;
-        // The mapping depends on exact GameObject names in the scene; renaming a button leaves s
-        // unchanged and no shape object is shown. Butterfly maps to s 1 and Duck to s 3, the same
+        // The mapping depends on exact GameObject names in the scene; renaming a button leaves selectedShape
+        // unchanged and no shape object is shown. Butterfly maps to selectedShape 1 and Duck to selectedShape 3, the same
         // indices FinalPlacing uses for its Fir and Squirrel arrays.
         if (sb.gameObject.name == "HeartButton")
         {
-            s = 0;
-            shapeObjects[s].gameObject.SetActive(true);
+            selectedShape = 0;
+            shapeObjects[selectedShape].gameObject.SetActive(true);
         }
         else if (sb.gameObject.name == "ButterflyButton")
         {
-            s = 1;
-            shapeObjects[s].gameObject.SetActive(true);
+            selectedShape = 1;
+            shapeObjects[selectedShape].gameObject.SetActive(true);
         }
         else if (sb.gameObject.name == "BellButton")
         {
-            s = 2;
-            shapeObjects[s].gameObject.SetActive(true);
+            selectedShape = 2;
+            shapeObjects[selectedShape].gameObject.SetActive(true);
         }
         else if (sb.gameObject.name == "DuckButton")
         {
-            s = 3;
-            shapeObjects[s].gameObject.SetActive(true);
+            selectedShape = 3;
+            shapeObjects[selectedShape].gameObject.SetActive(true);
         }
         else if (sb.gameObject.name == "FishButton")
         {
-            s = 4;
-            shapeObjects[s].gameObject.SetActive(true);
+            selectedShape = 4;
+            shapeObjects[selectedShape].gameObject.SetActive(true);
         }
 
         // Matches the 0.5 s panel slide so the panel is disabled only after it is off screen.

@@ -12,24 +12,24 @@ using UnityEngine.UI;
 public partial class CookingGameView : MonoBehaviour
 {
     /// <summary>
-    /// Plays one cut of the cutter picked by s; j is the cut count (1..5), and each value sends the
-    /// shape to a different spot on the dough. Any j outside 1..5 does nothing.
+    /// Plays one cut of the cutter picked by selectedShape; cutCount is the cut count (1..5), and each value sends the
+    /// shape to a different spot on the dough. Any cutCount outside 1..5 does nothing.
     /// </summary>
     private IEnumerator Shaping()
     {
-        if (j == 1)
+        if (cutCount == 1)
         {
             pin.gameObject.SetActive(false);
             // The collider stays off for the whole hop so the shape cannot be picked up again
             // mid-animation; it is turned back on only after the return tween has had its 0.5 s.
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = false;
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = false;
             // Every cut first lifts the shape to the same point (1200,500) and waits for that
             // tween to finish before dropping it onto its own spot.
-            yield return shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
+            yield return shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
 		
-            shapeObjects[s].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
 		
-            Tween move = shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1075,75), 0.2f);
+            Tween move = shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1075,75), 0.2f);
 
             // The jump sound starts together with the 0.2 s drop, so it is heard as the shape
             // lands rather than after.
@@ -38,14 +38,14 @@ public partial class CookingGameView : MonoBehaviour
 
             // The return uses world position (startPos) while the hops use anchored positions, so
             // startPos must hold a world-space point.
-            shapeObjects[s].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
+            shapeObjects[selectedShape].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
 		
-            shapeObjects[s].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = true;
-            shapeObjects[s].GetComponent<Image>().raycastTarget = true;
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = true;
+            shapeObjects[selectedShape].GetComponent<Image>().raycastTarget = true;
             // Clearing animating here lets the hint check below see an idle screen once the shape
             // is back.
             animating = false;
@@ -55,124 +55,124 @@ public partial class CookingGameView : MonoBehaviour
             // straight away.
             yield return new WaitForSeconds(3);
 		
-            // The hint shows only if nothing else started during the wait; the j < 5 check is
+            // The hint shows only if nothing else started during the wait; the cutCount < 5 check is
             // always true inside this branch.
-            if (!animating & !dragging & j < 5)
+            if (!animating & !dragging & cutCount < 5)
             { 
                 tipHand[7].SetActive(true);
             }
         }
-        else if (j == 2)
+        else if (cutCount == 2)
         {
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = false;
-            yield return shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = false;
+            yield return shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
 		
-            shapeObjects[s].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
             // Cuts 2 and 5 tilt the shape by -35 and +35 degrees; the rotation is reset in 0.2 s
             // while the 0.5 s return is still running.
-            shapeObjects[s].transform.DOLocalRotate(new Vector3(0f, 0f, -35f), 0.2f);
+            shapeObjects[selectedShape].transform.DOLocalRotate(new Vector3(0f, 0f, -35f), 0.2f);
 		
-            Tween move = shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(960,-75), 0.2f);
+            Tween move = shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(960,-75), 0.2f);
 
             MusicManager.Instance.PlaySound("food_jump");
             yield return move.WaitForKill();
 
-            shapeObjects[s].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
+            shapeObjects[selectedShape].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
 		
-            shapeObjects[s].transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.2f);
+            shapeObjects[selectedShape].transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.2f);
 		
-            shapeObjects[s].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = true;
-            shapeObjects[s].GetComponent<Image>().raycastTarget = true;
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = true;
+            shapeObjects[selectedShape].GetComponent<Image>().raycastTarget = true;
             animating = false;
 
             currentGameObject = null;
             
-            if (!animating & !dragging & j < 5)
+            if (!animating & !dragging & cutCount < 5)
             { 
                 tipHand[7].SetActive(true);
             }
         }
-        else if (j == 3)
+        else if (cutCount == 3)
         {
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = false;
-            yield return shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = false;
+            yield return shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
 		
-            shapeObjects[s].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
 		
-            Tween move = shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1330,75), 0.2f);
+            Tween move = shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1330,75), 0.2f);
 
             MusicManager.Instance.PlaySound("food_jump");
             yield return move.WaitForKill();
 
-            shapeObjects[s].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
+            shapeObjects[selectedShape].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
 		
-            shapeObjects[s].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = true;
-            shapeObjects[s].GetComponent<Image>().raycastTarget = true;
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = true;
+            shapeObjects[selectedShape].GetComponent<Image>().raycastTarget = true;
             animating = false;
 
             currentGameObject = null;
             
-            if (!animating & !dragging & j < 5)
+            if (!animating & !dragging & cutCount < 5)
             { 
                 tipHand[7].SetActive(true);
             }
         }
-        else if (j == 4)
+        else if (cutCount == 4)
         {
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = false;
-            yield return shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = false;
+            yield return shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
 		
-            shapeObjects[s].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
 		
-            Tween move = shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1205,-85), 0.2f);
+            Tween move = shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1205,-85), 0.2f);
 
             MusicManager.Instance.PlaySound("food_jump");
             yield return move.WaitForKill();
 
-            shapeObjects[s].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
+            shapeObjects[selectedShape].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
 		
-            shapeObjects[s].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = true;
-            shapeObjects[s].GetComponent<Image>().raycastTarget = true;
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = true;
+            shapeObjects[selectedShape].GetComponent<Image>().raycastTarget = true;
             animating = false;
 
             currentGameObject = null;
 		
-            if (!animating & !dragging & j < 5)
+            if (!animating & !dragging & cutCount < 5)
             { 
                 tipHand[7].SetActive(true);
             }
         }
-        else if (j == 5)
+        else if (cutCount == 5)
         {
 			
-            shapeObjects[s].GetComponent<BoxCollider2D>().enabled = false;
-            yield return shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
+            shapeObjects[selectedShape].GetComponent<BoxCollider2D>().enabled = false;
+            yield return shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1200,500), 0.2f).WaitForKill();
 		
-            shapeObjects[s].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
-            shapeObjects[s].transform.DOLocalRotate(new Vector3(0f, 0f, 35f), 0.2f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(0.9f, 0.9f, 1f), 0.2f);
+            shapeObjects[selectedShape].transform.DOLocalRotate(new Vector3(0f, 0f, 35f), 0.2f);
 		
-            Tween move = shapeObjects[s].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1450,-80), 0.2f);
+            Tween move = shapeObjects[selectedShape].transform.GetComponent<RectTransform>().DOAnchorPos(new Vector2(1450,-80), 0.2f);
 
             MusicManager.Instance.PlaySound("food_jump");
             yield return move.WaitForKill();
 
-            shapeObjects[s].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
+            shapeObjects[selectedShape].transform.DOMove(startPos, 0.5f).SetEase(Ease.OutBack, 0.8f, 1f);
 		
-            shapeObjects[s].transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.2f);
+            shapeObjects[selectedShape].transform.DOLocalRotate(new Vector3(0f, 0f, 0f), 0.2f);
 		
-            shapeObjects[s].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
+            shapeObjects[selectedShape].transform.DOScale(new Vector3(1.5f, 1.5f, 1f), 0.5f);
 
             yield return new WaitForSeconds(0.5f);
 				
@@ -194,9 +194,9 @@ public partial class CookingGameView : MonoBehaviour
             doughFrames[4].gameObject.SetActive(false);
             animating = false;
 
-            // Only the cut-out cookies of the chosen cutter s become draggable. Each piece reports
+            // Only the cut-out cookies of the chosen cutter selectedShape become draggable. Each piece reports
             // its own instance id so the drag handlers can tell the pieces apart.
-            if (s == 0)
+            if (selectedShape == 0)
             {
                 foreach (Button heart in heartShapes)
                 {
@@ -209,7 +209,7 @@ public partial class CookingGameView : MonoBehaviour
                     heart.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(heart.GetInstanceID()); }).AddTo(disposables);
                 }
             }
-            else if (s == 1)
+            else if (selectedShape == 1)
             {
                 foreach (Button fir in firShapes)
                 {
@@ -222,7 +222,7 @@ public partial class CookingGameView : MonoBehaviour
                     fir.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(fir.GetInstanceID()); }).AddTo(disposables);
                 }
             }
-            else if (s == 2)
+            else if (selectedShape == 2)
             {
                 foreach (Button bell in bellShapes)
                 {
@@ -235,7 +235,7 @@ public partial class CookingGameView : MonoBehaviour
                     bell.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(bell.GetInstanceID()); }).AddTo(disposables);
                 }
             }
-            else if (s == 3)
+            else if (selectedShape == 3)
             {
                 foreach (Button squirrel in squirrelShapes)
                 {
@@ -248,7 +248,7 @@ public partial class CookingGameView : MonoBehaviour
                     squirrel.OnEndDragAsObservable().Subscribe(_ => { OnEndDrag(squirrel.GetInstanceID()); }).AddTo(disposables);
                 }
             }
-            else if (s == 4)
+            else if (selectedShape == 4)
             {
                 foreach (Button fish in fishShapes)
                 {

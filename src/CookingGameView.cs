@@ -108,13 +108,13 @@ public partial class CookingGameView : MonoBehaviour
     public Button[] squirrelShapes;
     public Button[] fishShapes;
 
-    private int i = 0;
-    private int j = 0;
+    private int pinPasses = 0;
+    private int cutCount = 0;
     /// <summary>
     /// Being static, its value is shared by every CookingGameView and outlives any single instance.
     /// </summary>
-    public static int s;
-    private int c = 0;
+    public static int selectedShape;
+    private int cookiesPlaced = 0;
 
     public GameObject backGround;
     public Button panOnGas;

@@ -241,8 +241,8 @@ public void NavigateTo(int panelIndex)
     }
 
     /// <summary>
-    /// Turns on the chosen topping for the current shape (CookingGameView.s, 0 to 4) and turns off
-    /// the other toppings in that shape's array. Any other value of s shows and hides nothing.
+    /// Turns on the chosen topping for the current shape (CookingGameView.selectedShape, 0 to 4) and turns off
+    /// the other toppings in that shape's array. Any other value of selectedShape shows and hides nothing.
     /// </summary>
     public void DecorationNavigation(int indexDecoration)
     {
@@ -261,45 +261,45 @@ public void NavigateTo(int panelIndex)
                 starParticle.Play();
                 // decoration to decoration4 are indexed by button index, so each needs at least
                 // decorationButtons.Length entries.
-                if (CookingGameView.s == 0)
+                if (CookingGameView.selectedShape == 0)
                 {
                     decoration[i].SetActive(true);
                 }
-                else if (CookingGameView.s == 1)
+                else if (CookingGameView.selectedShape == 1)
                 {
                     decoration1[i].SetActive(true);
                 }
-                else if (CookingGameView.s == 2)
+                else if (CookingGameView.selectedShape == 2)
                 {
                     decoration2[i].SetActive(true);
                 }
-                else if (CookingGameView.s == 3)
+                else if (CookingGameView.selectedShape == 3)
                 {
                     decoration3[i].SetActive(true);
                 }
-                else if (CookingGameView.s == 4)
+                else if (CookingGameView.selectedShape == 4)
                 {
                     decoration4[i].SetActive(true);
                 }
                 decorationButtons[i].Select();
             }
-            else if (CookingGameView.s == 0)
+            else if (CookingGameView.selectedShape == 0)
             {
                 decoration[i].SetActive(false);
             }
-            else if (CookingGameView.s == 1)
+            else if (CookingGameView.selectedShape == 1)
             {
                 decoration1[i].SetActive(false);
             }
-            else if (CookingGameView.s == 2)
+            else if (CookingGameView.selectedShape == 2)
             {
                 decoration2[i].SetActive(false);
             }
-            else if (CookingGameView.s == 3)
+            else if (CookingGameView.selectedShape == 3)
             {
                 decoration3[i].SetActive(false);
             }
-            else if (CookingGameView.s == 4)
+            else if (CookingGameView.selectedShape == 4)
             {
                 decoration4[i].SetActive(false);
             }
@@ -333,7 +333,7 @@ public void NavigateTo(int panelIndex)
         {
             item.SetActive(false);
         }
-        if (CookingGameView.s == 0)
+        if (CookingGameView.selectedShape == 0)
         {
             // Strokes painted under the mask brush are destroyed, not hidden, so this clear cannot
             // be undone.
@@ -346,7 +346,7 @@ public void NavigateTo(int panelIndex)
                 item.SetActive(false);
             }
         }
-        else if (CookingGameView.s == 1)
+        else if (CookingGameView.selectedShape == 1)
         {
             foreach (Transform child in butterflyMaskBrush.transform)
             {
@@ -357,7 +357,7 @@ public void NavigateTo(int panelIndex)
                 item.SetActive(false);
             }
         }
-        else if (CookingGameView.s == 2)
+        else if (CookingGameView.selectedShape == 2)
         {
             foreach (Transform child in bellMaskBrush.transform)
             {
@@ -368,7 +368,7 @@ public void NavigateTo(int panelIndex)
                 item.SetActive(false);
             }
         }
-        else if (CookingGameView.s == 3)
+        else if (CookingGameView.selectedShape == 3)
         {
             foreach (Transform child in duckMaskBrush.transform)
             {
@@ -379,7 +379,7 @@ public void NavigateTo(int panelIndex)
                 item.SetActive(false);
             }
         }
-        else if (CookingGameView.s == 4)
+        else if (CookingGameView.selectedShape == 4)
         {
             foreach (Transform child in fishMaskBrush.transform)
             {

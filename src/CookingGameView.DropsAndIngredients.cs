@@ -538,12 +538,12 @@ public partial class CookingGameView : MonoBehaviour
         // The jump target Y comes from this view's world position plus 230, while X is a fixed
         // anchored value.
         brokenEgg.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(-750f, transform.position.y + 230), 50f, 1, 0.3f);
-        var r = rightBrokenEgg.GetComponent<RectTransform>().DOAnchorPos(new Vector2(100f, -6f), 0.3f);
+        var rightHalfMove = rightBrokenEgg.GetComponent<RectTransform>().DOAnchorPos(new Vector2(100f, -6f), 0.3f);
         rightBrokenEggInner.GetComponent<RectTransform>().DOAnchorPos(new Vector2(100f, -6f), 0.3f);
         leftBrokenEgg.GetComponent<RectTransform>().DOAnchorPos(new Vector2(-55f, -20f), 0.3f);
         // The frame sequence waits for the right shell half to finish moving. The other halves use
         // the same 0.3 second duration, so they finish at the same time.
-        yield return r.WaitForKill();
+        yield return rightHalfMove.WaitForKill();
 
         rightBrokenEgg.transform.DOLocalRotate(new Vector3(0, 0, -20), 1f);
         rightBrokenEggInner.transform.DOLocalRotate(new Vector3(0, 0, -20), 1f);

@@ -11,12 +11,12 @@ public partial class CookingGameView : MonoBehaviour
 {
     IEnumerator WhiskMixing()
     {
-        var wTween = whisk.transform.GetComponent<RectTransform>()
+        var whiskTween = whisk.transform.GetComponent<RectTransform>()
             .DOJumpAnchorPos(new Vector2(-530f, 100), 70f, 1, 0.5f);
         whisk.transform.DOScale(new Vector2(1.4f, 1.4f), 0.5f);
         // WaitForKill returns once the tween is killed, which DOTween does on completion by
         // default, so this waits out the 0.5 s jump.
-        yield return wTween.WaitForKill();
+        yield return whiskTween.WaitForKill();
         whiskHalf.gameObject.SetActive(false);
         // The whisk rocks between +5° and -5° every 0.3 s, matching the waits, while the mixture
         // frames fade in and out.
@@ -86,7 +86,7 @@ public partial class CookingGameView : MonoBehaviour
     {
         yield return dough.transform.GetComponent<RectTransform>().DOJumpAnchorPos(new Vector2(530, -470), 150, 1,
             0.5f).WaitForKill();
-        var pTween = pan.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f)
+        var panTween = pan.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f)
             .SetEase(Ease.InBack, 0.8f, 0.5f);
         pan1.transform.GetComponent<RectTransform>().DOAnchorPosX(-2500, 0.5f)
             .SetEase(Ease.InBack, 0.8f, 1f);
@@ -94,7 +94,7 @@ public partial class CookingGameView : MonoBehaviour
             .SetEase(Ease.InBack, 0.8f, 1f);
         // Only the pan's tween is awaited; pan1 and the shadow use the same 0.5 s duration, so
         // they end together.
-        yield return pTween.WaitForKill();
+        yield return panTween.WaitForKill();
         shadows[4].SetActive(false);
         MessageBroker.Default.Publish(
             MessageBase.Create(this, MessageData.EVENT_PLAY_SOUND, "Voice_Zaleplu", null));
@@ -104,12 +104,12 @@ public partial class CookingGameView : MonoBehaviour
         pin.GetComponent<Image>().raycastTarget = false;
         MusicManager.Instance.PlaySound("ItemIn");
 
-        var ppTween = pin.transform.GetComponent<RectTransform>()
+        var pinTween = pin.transform.GetComponent<RectTransform>()
             .DOAnchorPos(new Vector2(-800, -550), 0.5f).SetEase(Ease.OutBack, .8f, 0.5f);
         dough.GetComponent<Image>().raycastTarget = true;
         pan.gameObject.SetActive(false);
         pan1.gameObject.SetActive(false);
-        yield return ppTween.WaitForKill();
+        yield return pinTween.WaitForKill();
         shadows[5].SetActive(true);
         pinAnimating = false;
         pin.GetComponent<Image>().raycastTarget = true;

@@ -14,7 +14,7 @@ public class CookingScrollDrag : ScrollRect
     private bool routeToParent;
     private Vector3 startPos;
     private int siblingIndex;
-    Transform cParent;
+    Transform listParent;
     /// <summary>
     /// Static, so it is shared by every instance and shows whether any item is being held.
     /// </summary>
@@ -22,7 +22,7 @@ public class CookingScrollDrag : ScrollRect
     
     void Start()
     {
-        cParent = transform.parent;
+        listParent = transform.parent;
     }
 
     public override void OnInitializePotentialDrag(PointerEventData data)
@@ -113,7 +113,7 @@ public class CookingScrollDrag : ScrollRect
         {
             if (transform.Find("imgAd") != null && transform.Find("imgAd").gameObject.activeSelf) { return; }
             if (transform.Find("imgLock") != null && transform.Find("imgLock").gameObject.activeSelf) { return; }
-            if ((vertical == false) && (transform.parent != cParent))
+            if ((vertical == false) && (transform.parent != listParent))
             {
                 itemHeld = false;
                 CookingGameView.Instance.tipArrow.SetActive(false);
@@ -130,7 +130,7 @@ public class CookingScrollDrag : ScrollRect
         yield return transform.DOMove(startPos, 0.5f).SetEase(CookingGameView.Instance.bounce).WaitForKill();
         CookingGameView.Instance.tipHand[10].SetActive(true);
         GetComponent<Image>().raycastTarget = true;
-        transform.SetParent(cParent);
+        transform.SetParent(listParent);
         transform.SetSiblingIndex(siblingIndex);
     }
 

@@ -108,16 +108,16 @@ public partial class CookingGameView : MonoBehaviour
 
         // These loops run even when an earlier branch matched. Instance IDs are unique, so at most
         // one item reacts to a given ID.
-        foreach (var tempShapes in shapeObjects)
+        foreach (var cutter in shapeObjects)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == cutter.GetInstanceID() && !animating)
             {
                 tipArrow.SetActive(true);
-                tempShapes.transform.DOScale(new Vector3(1.6f, 1.6f, 1), 0.5f);
-                tempShapes.GetComponent<BoxCollider2D>().enabled = true;
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                currentGameObject = tempShapes;
-                startPos = tempShapes.transform.position;
+                cutter.transform.DOScale(new Vector3(1.6f, 1.6f, 1), 0.5f);
+                cutter.GetComponent<BoxCollider2D>().enabled = true;
+                cutter.GetComponent<Image>().raycastTarget = false;
+                currentGameObject = cutter;
+                startPos = cutter.transform.position;
                 
 
             }
@@ -125,63 +125,63 @@ public partial class CookingGameView : MonoBehaviour
 
         // Dough shapes shrink to 0.6 over 0.3 seconds when lifted, unlike the ingredients and
         // tools, which are enlarged.
-        foreach (var tempShapes in heartShapes)
+        foreach (var shape in heartShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 tipArrow.SetActive(true);
-                tempShapes.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                startPos = tempShapes.transform.position;
-                tempShapes.transform.SetAsLastSibling();
+                shape.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
+                shape.GetComponent<Image>().raycastTarget = false;
+                startPos = shape.transform.position;
+                shape.transform.SetAsLastSibling();
             }
         }
         
-        foreach (var tempShapes in firShapes)
+        foreach (var shape in firShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 tipArrow.SetActive(true);
-                tempShapes.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                startPos = tempShapes.transform.position;
-                tempShapes.transform.SetAsLastSibling();
+                shape.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
+                shape.GetComponent<Image>().raycastTarget = false;
+                startPos = shape.transform.position;
+                shape.transform.SetAsLastSibling();
             }
         }
 
-        foreach (var tempShapes in bellShapes)
+        foreach (var shape in bellShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 tipArrow.SetActive(true);
-                tempShapes.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                startPos = tempShapes.transform.position;
-                tempShapes.transform.SetAsLastSibling();
+                shape.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
+                shape.GetComponent<Image>().raycastTarget = false;
+                startPos = shape.transform.position;
+                shape.transform.SetAsLastSibling();
             }
         }
 
-        foreach (var tempShapes in squirrelShapes)
+        foreach (var shape in squirrelShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 tipArrow.SetActive(true);
-                tempShapes.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                startPos = tempShapes.transform.position;
-                tempShapes.transform.SetAsLastSibling();
+                shape.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
+                shape.GetComponent<Image>().raycastTarget = false;
+                startPos = shape.transform.position;
+                shape.transform.SetAsLastSibling();
             }
         }
 
-        foreach (var tempShapes in fishShapes)
+        foreach (var shape in fishShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 tipArrow.SetActive(true);
-                tempShapes.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                startPos = tempShapes.transform.position;
-                tempShapes.transform.SetAsLastSibling();
+                shape.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.3f);
+                shape.GetComponent<Image>().raycastTarget = false;
+                startPos = shape.transform.position;
+                shape.transform.SetAsLastSibling();
             }
         }
 
@@ -351,14 +351,14 @@ public partial class CookingGameView : MonoBehaviour
 
         }
         
-        foreach (var tempShapes in decoratedCookies)
+        foreach (var cookie in decoratedCookies)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating && dragging)
+            if (instanceID == cookie.GetInstanceID() && !animating && dragging)
             {
-                currentGameObject = tempShapes;
-                startPos = tempShapes.transform.position;
-                tempShapes.GetComponent<Image>().raycastTarget = false;
-                tempShapes.transform.SetAsLastSibling();
+                currentGameObject = cookie;
+                startPos = cookie.transform.position;
+                cookie.GetComponent<Image>().raycastTarget = false;
+                cookie.transform.SetAsLastSibling();
 
             }
         }
@@ -432,65 +432,65 @@ public partial class CookingGameView : MonoBehaviour
            
         }
 
-        foreach (var tempShapes in shapeObjects)
+        foreach (var cutter in shapeObjects)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating && currentGameObject == tempShapes)
+            if (instanceID == cutter.GetInstanceID() && !animating && currentGameObject == cutter)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75, Input.mousePosition.z);
                 mousePos1.z = 9;
-                tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                cutter.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
               
                 
             }
         }
-        foreach (var tempShapes in heartShapes)
+        foreach (var shape in heartShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75, Input.mousePosition.z);
                 mousePos1.z = 9;
-                tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                shape.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
               
             }
         }
-        foreach (var tempShapes in firShapes)
+        foreach (var shape in firShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75, Input.mousePosition.z);
                 mousePos1.z = 9;
-                tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                shape.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
               
             }
         }
 
-        foreach (var tempShapes in bellShapes) 
+        foreach (var shape in bellShapes) 
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75, Input.mousePosition.z);
                 mousePos1.z = 9;
-                tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                shape.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
               
             }
         }
-        foreach (var tempShapes in squirrelShapes)
+        foreach (var shape in squirrelShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75, Input.mousePosition.z);
                 mousePos1.z = 9;
-                tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                shape.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
               
             }
         }
-        foreach (var tempShapes in fishShapes)
+        foreach (var shape in fishShapes)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating)
+            if (instanceID == shape.GetInstanceID() && !animating)
             {
                 Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75, Input.mousePosition.z);
                 mousePos1.z = 9;
-                tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                shape.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
                
             }
         }
@@ -542,14 +542,14 @@ public partial class CookingGameView : MonoBehaviour
             }
         }
 
-        foreach (var tempShapes in decoratedCookies)
+        foreach (var cookie in decoratedCookies)
         {
-            if (instanceID == tempShapes.GetInstanceID() && !animating && currentGameObject == tempShapes && dragging)
+            if (instanceID == cookie.GetInstanceID() && !animating && currentGameObject == cookie && dragging)
             {
                     Vector3 mousePos1 = new Vector3(Input.mousePosition.x - 50, Input.mousePosition.y + 75,
                         Input.mousePosition.z);
                     mousePos1.z = 9;
-                    tempShapes.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
+                    cookie.transform.position = Camera.main.ScreenToWorldPoint(mousePos1);
             }
         }
         

@@ -611,8 +611,6 @@ public class GuestMeetingColoringView : MonoBehaviour
         }
     }
     public void HideTips(){
-		// Kill on a null sequence throws, so this relies on ShowTips having run before the first
-		// click.
 		animSeq.Kill();
         rtHand.gameObject.SetActive(false);
     }
